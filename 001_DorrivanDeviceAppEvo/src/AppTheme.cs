@@ -1,0 +1,11 @@
+namespace Dorrivan.DeviceAppEvo
+{
+    /// <summary>
+    /// The two app themes.
+    /// </summary>
+    public enum AppTheme
+    {
+        Dark,
+        Light
+    }
+}

@@ -1,0 +1,10 @@
+namespace Dorrivan.DeviceAppEvo.Communication.Evolution.Parsing
+{
+    /// <summary>
+    /// Creates a parser for each parse.
+    /// </summary>
+    public interface IDeviceInfoParserFactory
+    {
+        IDeviceInfoParser Create();
+    }
+}

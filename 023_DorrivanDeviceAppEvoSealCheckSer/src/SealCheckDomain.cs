@@ -1,0 +1,29 @@
+using Unity;
+using Dorrivan.DeviceAppEvo.SealCheckServices.Contracts;
+using Core = Dorrivan.DeviceAppEvo.Core;
+
+namespace Dorrivan.DeviceAppEvo.SealCheckServices
+{
+    /// <summary>
+    /// Holds the reduced-column setting injected under the named Unity registration
+    /// "UseReducedColumnSetForSealChecks".
+    /// </summary>
+    internal class SealCheckDomain : ISealCheckDomain
+    {
+        private readonly bool _reducedColumns;
+
+        public SealCheckDomain([Dependency("UseReducedColumnSetForSealChecks")]bool reducedColumns)
+        {
+            _reducedColumns = reducedColumns;
+        }
+
+        /// <summary>
+        /// The first entry is Descending, so a consumer that defaults to the first option sorts
+        /// newest or highest first.
+        /// </summary>
+        public Core.SortDirection[] GetSortDirections()
+        {
+            return new[] { Core.SortDirection.Descending, Core.SortDirection.Ascending };
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Dorrivan.DeviceAppEvo.Views.SealCheck.ImageProcessor
+{
+    /// <summary>
+    /// Direction for Rotate.
+    /// </summary>
+    public enum RotationDirection
+    {
+        Clockwise,
+        CounterClockwise
+    }
+}

@@ -1,0 +1,14 @@
+namespace Dorrivan.Libs.App.Backup.Contracts
+{
+    /// <summary>
+    /// Default is the first member, so an unset value reads as Default.
+    /// </summary>
+    public enum BackupError
+    {
+        Default,
+        iCloudNotAvailable,
+        iCloudBackupFailed,
+        InsufficientExternalStoragePermission,
+        ConnectionFailed
+    }
+}

@@ -1,0 +1,20 @@
+using Dorrivan.Libs.App.SystemServices.Contracts;
+using System;
+using Xamarin.Forms;
+
+namespace Dorrivan.Libs.App.SystemServices
+{
+    public class Dispatcher : IDispatcher
+    {
+        public Dispatcher()
+        {
+        }
+
+        public void Dispatch(Action actionToRunOnMainThread)
+        {
+            // Queues the action and returns at once, so the action runs later and never before
+            // this call returns.
+            Device.BeginInvokeOnMainThread(actionToRunOnMainThread);
+        }
+    }
+}
