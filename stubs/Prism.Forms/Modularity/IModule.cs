@@ -1,0 +1,30 @@
+// Stand-in for Prism.Forms (Prism.Modularity): modules and the catalog the application fills.
+using System;
+using System.Collections.Generic;
+using Prism.Ioc;
+
+namespace Prism.Modularity
+{
+    public interface IModule
+    {
+        void RegisterTypes(IContainerRegistry containerRegistry);
+
+        void OnInitialized(IContainerProvider containerProvider);
+    }
+
+    public interface IModuleCatalog
+    {
+        IEnumerable<Type> Modules { get; }
+
+        IModuleCatalog AddModule(Type moduleType, string moduleName);
+    }
+
+    public static class ModuleCatalogExtensions
+    {
+        public static IModuleCatalog AddModule<T>(this IModuleCatalog catalog) where T : IModule =>
+            catalog.AddModule(typeof(T), typeof(T).Name);
+
+        public static IModuleCatalog AddModule<T>(this IModuleCatalog catalog, string name) where T : IModule =>
+            catalog.AddModule(typeof(T), name);
+    }
+}
