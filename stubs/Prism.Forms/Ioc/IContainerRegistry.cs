@@ -1,5 +1,8 @@
-// Stand-in for Prism.Forms (Prism.Ioc): the container registry the modules register their types with.
+// Stand-in for Prism.Forms (Prism.Ioc): the container registry the modules register their types with, and the
+// registration of pages for navigation by name.
 using System;
+using Prism.Mvvm;
+using Xamarin.Forms;
 
 namespace Prism.Ioc
 {
@@ -43,6 +46,21 @@ namespace Prism.Ioc
 
         public static IContainerRegistry Register<TFrom, TTo>(this IContainerRegistry registry, string name) where TTo : TFrom =>
             registry.Register(typeof(TFrom), typeof(TTo), name);
+
+        /// <summary>
+        /// Registers the page under its name (default: the class name) for navigation.
+        /// </summary>
+        public static void RegisterForNavigation<TView>(this IContainerRegistry registry, string name = null) where TView : Page =>
+            registry.Register(typeof(object), typeof(TView), name ?? typeof(TView).Name);
+
+        /// <summary>
+        /// Also makes TViewModel the view model the page is autowired with.
+        /// </summary>
+        public static void RegisterForNavigation<TView, TViewModel>(this IContainerRegistry registry, string name = null) where TView : Page where TViewModel : class
+        {
+            ViewModelLocationProvider.Register(typeof(TView).ToString(), typeof(TViewModel));
+            registry.RegisterForNavigation<TView>(name);
+        }
 
         public static T Resolve<T>(this IContainerProvider provider) => (T)provider.Resolve(typeof(T));
 

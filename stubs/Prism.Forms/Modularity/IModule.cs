@@ -19,6 +19,22 @@ namespace Prism.Modularity
         IModuleCatalog AddModule(Type moduleType, string moduleName);
     }
 
+    public class ModuleCatalog : IModuleCatalog
+    {
+        private readonly List<Type> _modules = new List<Type>();
+
+        public IEnumerable<Type> Modules => _modules;
+
+        /// <summary>
+        /// Modules run in the order they were added; nothing looks a module up by its name.
+        /// </summary>
+        public IModuleCatalog AddModule(Type moduleType, string moduleName)
+        {
+            _modules.Add(moduleType);
+            return this;
+        }
+    }
+
     public static class ModuleCatalogExtensions
     {
         public static IModuleCatalog AddModule<T>(this IModuleCatalog catalog) where T : IModule =>
