@@ -7,6 +7,7 @@ namespace Dorrivan.Libs.App.Manuals.Contracts
 		/// </summary>
 		Unknown,
 		OperationCanceled,
-		DownloadFailed
+		DownloadFailed,
+		DownloadOfListFileFailed
 	}
 }

@@ -9,6 +9,12 @@ namespace Dorrivan.Libs.App.Backup.Contracts
         iCloudNotAvailable,
         iCloudBackupFailed,
         InsufficientExternalStoragePermission,
-        ConnectionFailed
+        ConnectionFailed,
+        NotAuthentificated,
+        Unknown,
+        MissingPermission,
+        NoInternetConnection,
+        CannotFetchFileMetadata,
+        CannotSaveFile
     }
 }

@@ -11,6 +11,11 @@ namespace Dorrivan.Libs.App.Backup.Contracts
         ListFilesFailed,
         OperationCanceled,
         InsufficientExternalStoragePermission,
-        DownloadFileFailed
+        DownloadFileFailed,
+        NoInternetConnection,
+        CreatingFailed,
+        CheckUserLogin,
+        WhitelistIsEmpty,
+        ErrorRestoring
     }
 }

@@ -7,6 +7,10 @@ namespace Dorrivan.Libs.App.Communication.Contracts
     {
         Unknown = 0,
         GetDevices = 1,
-        SealCheckTransmission = 2
+        SealCheckTransmission = 2,
+        /// <summary>
+        /// Sent by its name, so the name must stay as it is.
+        /// </summary>
+        TransmitFilesToMelDoc = 3
     }
 }

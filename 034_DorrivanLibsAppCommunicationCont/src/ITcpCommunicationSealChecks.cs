@@ -27,6 +27,8 @@ namespace Dorrivan.Libs.App.Communication.Contracts
     {
         Unknown,
         CommunicationError,
-        MelaviewError
+        MelaviewError,
+        HostTimeout,
+        RejectedBecauseOtherCommandIsProcessing
     }
 }

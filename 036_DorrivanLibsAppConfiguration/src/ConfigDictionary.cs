@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Dorrivan.Libs.App.Configuration.Contracts;
+using KeyValuePair = Dorrivan.Libs.App.Configuration.Contracts.KeyValuePair;
 
 namespace Dorrivan.Libs.App.Configuration
 {

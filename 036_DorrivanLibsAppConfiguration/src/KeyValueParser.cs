@@ -5,6 +5,7 @@ using System.Xml.Linq;
 using Dorrivan.Libs.App.Configuration.Contracts;
 using Dorrivan.Libs.App.FileIO.Contracts;
 using Dorrivan.Libs.App.SystemServices.Contracts;
+using KeyValuePair = Dorrivan.Libs.App.Configuration.Contracts.KeyValuePair;
 
 namespace Dorrivan.Libs.App.Configuration
 {
@@ -55,10 +56,11 @@ namespace Dorrivan.Libs.App.Configuration
 
 
         /// <summary>
-        /// Pairs accumulate in a field, so calling Parse twice returns every entry twice.
+        /// Reads the pairs anew on each call.
         /// </summary>
         public KeyValuePair[] Parse()
         {
+            _keyValuePairs.Clear();
             foreach (XElement deviceTypeElement in GetKeyValuePairs())
             {
                 ParseKeyValuePair(deviceTypeElement);

@@ -4,7 +4,7 @@ using Dorrivan.Libs.App.Core;
 
 namespace Dorrivan.Libs.App.Contacts
 {
-    internal class OrderedContactGrouperDecorator : IContactGrouper 
+    internal class OrderedContactGrouperDecorator : IOrderedContactGrouper
     {
         readonly IContactFilter _contactFilter;
         readonly IContactSorter _contactSorter;

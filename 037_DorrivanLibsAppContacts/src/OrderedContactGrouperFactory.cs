@@ -15,7 +15,7 @@ namespace Dorrivan.Libs.App.Contacts
             {ContactSortColumn.GivenName, new[] { "GivenName", "FamilyName", "CompanyName"} }
         };
 
-        public IContactGrouper CreateContactGrouper(string filter, ContactSortColumn sortColumn, ContactSortOrder sortOrder)
+        public IOrderedContactGrouper CreateContactGrouper(string filter, ContactSortColumn sortColumn, ContactSortOrder sortOrder)
         {
             // Throws KeyNotFoundException for a sort column without an entry in this dictionary.
             var filteringAndSorting = new OrderedContactGrouperDecorator(new ContactGrouper(sortColumn),

@@ -15,5 +15,6 @@ namespace Dorrivan.Libs.App.Core
         /// Both flags default to false until set.
         /// </summary>
         public bool IsFirstLaunch { get; set; }
+        public bool EnableDemoMode { get; set; }
     }
 }

@@ -24,9 +24,8 @@ namespace Dorrivan.Libs.App.DeviceErrors
             // has no entries, English entries are returned.
             containerRegistry.RegisterInstance(new DeviceErrorFilter("en"));
             containerRegistry.Register<IDeviceErrorFilterFactory, DeviceErrorFilterFactory>();
-            // Also not a singleton: each resolve gets its own empty store, so choices are not
-            // shared between consumers.
-            containerRegistry.Register<IDeviceErrorFilterStore, DeviceErrorFilterStore>();
+            // A singleton, so the filter choices outlive the page and its integrations.
+            containerRegistry.RegisterSingleton<IDeviceErrorFilterStore, DeviceErrorFilterStore>();
         }
 
         /// <summary>

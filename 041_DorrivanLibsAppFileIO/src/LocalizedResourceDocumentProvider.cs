@@ -59,17 +59,18 @@ namespace Dorrivan.Libs.App.FileIO
             string currentLanguage = GetCurrentLanguage();
             // Tries the current language first; the fallback is used only when that resource is
             // absent.
-            if (!_resourceXDocumentFactory.TryCreateDocument(GetFilenameForLanguage(_fileName, currentLanguage), out _xDocumentProvider))
+            if (!_resourceXDocumentFactory.TryCreateDocument(GetFilenameForLanguage(_fileName, currentLanguage), out var xDocumentProvider))
             {
                 // The return value is ignored; the null check below decides success instead.
-                _resourceXDocumentFactory.TryCreateDocument(GetFilenameForFallbackLanguage(_fileName), out _xDocumentProvider);
+                _resourceXDocumentFactory.TryCreateDocument(GetFilenameForFallbackLanguage(_fileName), out xDocumentProvider);
                 // On a later locale change this throw leaves the previously loaded document in
-                // place, because TryCreateDocument has already set the field to null.
-                if (_xDocumentProvider == null)
+                // place, because only a found document replaces it.
+                if (xDocumentProvider == null)
                 {
                     throw new FileNotFoundException("File not found", _fileName);
                 }
             }
+            _xDocumentProvider = xDocumentProvider;
         }
 
         private string GetFilenameForFallbackLanguage(string baseFileName)

@@ -23,8 +23,7 @@ namespace Dorrivan.Libs.App.Globalization
 
         public Locale[] GetAvailableLocales()
         {
-            // If the document has no Locale elements, the list stays null, so every call reloads
-            // and GetLoadedLocales then dereferences null.
+            // A document without Locale elements gives an empty list.
             if (!LocalesAreLoaded())
             {
                 LoadLocalesFromFile();
@@ -81,6 +80,7 @@ namespace Dorrivan.Libs.App.Globalization
         private void LoadLocalesFromFile()
         {
             var doc = GetXDocument();
+            _locales = new List<Locale>();
 
             foreach (var localeElement in GetLocaleElements(doc!))
             {

@@ -41,8 +41,7 @@ namespace Dorrivan.Libs.App.Images
             if (data == null)
                 return;
 
-            string profileImageFolder = Path.GetDirectoryName(_platformValues.ImageFolderPath);
-            Directory.CreateDirectory(profileImageFolder);
+            Directory.CreateDirectory(_platformValues.ImageFolderPath);
 
             string filePath = Path.Combine(_platformValues.ImageFolderPath, fileName);
             File.WriteAllBytes(filePath, data);

@@ -14,10 +14,10 @@ namespace Dorrivan.Libs.App.Manuals
         {
             if (exception is ThreadAbortException)
             {
-                return ManualDownloadError.Cancelled;
+                return ManualDownloadError.OperationCanceled;
             }
 
-            return ManualDownloadError.HTTP;
+            return ManualDownloadError.DownloadFailed;
         }
     }
 }

@@ -47,7 +47,7 @@ namespace Dorrivan.Libs.App.Manuals
             // A missing attribute gives a size of 0, while a present but non-numeric value throws
             // a FormatException.
             return attribute != null
-                ? int.Parse(attribute.Value)
+                ? long.Parse(attribute.Value)
                 : 0;
         }
     }

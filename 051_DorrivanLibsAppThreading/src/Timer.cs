@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using Dorrivan.Libs.App.Threading.Contracts;
+using ITimer = Dorrivan.Libs.App.Threading.Contracts.ITimer;
 
 namespace Dorrivan.Libs.App.Threading
 {

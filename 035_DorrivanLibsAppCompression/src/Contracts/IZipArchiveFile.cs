@@ -1,0 +1,11 @@
+using System.IO;
+
+namespace Dorrivan.Libs.App.Compression.Contracts
+{
+    public interface IZipArchiveFile
+    {
+        string FileName { get; }
+
+        Stream Stream { get; }
+    }
+}

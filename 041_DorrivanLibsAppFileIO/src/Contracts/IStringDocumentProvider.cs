@@ -1,0 +1,7 @@
+namespace Dorrivan.Libs.App.FileIO.Contracts
+{
+    public interface IStringDocumentProvider : IDocumentProvider
+    {
+        string GetStringDocument();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dorrivan.Libs.App.Logging.Contracts
+{
+    public interface IMemoryService
+    {
+        MemoryInfo GetInfo();
+    }
+}

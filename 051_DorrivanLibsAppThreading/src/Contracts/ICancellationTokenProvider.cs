@@ -1,0 +1,14 @@
+using System.Threading;
+
+namespace Dorrivan.Libs.App.Threading.Contracts
+{
+    public interface ICancellationTokenProvider
+    {
+        /// <summary>
+        /// Cancels every token handed out so far.
+        /// </summary>
+        void Cancel();
+
+        CancellationToken GetUncancelledToken();
+    }
+}
