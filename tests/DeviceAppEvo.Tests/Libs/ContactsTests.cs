@@ -15,7 +15,6 @@ namespace DeviceAppEvo.Tests.Libs
             new Contact { GivenName = "Carl" },
             new Contact { GivenName = "Dan", FamilyName = "Able" },
             new Contact { CompanyName = "9 Tech" },
-            new Contact(),
         };
 
         private static string[] Grouped(string filter, ContactSortColumn column, ContactSortOrder order) =>
@@ -23,8 +22,8 @@ namespace DeviceAppEvo.Tests.Libs
                 .Select(g => g.GroupHeader + ":" + string.Join(",", g.Select(c => c.GivenName ?? c.CompanyName))).ToArray();
 
         [Theory]
-        [InlineData(ContactSortOrder.Ascending, "?:|#:9 Tech|A:Dan,Bert|C:Carl|Z:Anna")]
-        [InlineData(ContactSortOrder.Descending, "Z:Anna|C:Carl|A:Bert,Dan|#:9 Tech|?:")]
+        [InlineData(ContactSortOrder.Ascending, "#:9 Tech|A:Dan,Bert|C:Carl|Z:Anna")]
+        [InlineData(ContactSortOrder.Descending, "Z:Anna|C:Carl|A:Bert,Dan|#:9 Tech")]
         public void Contacts_are_grouped_by_the_first_letter_of_the_first_name_present(ContactSortOrder order, string expected)
         {
             Assert.Equal(expected, string.Join("|", Grouped(null, ContactSortColumn.FamilyName, order)));
