@@ -62,9 +62,9 @@ namespace Dorrivan.DeviceAppEvo.Communication
 
             containerRegistry.Register<IStatusFakerFactory, StatusFakerFactory>();
             containerRegistry.Register<DemoFakes.IDeviceStatusFaker, DemoFakes.DeviceStatusFaker>();
-            // Registered as transient here, unlike the singleton discoverer used outside demo
-            // mode.
-            containerRegistry.Register<IDeviceDiscoverer, DemoFakes.FakeDeviceDiscoverer>();
+            // A singleton, like the real discoverer: the fake communication service listens to
+            // the same instance that the pages start and stop.
+            containerRegistry.RegisterSingleton<IDeviceDiscoverer, DemoFakes.FakeDeviceDiscoverer>();
             foreach (var device in GetFakeDevices())
             {
                 // Each fake device is a named Unity registration keyed by serial number, so serial

@@ -10,7 +10,8 @@ namespace Dorrivan.DeviceAppEvo.Contact.Contracts
         public enum ContactType
         {
             Phone,
-            EMail
+            EMail,
+            PhoneCall = Phone
         }
         public ContactType Type { get; set; }
         public string Value { get; set; }

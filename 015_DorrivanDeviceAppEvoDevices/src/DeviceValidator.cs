@@ -6,6 +6,8 @@ namespace Dorrivan.DeviceAppEvo.Devices
 {
     class DeviceValidator : IDeviceValidator
     {
+        private readonly IpAddressValidator _ipAddressValidator = new IpAddressValidator();
+
         public DeviceValidator()
         {
         }
@@ -47,7 +49,7 @@ namespace Dorrivan.DeviceAppEvo.Devices
                 validationError |= DeviceValidationError.InvalidDesignation;
             }
 
-            if (!IsValidIpAddress(device.IpAddress))
+            if (!_ipAddressValidator.IsValidIpAddress(device.IpAddress))
             {
                 validationError |= DeviceValidationError.InvalidIpAddress;
             }
@@ -60,26 +62,6 @@ namespace Dorrivan.DeviceAppEvo.Devices
             {
                 onImplausibleData(validationError);
             }
-        }
-
-        private bool IsValidIpAddress(string s)
-        {
-            if (s == null)
-            {
-                return false;
-            }
-
-            string[] parts = s.Split('.');
-            return
-                parts.Length == 4 &&
-                parts.All(part => int.TryParse(part, out int _)) &&
-                parts.All(part =>
-                {
-                    int i = int.Parse(part);
-                    return 0 <= i && i <= 255;
-                }) &&
-                parts.Any(part => int.Parse(part) != 0)
-            ;
         }
     }
 }

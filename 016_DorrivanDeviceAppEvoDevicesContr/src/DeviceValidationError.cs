@@ -14,6 +14,14 @@ namespace Dorrivan.DeviceAppEvo.Devices.Contracts
         DuplicateIpAddress = 2,
         DuplicateDesignator = 4,
         EmptyDesignator = 8,
-        DeviceMismatchError = 16
+        DeviceMismatchError = 16,
+        DuplicateDesignation = 32,
+        InvalidDesignation = 64,
+        WrongSerialNumber = 128,
+        DeviceNameIsEmpty = 256,
+        DeviceNameIsTooLong = 512,
+        IpAddressIsEmpty = 1024,
+        IpAddressIsInvalid = 2048,
+        ImportFailed = 4096
     }
 }

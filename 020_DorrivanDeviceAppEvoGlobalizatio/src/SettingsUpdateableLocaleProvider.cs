@@ -61,7 +61,7 @@ namespace Dorrivan.DeviceAppEvo.Globalization
 		{
 			// With no stored settings a fresh object is saved, so the first choice always
 			// persists.
-			var settings = _settingsRepository.LoadSettings() ?? new Settings();
+			var settings = _settingsRepository.LoadSettings() ?? new Core.Settings();
 			settings.Language = locale.Language;
 			_settingsRepository.SaveSettings(settings);
 		}

@@ -18,6 +18,16 @@ namespace Dorrivan.DeviceAppEvo.SealCheckServices
         }
 
         /// <summary>
+        /// The reduced set keeps the columns a seal check is mostly found by.
+        /// </summary>
+        public SealCheckSortColumn[] GetSortColumns()
+        {
+            return _reducedColumns
+                ? new[] { SealCheckSortColumn.DateCreated, SealCheckSortColumn.DeviceDesignation, SealCheckSortColumn.Location }
+                : (SealCheckSortColumn[])System.Enum.GetValues(typeof(SealCheckSortColumn));
+        }
+
+        /// <summary>
         /// The first entry is Descending, so a consumer that defaults to the first option sorts
         /// newest or highest first.
         /// </summary>

@@ -84,7 +84,7 @@ namespace Dorrivan.DeviceAppEvo.Settings
             var document = _xDocumentProvider.GetXDocument();
             var result = new Core.Settings
             {
-                ServiceContact = GetReferenceTypeValue<Contact>(document, nameof(SettingsBase.ServiceContact)),
+                ServiceContact = GetReferenceTypeValue<Libs.App.Core.Contact>(document, nameof(SettingsBase.ServiceContact)),
                 NotificationsEnabled = GetValueTypeValue<bool>(document, nameof(SettingsBase.NotificationsEnabled)),
                 EnableLogging = GetValueTypeValue<bool>(document, nameof(SettingsBase.EnableLogging)),
                 IsFirstLaunch = GetValueTypeValue<bool>(document, nameof(SettingsBase.IsFirstLaunch)),

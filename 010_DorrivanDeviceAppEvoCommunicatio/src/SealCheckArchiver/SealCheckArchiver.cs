@@ -89,6 +89,14 @@ namespace Dorrivan.DeviceAppEvo.Communication.SealCheckArchiver
             return true;
         }
 
+        /// <summary>
+        /// Archives the seal checks set before MELAview was connected; a cancel needs no callback.
+        /// </summary>
+        public Task ContinueArchiveAsync(Action onFinished, Action<SendSealCheckError> onError, CancellationToken cancellationToken)
+        {
+            return ArchiveSealChecksAsync(onFinished, () => { }, onError, cancellationToken);
+        }
+
         public Task CheckMelaviewConnectionAsync(Func<CancellationToken, Task> onConnected,
             Action onFailed,
             Action onCanceled,

@@ -29,7 +29,7 @@ namespace Dorrivan.DeviceAppEvo.Database.Settings
 
         public string MelaviewIpAddress { get; set; }
 
-        public bool NotificationEnabled { get; set; }
+        public bool NotificationsEnabled { get; set; }
 
         public DateTime Timestamp { get; set; }
 

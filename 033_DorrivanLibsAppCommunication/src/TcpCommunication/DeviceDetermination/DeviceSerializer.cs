@@ -31,7 +31,11 @@ namespace Dorrivan.Libs.App.Communication.TcpCommunication.DeviceDetermination
         {
             public override Type BindToType(string assemblyName, string typeName)
             {
-                Type type = Type.GetType($"{typeName}, {assemblyName}", false);
+                // The sender names its own assembly, which does not exist here: its device list is
+                // mapped to the contracts' Device by type name.
+                Type type = typeName == typeof(Device).FullName ? typeof(Device)
+                    : typeName.StartsWith($"{typeof(List<>).FullName}[[{typeof(Device).FullName},") ? typeof(List<Device>)
+                    : Type.GetType($"{typeName}, {assemblyName}", false);
                 if (type == null || !IsAllowed(type))
                 {
                     throw new SerializationException($"Type not allowed: {typeName}");
