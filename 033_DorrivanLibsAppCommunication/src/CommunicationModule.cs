@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Net;
 using System.Net.Http;
 using Dorrivan.Libs.App.Communication.Contracts;
 using Dorrivan.Libs.App.Communication.TcpCommunication.DeviceDetermination;
@@ -7,6 +8,8 @@ using Dorrivan.Libs.App.Communication.UdpCommunication;
 using Dorrivan.Libs.App.SystemServices.Contracts;
 using Prism.Ioc;
 using Prism.Modularity;
+using Prism.Unity;
+using Unity;
 
 namespace Dorrivan.Libs.App.Communication
 {
@@ -47,10 +50,18 @@ namespace Dorrivan.Libs.App.Communication
         {
         }
 
+        /// <summary>
+        /// The discovery broadcast goes to the address in the named string "UdpBroadcastAddress"
+        /// where the app registers one, otherwise to the limited broadcast address.
+        /// </summary>
         [Conditional("NOT_DEBUG_FAKEDEVICES")]
         private void RegisterUdpCommunication(IContainerRegistry containerRegistry)
         {
-            var udpCommunication = new UdpCommunication.UdpCommunication(writeStatusLineAction: statusMessage => {});
+            var container = ((UnityContainerExtension)containerRegistry).Instance;
+            var broadcastAddress = container.IsRegistered<string>("UdpBroadcastAddress")
+                ? IPAddress.Parse(container.Resolve<string>("UdpBroadcastAddress"))
+                : null;
+            var udpCommunication = new UdpCommunication.UdpCommunication(writeStatusLineAction: statusMessage => {}, broadcastAddress: broadcastAddress);
             containerRegistry.RegisterInstance<IUdpCommunication>(udpCommunication);
         }
 

@@ -13,6 +13,7 @@ namespace Dorrivan.Libs.App.Communication.UdpCommunication
     {
         private readonly int _portBroadcast;
         private readonly int _portAnswer;
+        private readonly IPAddress _broadcastAddress;
         private readonly LoggingHelper _loggingHelper;
         private IPEndPoint _ipEndPointReceive;
         private UdpClient _udpClientReceive;
@@ -22,10 +23,13 @@ namespace Dorrivan.Libs.App.Communication.UdpCommunication
         public UdpCommunication(
             int portBroadcast = 12345,
             int portAnswer = 12346,
-            Action<string> writeStatusLineAction = null)
+            Action<string> writeStatusLineAction = null,
+            IPAddress broadcastAddress = null)
         {
             _portBroadcast = portBroadcast;
             _portAnswer = portAnswer;
+            // A setting may point the broadcast at one address, e.g. this machine's.
+            _broadcastAddress = broadcastAddress ?? IPAddress.Broadcast;
             _loggingHelper = new LoggingHelper(writeStatusLineAction);
 
             InitializeBroadcastEndPoint();
@@ -149,7 +153,7 @@ namespace Dorrivan.Libs.App.Communication.UdpCommunication
         {
             BroadcastEndPoint = IsAndroidEmulator()
                 ? new IPEndPoint(IPAddress.Parse("10.0.2.2"), _portBroadcast)
-                : new IPEndPoint(IPAddress.Broadcast, _portBroadcast);
+                : new IPEndPoint(_broadcastAddress, _portBroadcast);
         }
 
         private bool IsAndroidEmulator()
