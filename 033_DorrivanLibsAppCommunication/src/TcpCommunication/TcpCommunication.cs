@@ -332,7 +332,12 @@ namespace Dorrivan.Libs.App.Communication.TcpCommunication
             socketAsyncEventArgs.SetBuffer(new byte[availableBytes], 0, availableBytes);
             socketAsyncEventArgs.UserToken = _socket.RemoteEndPoint;
             socketAsyncEventArgs.Completed += onCompleted;
-            _socket.ReceiveAsync(socketAsyncEventArgs);
+            // A receive that completes at once, as it does with the bytes already there, returns
+            // false and raises no Completed event.
+            if (!_socket.ReceiveAsync(socketAsyncEventArgs))
+            {
+                onCompleted(_socket, socketAsyncEventArgs);
+            }
         }
 
         private async Task ReceiveNBytesAsync(int availableBytes, Action<byte[]> onReceivedData,
