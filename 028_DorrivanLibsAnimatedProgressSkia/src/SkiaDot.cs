@@ -11,7 +11,7 @@ namespace Dorrivan.Libs.AnimatedProgress.SkiaSharp {
         // The dot is white, and Opacity sets its alpha: 0 is invisible and 255 is opaque.
         paint.Color = new SKColor(255, 255, 255, Opacity);
         canvas.DrawCircle(new SKPoint(Position.X, Position.Y),
-          Diameter,
+          Diameter / 2,
           paint);
       }
     }

@@ -32,9 +32,9 @@ namespace Dorrivan.Libs.App.Azure
         {
             await this.Initialize();
 
-            // Pull uses the fixed query id "T" for every entity type, so all tables share one
+            // Each entity type pulls under its own query id, so every table keeps its own
             // incremental-sync key.
-            await _syncTable.PullAsync("T", _syncTable.CreateQuery());
+            await _syncTable.PullAsync(typeof(T).Name, _syncTable.CreateQuery());
 
             // Push runs after the pull and sends pending local changes from every table in the
             // sync context, not only this one.

@@ -1,3 +1,4 @@
+using Dorrivan.Libs.App.Azure.Contracts;
 using Dorrivan.Libs.App.Communication.Contracts;
 using Microsoft.WindowsAzure.MobileServices;
 using Prism.Ioc;
@@ -13,9 +14,11 @@ namespace Dorrivan.Libs.App.Azure
     {
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
-            ((UnityContainerExtension)containerRegistry).Instance.RegisterType<MobileServiceClient>(new Unity.Injection.InjectionConstructor(new ResolvedParameter(typeof(string), "AzureAppUri"), new HttpMessageHandler[0]));
+            // One client for every data service, so the shared local store is initialized by one sync context.
+            ((UnityContainerExtension)containerRegistry).Instance.RegisterSingleton<MobileServiceClient>(new Unity.Injection.InjectionConstructor(new ResolvedParameter(typeof(string), "AzureAppUri"), new HttpMessageHandler[0]));
             // Registered without a lifetime, so every resolve yields a new factory.
             containerRegistry.Register<IEMailRequestFactory, AzureEMailRequestFactory>();
+            containerRegistry.Register(typeof(IAzureDataService<>), typeof(AzureDataService<>));
         }
 
         public void OnInitialized(IContainerProvider containerProvider)

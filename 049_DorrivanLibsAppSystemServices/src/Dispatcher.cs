@@ -1,6 +1,7 @@
 using Dorrivan.Libs.App.SystemServices.Contracts;
 using System;
 using Xamarin.Forms;
+using IDispatcher = Dorrivan.Libs.App.SystemServices.Contracts.IDispatcher;
 
 namespace Dorrivan.Libs.App.SystemServices
 {

@@ -10,10 +10,16 @@ namespace Dorrivan.Libs.App.SystemServices
 {
     public class InternetConnectionChecker : IInternetConnectionChecker
     {
+        private readonly IPEndPoint _probeEndPoint;
         private bool _isChecking;
 
-        public InternetConnectionChecker()
+        /// <summary>
+        /// The internet counts as reachable when a TCP connection to this address and port opens;
+        /// by default that is a public DNS server.
+        /// </summary>
+        public InternetConnectionChecker(string probeAddress = "8.8.8.8", int probePort = 53)
         {
+            _probeEndPoint = new IPEndPoint(IPAddress.Parse(probeAddress), probePort);
         }
 
         public void CheckConnection(Action<bool> onChecked, Action onIsStillChecking)
@@ -58,15 +64,14 @@ namespace Dorrivan.Libs.App.SystemServices
 
         public async Task<bool> IsConnectedAsync()
         {
-            // Reachability is judged by a TCP connect to port 53 on a fixed public DNS server, not
-            // by any DNS query.
-            return await CanConnectAsync(new IPEndPoint(IPAddress.Parse("8.8.8.8"), 53))
+            // Reachability is judged by a TCP connect to the probe address, not by any DNS query.
+            return await CanConnectAsync(_probeEndPoint)
                 .ConfigureAwait(false);
         }
 
         public async Task<bool> IsConnectedAsync(CancellationToken cancellationToken)
         {
-            return await CanConnectAsync(new IPEndPoint(IPAddress.Parse("8.8.8.8"), 53), cancellationToken)
+            return await CanConnectAsync(_probeEndPoint, cancellationToken)
                 .ConfigureAwait(false);
         }
 
