@@ -1,0 +1,132 @@
+// Stand-in for the Android head's AndroidInitializer and Android services: registers the phone's services with the
+// app's container; the Android ones are replaced by plain ones on the phone host's data folder and screen.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Dorrivan.Libs.App.Globalization;
+using Dorrivan.Libs.App.Globalization.Contracts;
+using Dorrivan.Libs.App.Logging;
+using Dorrivan.Libs.App.Logging.Contracts;
+using Dorrivan.Libs.App.PlatformValues.Contracts;
+using Dorrivan.Libs.App.SystemServices.Contracts;
+using Plugin.Media;
+using Plugin.Media.Abstractions;
+using Prism;
+using Prism.Ioc;
+using Prism.Unity;
+using Unity;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+
+namespace PhoneHost
+{
+    public class HostInitializer : IPlatformInitializer
+    {
+        private readonly Phone _phone;
+
+        public HostInitializer(Phone phone)
+        {
+            _phone = phone;
+        }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            var container = ((UnityContainerExtension)containerRegistry).Instance;
+            var services = new PhoneServices(_phone);
+            container.RegisterInstance<IPlatformValues>(new PlatformValues(_phone.DataFolder));
+            container.RegisterInstance<IMemoryService>(services);
+            container.RegisterInstance<IDocumentService>(services);
+            container.RegisterInstance<IApplicationCloser>(services);
+            container.RegisterInstance<IKeepAppAwakeService>(services);
+            container.RegisterType<ILocaleProvider, LocaleProvider>();
+            container.RegisterSingleton<IMedia, MediaImplementation>();
+            container.RegisterSingleton<IMemoryLogger, MemoryLogger>();
+            container.RegisterInstance("DeviceName", DeviceInfo.Model);
+        }
+    }
+
+    /// <summary>The phone's folders, under the data folder, and the app's version.</summary>
+    public class PlatformValues : IPlatformValues
+    {
+        private readonly string _dataFolder;
+
+        public PlatformValues(string dataFolder)
+        {
+            _dataFolder = dataFolder;
+        }
+
+        /// <summary>The trailing separator lets callers append file names directly.</summary>
+        public string AppBaseFolder => Path.Combine(_dataFolder, "files") + Path.DirectorySeparatorChar;
+
+        public string PublicExternalFilesDir => Path.Combine(_dataFolder, "external");
+
+        public string ImageFolderPath => Path.Combine(AppBaseFolder, "img");
+
+        public string GetPrivateExternalFileName(string baseFileName)
+        {
+            Directory.CreateDirectory(PublicExternalFilesDir);
+            return Path.Combine(PublicExternalFilesDir, baseFileName);
+        }
+
+        /// <summary>The version of the running app's assembly.</summary>
+        public string GetVersion() => (Application.Current?.GetType() ?? GetType()).Assembly.GetName().Version?.ToString(3);
+    }
+
+    /// <summary>
+    /// The phone's own services: memory figures of the runtime, documents written to the data folder and shown on
+    /// the screen, closing the app, and a screen that never dims.
+    /// </summary>
+    public class PhoneServices : IMemoryService, IDocumentService, IApplicationCloser, IKeepAppAwakeService
+    {
+        private readonly Phone _phone;
+
+        public PhoneServices(Phone phone)
+        {
+            _phone = phone;
+        }
+
+        /// <summary>The managed heap: its limit, its current size and the free part of it, in bytes.</summary>
+        public MemoryInfo GetInfo()
+        {
+            var used = GC.GetTotalMemory(false);
+            var heap = Math.Max(GC.GetGCMemoryInfo().HeapSizeBytes, used);
+            return new MemoryInfo { MaxMemory = GC.GetGCMemoryInfo().TotalAvailableMemoryBytes, TotalMemory = heap, FreeMemory = heap - used };
+        }
+
+        /// <summary>Another app would show the document; the screen shows where it was written.</summary>
+        public void Open(Document document) => _phone.Show("opened " + Write(document));
+
+        public void Share(Document document, string subject, Action completionHandler) => Share(new[] { document }, subject, completionHandler);
+
+        /// <summary>The screen shows what was shared (a document without a stream shares its text); then the app goes on.</summary>
+        public void Share(IEnumerable<Document> shareFileObjects, string subject, Action completionHandler)
+        {
+            _phone.Show($"shared \"{subject}\": " + string.Join(", ", shareFileObjects.Select(d => d.Stream == null ? d.Text : Write(d))));
+            Device.BeginInvokeOnMainThread(() => completionHandler?.Invoke());
+        }
+
+        public void Close() => _phone.Close();
+
+        public void KeepAppAwake()
+        {
+        }
+
+        public void StopKeepingAppAwake()
+        {
+        }
+
+        /// <summary>A document with the same file name overwrites the earlier file.</summary>
+        private string Write(Document document)
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(_phone.DataFolder, "documents")).FullName;
+            var path = Path.Combine(folder, document.FileName);
+            using (var file = File.Create(path))
+            {
+                document.Stream.CopyTo(file);
+            }
+
+            return path;
+        }
+    }
+}
