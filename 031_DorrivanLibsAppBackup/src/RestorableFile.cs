@@ -22,7 +22,9 @@ namespace Dorrivan.Libs.App.Backup {
         /// rejected without writing anything.
         /// </summary>
         public async Task RestoreToFolder(string folderPath) {
-            var fullFileName = Path.Combine(folderPath, _fileName);
+            // Entries carry the app-relative path with its leading separator, which Combine would
+            // take as a rooted path.
+            var fullFileName = Path.Combine(folderPath, _fileName.TrimStart('/', '\\'));
             EnsureIsInsideFolder(folderPath, fullFileName);
             CreateDirectoryForFile(fullFileName);
             await SaveStreamToFile(fullFileName);

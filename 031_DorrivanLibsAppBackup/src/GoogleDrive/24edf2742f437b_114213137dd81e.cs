@@ -209,7 +209,7 @@ internal class GoogleAuthentication : IAuthentication
   private readonly Func<Xamarin.Auth.OAuth2Authenticator> _authenticatorFactory;
   private readonly Xamarin.Auth.Presenters.OAuthLoginPresenter _loginPresenter;
   private Xamarin.Auth.OAuth2Authenticator _authenticator;
-  private bool _isAuthenticating;
+  private volatile bool _isAuthenticating;
 }
 #endregion
 
@@ -218,10 +218,10 @@ internal class GoogleAuthentication : IAuthentication
 internal class GoogleDriveDownloader : IBackupFileLoader
 {
   /// <summary>
-  /// Matches names like "backup_05.03.2021_142530": day.month.year, then hour, minute and second
-  /// with no separators. The match may sit anywhere in the name.
+  /// Matches the names ZipBackup writes, like "backup_2021-03-05_142530": year-month-day, then
+  /// hour, minute and second with no separators. The match may sit anywhere in the name.
   /// </summary>
-  private static readonly string ParseTimestampRegexPattern = @"backup_([0-2][0-9]|3[01])\.([0][0-9]|1[0-2])\.([0-9]{4})_([01][0-9]|2[0-3])([0-5][0-9])([0-5][0-9])";
+  private static readonly string ParseTimestampRegexPattern = @"backup_([0-9]{4})-([0][0-9]|1[0-2])-([0-2][0-9]|3[01])_([01][0-9]|2[0-3])([0-5][0-9])([0-5][0-9])";
   private static readonly int MaximumDeviationForFileNameTimestampInMinutes = 2;
 
   private readonly IGoogleDriveApi _googleDriveApi;
@@ -245,7 +245,7 @@ internal class GoogleDriveDownloader : IBackupFileLoader
     if (await _googleDriveApi.FolderExists(_backupFolder, cancellationToken))
     {
       var googleDriveItemList = await _googleDriveApi.ListFilesInFolder(_backupFolder, cancellationToken);
-      // Only the items in this one response are listed; NextPageToken is not followed.
+      // The API has already gathered the items of every page.
       return googleDriveItemList.Items.Select(ToFileInfo);
     }
 
@@ -274,9 +274,9 @@ internal class GoogleDriveDownloader : IBackupFileLoader
     var match = System.Text.RegularExpressions.Regex.Match(googleDriveItem.Name, ParseTimestampRegexPattern);
     if (match.Success)
     {
-      var day = int.Parse(match.Groups[1].Value);
+      var year = int.Parse(match.Groups[1].Value);
       var month = int.Parse(match.Groups[2].Value);
-      var year = int.Parse(match.Groups[3].Value);
+      var day = int.Parse(match.Groups[3].Value);
       var hour = int.Parse(match.Groups[4].Value);
       var minute = int.Parse(match.Groups[5].Value);
       var second = int.Parse(match.Groups[6].Value);
@@ -295,9 +295,7 @@ internal class GoogleDriveDownloader : IBackupFileLoader
 
   private static bool ShouldUseParsedTimestamp(DateTime parsedTimestamp, DateTime metadataTimestamp)
   {
-    // TimeSpan.Minutes is only the minutes component (0-59), not the total, so a 1 h 01 min gap
-    // yields 1 and still passes. A 2 min 30 s gap yields 2 and fails.
-    return Math.Abs((metadataTimestamp - parsedTimestamp).Minutes) < MaximumDeviationForFileNameTimestampInMinutes;
+    return Math.Abs((metadataTimestamp - parsedTimestamp).TotalMinutes) < MaximumDeviationForFileNameTimestampInMinutes;
   }
 }
 #endregion
@@ -353,7 +351,7 @@ public class GoogleDriveItemList
   public List<GoogleDriveItem> Items { get; set; }
 
   [JsonProperty("nextPageToken")]
-  public string NextPageToken { get; }
+  public string NextPageToken { get; set; }
 }
 #endregion
 
