@@ -17,6 +17,6 @@ namespace Dorrivan.DeviceAppEvo.Views
         /// <summary>
         /// Contacts arrive already grouped for list display.
         /// </summary>
-        void OnLoadedContacts(IEnumerable<Group<Contact>> contactGroups);
+        void OnLoadedContacts(IEnumerable<Group<Libs.App.Core.Contact>> contactGroups);
     }
 }

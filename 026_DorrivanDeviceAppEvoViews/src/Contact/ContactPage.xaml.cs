@@ -1,7 +1,7 @@
 using Dorrivan.Libs.App.SafeAreaInsets.Contracts;
 using Xamarin.Forms.Xaml;
 
-namespace Dorrivan.DeviceAppEvo.Views.Contact
+namespace Dorrivan.DeviceAppEvo.Views.ContactUs
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ContactPage : ContentPageBase

@@ -8,7 +8,7 @@ using Dorrivan.Libs.App.Globalization.Contracts;
 using Prism.Navigation;
 using Xamarin.Forms;
 
-namespace Dorrivan.DeviceAppEvo.Views.Contact
+namespace Dorrivan.DeviceAppEvo.Views.ContactUs
 {
     /// <summary>
     /// Raises events for the contact flow and shows its outcome through the On... and Prompt

@@ -4,7 +4,7 @@ using Xamarin.Forms.Xaml;
 
 using Dorrivan.Libs.App.SafeAreaInsets.Contracts;
 
-namespace Dorrivan.DeviceAppEvo.Views.Device.DeviceStatus
+namespace Dorrivan.DeviceAppEvo.Views.DeviceStatus
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DeviceStatusPage : CheckNetworkConnectionPageBase

@@ -4,7 +4,7 @@ using Dorrivan.DeviceAppEvo.Devices.Contracts;
 using Dorrivan.Libs.App.Globalization.Contracts;
 using Prism.Navigation;
 
-namespace Dorrivan.DeviceAppEvo.Views.Device.DeviceStatus
+namespace Dorrivan.DeviceAppEvo.Views.DeviceStatus
 {
     public class DeviceStatusPageViewModel : UpdatedDevicesViewModel, IWifiViewModel
     {
