@@ -17,7 +17,7 @@ namespace Dorrivan.DeviceAppEvo.MVVM
         public static IMemoryLogger MemoryLogger { get; set; }
 
         protected IUserDialogs UserDialogs { get; }
-        private INavigationService NavigationService { get; }
+        protected INavigationService NavigationService { get; }
         private IStringLocalizer StringLocalizer { get; }
 
         private readonly object _navigationDebounceLock = new object();

@@ -12,9 +12,9 @@ namespace Dorrivan.DeviceAppEvo.Views
         event Action<string> IpAddressEntered;
         event Action CancelConnectionAttempt;
         /// <summary>
-        /// Write-only, so the view model decides how the message is shown.
+        /// The page shows the message, so it is read as well as written.
         /// </summary>
-        string ErrorMessage { set; }
+        string ErrorMessage { get; set; }
         void OnMelaviewConnectionAttemptStarted();
         void OnMelaviewConnectionSuccessful();
         /// <summary>

@@ -12,6 +12,9 @@ namespace Dorrivan.DeviceAppEvo.Views
     /// </summary>
     public abstract class UpdatedDevicesViewModel : ViewModelBase, IUpdatedDevicesViewModel
     {
+        protected UpdatedDevicesViewModel(INavigationService navigationService, IStringLocalizer stringLocalizer) : base(navigationService, stringLocalizer)
+        { }
+
         protected UpdatedDevicesViewModel(INavigationService navigationService, IStringLocalizer stringLocalizer, IUserDialogs userDialogs) : base(navigationService, stringLocalizer, userDialogs)
         { }
 

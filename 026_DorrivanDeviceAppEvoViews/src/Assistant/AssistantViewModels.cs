@@ -20,7 +20,13 @@ namespace Dorrivan.DeviceAppEvo.Views.Assistant
         /// <summary>
         /// Assitant to connect Melaview to archive seal checks
         /// </summary>
-        ConnectMelaviewToArchiveSealChecks
+        ConnectMelaviewToArchiveSealChecks,
+        /// <summary>
+        /// The names AssistantPageProvider uses for the same modes.
+        /// </summary>
+        None = Unknown,
+        RestoreBackup = Full,
+        SetUpDevice = AddDevices
     }
 
     /// <summary>

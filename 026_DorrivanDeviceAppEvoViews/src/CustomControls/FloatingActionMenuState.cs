@@ -8,7 +8,7 @@ namespace Dorrivan.DeviceAppEvo.Views.CustomControls
         Unknown,
         Opening,
         Closing,
-        Open,
+        Opened,
         Closed
     }
 }

@@ -1,4 +1,3 @@
-using Dorrivan.DeviceAppEvo.Devices;
 using Xamarin.Forms;
 
 namespace Dorrivan.DeviceAppEvo.Views.CustomControls

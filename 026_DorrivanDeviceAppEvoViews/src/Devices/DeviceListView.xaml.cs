@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Acr.UserDialogs;
 using Dorrivan.DeviceAppEvo.MVVM;
-using Dorrivan.DeviceAppEvo.MVVM.Extensions;
 using Dorrivan.DeviceAppEvo.Views.Converter;
 using Dorrivan.DeviceAppEvo.Views.MarkupExtensions;
 using Dorrivan.DeviceAppEvo.Views.Support;

@@ -24,7 +24,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Dialogs
         /// <summary>
         /// The recorded date is placed into the localized template's first placeholder.
         /// </summary>
-        public async Task<bool> ConfirmSealCheckDeletionAsync(SealCheck sealCheckToDelete)
+        public async Task<bool> ConfirmSealCheckDeletionAsync(Core.SealCheck sealCheckToDelete)
         {
             var message = string.Format(_stringLocalizer.GetString("SealCheckDeleteVerify"),
                 sealCheckToDelete.DateRecordedDisplay);
@@ -32,7 +32,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Dialogs
             return await ShowDefaultDeleteConfirmationDialogAsync(message); ;
         }
 
-        public async Task<bool> ConfirmSealChecksDeletionAsync(List<SealCheck> sealChecksToDelete)
+        public async Task<bool> ConfirmSealChecksDeletionAsync(List<Core.SealCheck> sealChecksToDelete)
         {
             // Only the number of records goes into the message, not which ones they are. An empty
             // list still asks about 0 records.

@@ -9,7 +9,6 @@ using Dorrivan.Libs.App.SafeAreaInsets.Contracts;
 
 namespace Dorrivan.DeviceAppEvo.Views.EditDevice
 {
-  [XamlFilePath("EditDevice\\EditDevicePage.xaml")]
   public partial class EditDevicePage : ContentPageBase
   {
     public EditDevicePage(ISafeAreaInsetsService safeAreaInsetsService) : base(safeAreaInsetsService)

@@ -40,7 +40,7 @@ namespace Dorrivan.DeviceAppEvo.Views.EditDevice
         /// </summary>
         private bool _closing;
 
-        public EditDevicePageViewModel(INavigationService navigationService, IStringLocalizer stringLocalizer, IUserDialogs userDialogs, [Dependency("DeviceImagesDictionary")] IConfigDictionary<string> imageDictionary, IDeviceTypeMapper deviceTypeMapper) : base(navigationService, stringLocalizer, userDialogs)
+        public EditDevicePageViewModel(INavigationService navigationService, IStringLocalizer stringLocalizer, IUserDialogs userDialogs, [Unity.Dependency("DeviceImagesDictionary")] IConfigDictionary<string> imageDictionary, IDeviceTypeMapper deviceTypeMapper) : base(navigationService, stringLocalizer, userDialogs)
         {
             _navigationService = navigationService;
             _imageDictionary = imageDictionary;
@@ -199,7 +199,8 @@ namespace Dorrivan.DeviceAppEvo.Views.EditDevice
             // Only the name flags remain after the mask. If both are set, the key is built from
             // the combined enum text, so that resource key has to exist too.
             var designationValidationError = deviceValidationError & (DeviceValidationError.DeviceNameIsEmpty |
-                                             DeviceValidationError.DeviceNameIsTooLong);
+                                             DeviceValidationError.DeviceNameIsTooLong |
+                                             DeviceValidationError.InvalidDesignation | DeviceValidationError.DuplicateDesignation);
 
             if (designationValidationError != 0)
             {
@@ -216,7 +217,9 @@ namespace Dorrivan.DeviceAppEvo.Views.EditDevice
             // ImportFailed is shown under the address field, not the name field.
             var ipAddressValidationError = deviceValidationError & (DeviceValidationError.IpAddressIsEmpty |
                                            DeviceValidationError.IpAddressIsInvalid |
-                                           DeviceValidationError.ImportFailed);
+                                           DeviceValidationError.ImportFailed |
+                                           DeviceValidationError.InvalidIpAddress | DeviceValidationError.DuplicateIpAddress |
+                                           DeviceValidationError.WrongSerialNumber);
 
             if (ipAddressValidationError != 0)
             {

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Dorrivan.DeviceAppEvo.Views.IssueSolution
 {
-    [XamlFilePath("IssueSolution\\IssueSolutionPage.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class IssueSolutionPage : ContentPageBase
     {

@@ -153,7 +153,7 @@ namespace Dorrivan.DeviceAppEvo.Views.IssueSolution
 		{
 			// Empty strings are used when no issue is set, because DeviceType and ErrorCode fall
 			// back to string.Empty.
-			ShareIssue issue = new ShareIssue
+			Export.Contracts.ShareIssue issue = new Export.Contracts.ShareIssue
 			{
 				DeviceType = DeviceType,
 				ErrorCode = ErrorCode,

@@ -28,9 +28,9 @@ namespace Dorrivan.DeviceAppEvo.Views.PrivacyStatement
         public PrivacyStatementPageViewModel(
             INavigationService navigationService,
             IStringLocalizer stringLocalizer,
-            [Dependency("PrivacyStatementDocumentProvider")]
+            [Unity.Dependency("PrivacyStatementDocumentProvider")]
             IStringDocumentProvider privacyStatementDocumentProvider,
-            [Dependency("PrivacyStatementTextLocalizer")]
+            [Unity.Dependency("PrivacyStatementTextLocalizer")]
             ITextLocalizer textLocalizer)
             : base(navigationService, stringLocalizer)
         {

@@ -24,7 +24,7 @@ namespace Dorrivan.DeviceAppEvo.Views.ProgramStatus
 
         public ProgramStatusViewFactory(
             IStatusUiRepresentation statusUiRepresentation,
-            [Dependency("DeviceImages_LargeDictionary")]
+            [Unity.Dependency("DeviceImages_LargeDictionary")]
             IConfigDictionary<string> deviceImagesDictionary,
             IProgramResultProvider programResultProvider)
         {

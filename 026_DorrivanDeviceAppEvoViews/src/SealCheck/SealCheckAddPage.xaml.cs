@@ -1,4 +1,3 @@
-using Dorrivan.DeviceAppEvo.Views.Contracts;
 using Dorrivan.DeviceAppEvo.Views.CustomControls;
 using Dorrivan.DeviceAppEvo.Views.Support.Extensions;
 using Dorrivan.Libs.App.SafeAreaInsets.Contracts;

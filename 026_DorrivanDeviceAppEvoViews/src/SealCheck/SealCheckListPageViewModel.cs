@@ -19,6 +19,7 @@ using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
 using Xamarin.Forms;
+using Command = Xamarin.Forms.Command;
 
 namespace Dorrivan.DeviceAppEvo.Views.SealCheck
 {

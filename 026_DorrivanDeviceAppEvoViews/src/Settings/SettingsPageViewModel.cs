@@ -684,14 +684,14 @@ namespace Dorrivan.DeviceAppEvo.Views.Settings
         {
             if (_settings?.ServiceContact != null)
             {
-                var viewName = nameof(DisplayServiceContactPage);
+                var viewName = nameof(DisplayServiceContact.DisplayServiceContactPage);
                 var parameters = new NavigationParameters { { "Contact", _settings.ServiceContact } };
 
                 NavigateAsync(viewName, parameters);
             }
             else
             {
-                NavigateAsync(nameof(ListContactsPage));
+                NavigateAsync(nameof(ListContacts.ListContactsPage));
             }
         }
 

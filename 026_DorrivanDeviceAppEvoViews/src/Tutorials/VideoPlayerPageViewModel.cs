@@ -13,7 +13,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Tutorials
         private WebViewSource _html;
 
         public VideoPlayerPageViewModel( INavigationService navigationService, IStringLocalizer stringLocalizer,
-                                         [Dependency( "VideoPlayerProvider" )] IStringDocumentProvider
+                                         [Unity.Dependency( "VideoPlayerProvider" )] IStringDocumentProvider
                                              videoPlayerHtmlProvider ) : base( navigationService, stringLocalizer )
         {
             // The template is read once. Replace returns a new string, so every navigation works

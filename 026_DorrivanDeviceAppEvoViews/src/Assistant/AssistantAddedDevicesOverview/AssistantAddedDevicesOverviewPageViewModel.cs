@@ -29,7 +29,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Assistant.AssistantAddedDevicesOverview
                                                           IStringLocalizer stringLocalizer,
                                                           IDeviceRepository deviceRepository,
                                                           DeviceToAddViewModelFactory deviceViewModelFactory,
-                                                          [Dependency("ContactsPermissionChecker")] IPermissionChecker contactsPermissionChecker) : base(navigationService, stringLocalizer)
+                                                          [Unity.Dependency("ContactsPermissionChecker")] IPermissionChecker contactsPermissionChecker) : base(navigationService, stringLocalizer)
         {
             _deviceRepository = deviceRepository;
             _deviceViewModelFactory = deviceViewModelFactory;

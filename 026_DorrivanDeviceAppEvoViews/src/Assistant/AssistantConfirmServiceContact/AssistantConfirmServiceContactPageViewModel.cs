@@ -76,7 +76,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Assistant.AssistantConfirmServiceContact
         {
             // The parameter is looked up under the key "contact", so the page that navigates here
             // must use that same key.
-            var contact = parameters.GetValue<Contact>("contact");
+            var contact = parameters.GetValue<Libs.App.Core.Contact>("contact");
             _contact = new ContactViewModel(contact);
 
             // The computed properties have no setters that raise change notifications, so each one

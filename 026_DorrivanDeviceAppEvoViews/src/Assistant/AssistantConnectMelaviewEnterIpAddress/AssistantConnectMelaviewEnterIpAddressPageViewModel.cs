@@ -1,6 +1,5 @@
 using System;
 using Acr.UserDialogs;
-using Dorrivan.DeviceAppEvo.AppSupport.Communication.Contracts;
 using Dorrivan.Libs.App.Globalization.Contracts;
 using Dorrivan.Libs.App.UserInterface.Contracts;
 using Prism.Navigation;

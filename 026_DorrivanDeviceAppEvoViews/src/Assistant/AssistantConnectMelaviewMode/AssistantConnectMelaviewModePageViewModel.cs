@@ -1,6 +1,4 @@
 using Acr.UserDialogs;
-using Communication.Contracts;
-using Dorrivan.DeviceAppEvo.AppSupport.Communication.Contracts;
 using Dorrivan.DeviceAppEvo.Database.Contracts;
 using Dorrivan.DeviceAppEvo.Extensions;
 using Dorrivan.DeviceAppEvo.MVVM;
@@ -37,7 +35,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Assistant.AssistantConnectMelaviewMode
         public AssistantConnectMelaviewModePageViewModel(
             INavigationService navigationService,
             IStringLocalizer stringLocalizer,
-            [Dependency("CameraPermissionChecker")] IPermissionChecker cameraPermissionChecker,
+            [Unity.Dependency("CameraPermissionChecker")] IPermissionChecker cameraPermissionChecker,
             AssistantModeProvider assistantModeProvider,
             ISettingsRepository settingsRepository) : 
             base(

@@ -18,7 +18,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Assistant.AssistantRequestContactsPermissi
 
         public Command PreviousCommand { get; } = new Command(() => { });
 
-        public AssistantRequestContactsPermissionPageViewModel(INavigationService navigationService,IStringLocalizer stringLocalizer, [Dependency(nameof(ContactsPermissionChecker))] IPermissionChecker contactsPermissionChecker, IUserDialogs userDialogs, IAssistantHelper assistantHelper) 
+        public AssistantRequestContactsPermissionPageViewModel(INavigationService navigationService,IStringLocalizer stringLocalizer, [Unity.Dependency("ContactsPermissionChecker")] IPermissionChecker contactsPermissionChecker, IUserDialogs userDialogs, IAssistantHelper assistantHelper) 
             : base(navigationService, stringLocalizer, userDialogs)
         {
             _contactsPermissionChecker = contactsPermissionChecker;

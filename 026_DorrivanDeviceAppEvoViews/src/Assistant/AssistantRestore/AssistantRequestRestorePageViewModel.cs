@@ -30,7 +30,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Assistant.AssistantRestore
             INavigationService navigationService, 
             IStringLocalizer stringLocalizer, 
             IAssistantPageProvider assistantPageProvider, 
-            [Dependency("ExternalStoragePermissionChecker")] IPermissionChecker externalStoragePermissionChecker,
+            [Unity.Dependency("ExternalStoragePermissionChecker")] IPermissionChecker externalStoragePermissionChecker,
             IUserDialogs userDialogs)
             : base(navigationService, stringLocalizer, userDialogs)
         {
@@ -74,7 +74,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Assistant.AssistantRestore
             // Exactly one of the actions runs, depending on the permission outcome; exceptions are
             // swallowed by the empty handler, leaving the page unchanged.
             await _externalStoragePermissionChecker.CheckAndRequestPermissionAsync(
-                hasPermissionAction: async () => {
+                async () => {
                     var afterRestorePage = await _assistantPageProvider.GetPageAfterRestoreConfirmation();
                     // Relative path replaces this page, so going back from the next page skips the
                     // permission step.
@@ -86,13 +86,13 @@ namespace Dorrivan.DeviceAppEvo.Views.Assistant.AssistantRestore
 
                     await NavigateAsync(path, navigationParameters);
                 },
-                deniedPermissionAction: () => {
+                () => {
                     this.ErrorText = this["DeniedExternalStoragePermission"];
                 },
-                deniedAndNoRequestAction: () => {
+                () => {
                     UserDialogs.Alert(this["RequestPermissionsFromSettings"]);
                 },
-                exceptionAction: e => {
+                e => {
                 });
         }
     }

@@ -15,7 +15,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Assistant.AssistantRestore
     /// </summary>
     internal class AssistantRestorePageViewModel : ViewModelBase, IAssistantViewModel, IRestoreBackupViewModel
     {
-        private readonly AssistantPageProvider _assistantPageProvider;
+        private readonly IAssistantPageProvider _assistantPageProvider;
         private readonly IUpdateableLocaleProvider _updateableLocaleProvider;
 
         private FileInfoViewmodel[] _fileInfoViewmodels;
@@ -30,7 +30,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Assistant.AssistantRestore
         /// <param name="navigationService">The navigation service</param>
         /// <param name="stringLocalizer">The string localizer</param>
         /// <param name="userDialogs">The user dialogs</param>
-        public AssistantRestorePageViewModel( INavigationService navigationService, IStringLocalizer stringLocalizer, IUserDialogs userDialogs, AssistantPageProvider assistantPageProvider, IUpdateableLocaleProvider updateableLocaleProvider )
+        public AssistantRestorePageViewModel( INavigationService navigationService, IStringLocalizer stringLocalizer, IUserDialogs userDialogs, IAssistantPageProvider assistantPageProvider, IUpdateableLocaleProvider updateableLocaleProvider )
             : base(navigationService, stringLocalizer, userDialogs)
         {
             this._assistantPageProvider = assistantPageProvider;

@@ -11,6 +11,7 @@ using Dorrivan.Libs.App.Globalization.Contracts;
 using System;
 
 using Xamarin.Forms;
+using Device = Dorrivan.DeviceAppEvo.Core.Device;
 
 namespace Dorrivan.DeviceAppEvo.Views.Assistant.AssistantScanQrCode
 {

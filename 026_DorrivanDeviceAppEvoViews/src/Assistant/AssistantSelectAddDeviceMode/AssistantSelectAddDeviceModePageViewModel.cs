@@ -19,7 +19,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Assistant.AssistantSelectAddDeviceMode {
 		public AssistantSelectAddDeviceModePageViewModel(
 			INavigationService navigationService,
 			IStringLocalizer stringLocalizer,
-			[Dependency("CameraPermissionChecker")] IPermissionChecker cameraPermissionChecker,
+			[Unity.Dependency("CameraPermissionChecker")] IPermissionChecker cameraPermissionChecker,
 			ISettingsRepository settingsRepository)
 			: base(navigationService, stringLocalizer) {
 			_cameraPermissionChecker = cameraPermissionChecker;

@@ -161,7 +161,7 @@ internal class AssistantSelectServiceContactPageViewModel : Dorrivan.DeviceAppEv
 
         public event System.Action Start;
         
-        public void OnLoadedContacts(IEnumerable<Group<Contact>> contactGroups)
+        public void OnLoadedContacts(IEnumerable<Group<Libs.App.Core.Contact>> contactGroups)
         {
             // The projection is lazy; each enumeration of Contacts builds new ContactViewModel
             // objects, so reference equality against SelectedContact does not hold across

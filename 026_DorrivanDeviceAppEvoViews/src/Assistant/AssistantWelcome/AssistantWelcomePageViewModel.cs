@@ -30,7 +30,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Assistant.AssistantWelcome
         private bool _wifiAvailable;
 
         public AssistantWelcomePageViewModel(INavigationService navigationService, IStringLocalizer stringLocalizer,
-            [Dependency("ContactsPermissionChecker")] IPermissionChecker contactsPermissionChecker, 
+            [Unity.Dependency("ContactsPermissionChecker")] IPermissionChecker contactsPermissionChecker, 
             IDeviceCommunicationService deviceCommunicationService, IDeviceDiscoverer deviceDiscoverer,
             AssistantModeProvider assistantModeProvider, IAssistantHelper assistantHelper)
             : base(navigationService, stringLocalizer)

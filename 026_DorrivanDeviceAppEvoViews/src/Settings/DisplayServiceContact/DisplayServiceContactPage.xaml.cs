@@ -99,7 +99,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Settings.DisplayServiceContact
         {
             // Reads the "Contact" navigation parameter on every arrival, so returning to this page
             // rebuilds ContactViewModel from whatever contact that navigation passed.
-            var contact = navigationParameters.GetValue<Contact>("Contact");
+            var contact = navigationParameters.GetValue<Libs.App.Core.Contact>("Contact");
             ContactViewModel = new ContactViewModel(contact);
         }
 

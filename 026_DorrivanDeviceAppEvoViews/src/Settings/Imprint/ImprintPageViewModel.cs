@@ -7,7 +7,6 @@ using Prism.Commands;
 using Xamarin.Forms;
 
 using Dorrivan.DeviceAppEvo.MVVM;
-using Dorrivan.DeviceAppEvo.Core.ExceptionHandling;
 using Dorrivan.Libs.App.FileIO.Contracts;
 using Dorrivan.Libs.App.Globalization.Contracts;
 using Unity;
@@ -23,8 +22,8 @@ namespace Dorrivan.DeviceAppEvo.Views.Settings.Imprint
 
 		public ImprintPageViewModel(INavigationService navigationService,
             IStringLocalizer stringLocalizer,
-            [Dependency("ImprintDocumentProvider")] IStringDocumentProvider imprintDocumentProvider,
-            [Dependency("ImprintTextLocalizer")] ITextLocalizer textLocalizer)
+            [Unity.Dependency("ImprintDocumentProvider")] IStringDocumentProvider imprintDocumentProvider,
+            [Unity.Dependency("ImprintTextLocalizer")] ITextLocalizer textLocalizer)
             : base(navigationService, stringLocalizer)
         {
             _imprintDocumentProvider = imprintDocumentProvider;

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using Dorrivan.Libs.App.FileIO.Contracts;
 using Dorrivan.DeviceAppEvo.MVVM;
-using Dorrivan.DeviceAppEvo.Resources;
 using Dorrivan.DeviceAppEvo.Views.MarkupExtensions;
 using Prism.Navigation;
 using Prism.Mvvm;
@@ -23,7 +22,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Settings.Licenses
 
         public LicensesPageViewModel(INavigationService navigationService,
                                      IStringLocalizer stringLocalizer,
-                                     [Dependency("LicensesDocumentProvider")] IStringDocumentProvider licensesStringDocumentProvider
+                                     [Unity.Dependency("LicensesDocumentProvider")] IStringDocumentProvider licensesStringDocumentProvider
                                      )
             : base(navigationService, stringLocalizer)
         {

@@ -1,5 +1,4 @@
 using Dorrivan.DeviceAppEvo.MVVM;
-using Dorrivan.DeviceAppEvo.ViewModels.ListContact;
 
 using Dorrivan.Libs.App.SafeAreaInsets.Contracts;
 

@@ -60,7 +60,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Settings.ListContacts
         public ListContactsPageViewModel(INavigationService navigationService,
                                          IStringLocalizer stringLocalizer,
                                          IContactsService contactsService,
-                                         [Dependency("ContactsPermissionChecker")] IPermissionChecker contactsPermissionChecker,
+                                         [Unity.Dependency("ContactsPermissionChecker")] IPermissionChecker contactsPermissionChecker,
                                          IUserDialogs userDialogs)
             : base(navigationService, stringLocalizer, userDialogs)
         {
@@ -175,7 +175,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Settings.ListContacts
             }
         }
 
-        public void OnLoadedContacts(IEnumerable<Group<Contact>> contactGroups)
+        public void OnLoadedContacts(IEnumerable<Group<Libs.App.Core.Contact>> contactGroups)
         {
             // Select is lazy. Each enumeration of Contacts builds new ContactViewModel instances,
             // so selected items are not reference-stable across enumerations.
@@ -253,7 +253,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Settings.ListContacts
         }
 
 
-        private ContactViewModel ToContactViewModel(Contact contact)
+        private ContactViewModel ToContactViewModel(Libs.App.Core.Contact contact)
         {
             return new ContactViewModel(contact);
         }
