@@ -1,10 +1,12 @@
+using Acr.UserDialogs;
+using Dorrivan.DeviceAppEvo.AppSpecificDataProviders;
 using Dorrivan.DeviceAppEvo.AppSupport;
 using Dorrivan.DeviceAppEvo.Communication;
 using Dorrivan.DeviceAppEvo.Contact;
 using Dorrivan.DeviceAppEvo.Core;
-using Dorrivan.DeviceAppEvo.Core.Models;
 using Dorrivan.DeviceAppEvo.Database;
 using Dorrivan.DeviceAppEvo.Devices;
+using Dorrivan.DeviceAppEvo.DownloadOperations.Contracts;
 using Dorrivan.DeviceAppEvo.Export;
 using Dorrivan.DeviceAppEvo.Initializer;
 using Dorrivan.DeviceAppEvo.MVVM;
@@ -12,9 +14,12 @@ using Dorrivan.DeviceAppEvo.QrScan;
 using Dorrivan.DeviceAppEvo.SealCheckServices;
 using Dorrivan.DeviceAppEvo.Settings;
 using Dorrivan.DeviceAppEvo.Views;
+using Dorrivan.DeviceAppEvo.Views.BarColor;
 using Dorrivan.Libs.App.Azure;
 using Dorrivan.Libs.App.Backup;
+using Dorrivan.Libs.App.Backup.Contracts;
 using Dorrivan.Libs.App.Communication;
+using Dorrivan.Libs.App.Communication.Contracts;
 using Dorrivan.Libs.App.Compression;
 using Dorrivan.Libs.App.Contacts.Contracts;
 using Dorrivan.Libs.App.Documents;
@@ -26,11 +31,18 @@ using Dorrivan.Libs.App.Manuals;
 using Dorrivan.Libs.App.PlatformValues.Contracts;
 using Dorrivan.Libs.App.SafeAreaInsets;
 using Dorrivan.Libs.App.SystemServices;
+using Dorrivan.Libs.App.SystemServices.Contracts;
+using Dorrivan.Libs.App.Threading;
+using Dorrivan.Libs.App.Threading.Contracts;
+using Dorrivan.Libs.App.UserInterface.LandingPage;
 using Dorrivan.Libs.App.Tutorials;
 using Prism;
 using Prism.Ioc;
+using Prism.Modularity;
+using Prism.Unity;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
@@ -133,6 +145,108 @@ namespace Dorrivan.DeviceAppEvo
             // The leading "/" makes this an absolute navigation that replaces the whole stack. The
             // task is not awaited, so OnInitialized returns before the page is shown.
             NavigationService.NavigateAsync(uri);
+        }
+
+        /// <summary>
+        /// Registers what the app's parts resolve and no module registers. Runs after the platform's registrations, so
+        /// the head's configuration (PlatformConfiguration.xml) sets the server addresses, and before the modules, which
+        /// resolve the timestamp provider and the timers while they register.
+        /// </summary>
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            var unityContainer = ((UnityContainerExtension)containerRegistry).Instance;
+            var platformValues = unityContainer.Resolve<IPlatformValues>();
+
+            unityContainer.RegisterType<Dorrivan.Libs.App.Configuration.Contracts.IKeyValueParser, Dorrivan.Libs.App.Configuration.KeyValueParser>("PlatformConfigurationParser",
+                new InjectionConstructor(new ResolvedParameter<IXDocumentProvider>("PlatformConfigurationResourceDocument")));
+            unityContainer.RegisterType<Dorrivan.Libs.App.Configuration.Contracts.IConfigDictionary<string>, Dorrivan.Libs.App.Configuration.ConfigDictionary<string>>("PlatformConfigurationDictionary",
+                new ContainerControlledLifetimeManager(), new InjectionConstructor(new ResolvedParameter<Dorrivan.Libs.App.Configuration.Contracts.IKeyValueParser>("PlatformConfigurationParser")));
+            var platformConfiguration = unityContainer.Resolve<Dorrivan.Libs.App.Configuration.Contracts.IConfigDictionary<string>>("PlatformConfigurationDictionary");
+
+            unityContainer.RegisterInstance<IApplication>(this);
+            foreach (Type integrationType in GetType().GetTypeInfo().Assembly.GetTypes().Where(IsIntegration))
+            {
+                unityContainer.RegisterSingleton(integrationType);
+            }
+
+            unityContainer.RegisterType<IInitializer, AppCenterInitializer>(nameof(AppCenterInitializer));
+            unityContainer.RegisterType<IInitializer, AzureInitializer>(nameof(AzureInitializer));
+            unityContainer.RegisterType<IInitializer, DeviceDiscovererInitializer>(nameof(DeviceDiscovererInitializer));
+            unityContainer.RegisterType<IInitializer, ManualsInitializer>(nameof(ManualsInitializer));
+            unityContainer.RegisterType<IInitializer, TutorialsInitializer>(nameof(TutorialsInitializer));
+            unityContainer.RegisterType<IInitializer, InitializerWrapper>();
+
+            unityContainer.RegisterSingleton<Dorrivan.Libs.App.Globalization.Contracts.IUpdateableLocaleProvider, Dorrivan.DeviceAppEvo.Globalization.SettingsUpdateableLocaleProvider>();
+            unityContainer.RegisterFactory<Dorrivan.Libs.App.Globalization.Contracts.ILocaleProvider>("SettingsLocaleProvider",
+                c => c.Resolve<Dorrivan.Libs.App.Globalization.Contracts.IUpdateableLocaleProvider>());
+            RegisterResourceDocument(unityContainer, "Locales.xml", "LocalesResourceDocument");
+            unityContainer.RegisterType<Dorrivan.Libs.App.Globalization.Contracts.IAvailableLocalesProvider, AvailableLocalesProvider>(
+                new InjectionConstructor(new ResolvedParameter<IXDocumentProvider>("LocalesResourceDocument")));
+            unityContainer.RegisterFactory<Dorrivan.Libs.App.Globalization.Contracts.Locale>("DefaultLocale",
+                c => c.Resolve<Dorrivan.Libs.App.Globalization.Contracts.IAvailableLocalesProvider>().GetAvailableLocales().First(locale => locale.IsDefault));
+            RegisterLocalizer(unityContainer);
+
+            unityContainer.RegisterType<IResourceXDocumentFactory, ResourceXDocumentFactory>(
+                new InjectionConstructor(GetType().GetTypeInfo().Assembly, "Dorrivan.DeviceAppEvo.Resources"));
+            RegisterResourceDocument(unityContainer, "DeviceMappings.xml", "DeviceMappings");
+            RegisterResourceDocument(unityContainer, "Settings.xml", "SettingsResourceDocument");
+            RegisterConfigDictionary<string>(unityContainer, "DeviceImages");
+            RegisterConfigDictionary<string>(unityContainer, "DeviceImages_Large");
+            RegisterHtmlDocument(unityContainer, "Imprint.html", "ImprintDocumentProvider");
+            RegisterHtmlDocument(unityContainer, "PrivacyStatement.html", "PrivacyStatementDocumentProvider");
+            RegisterHtmlDocument(unityContainer, "Licenses.html", "LicensesDocumentProvider");
+            unityContainer.RegisterType<IStringDocumentProvider, ResourceDocumentProvider>("SealCheckTemplate",
+                new InjectionConstructor(GetType().GetTypeInfo().Assembly, "Dorrivan.DeviceAppEvo.Resources", "SealCheckTemplate.html"));
+            unityContainer.RegisterType<IStringDocumentProvider, ResourceDocumentProvider>("VideoPlayerProvider",
+                new InjectionConstructor(GetType().GetTypeInfo().Assembly, "Dorrivan.DeviceAppEvo.Resources", "VideoPlayer.html"));
+            unityContainer.RegisterType<IDocumentProvider, ResourceDocumentProvider>("AzureLocalStoreDocument",
+                new InjectionConstructor(GetType().GetTypeInfo().Assembly, "Dorrivan.DeviceAppEvo.Resources", "azure_local.sqlite"));
+
+            RegisterDocumentDownloader(unityContainer, "ManualsDownloader", Path.Combine(platformValues.AppBaseFolder, "manuals"), platformConfiguration["ManualsServerUri"]);
+            RegisterDocumentDownloader(unityContainer, "TutorialsDownloader", Path.Combine(platformValues.AppBaseFolder, "tutorials"), platformConfiguration["TutorialsServerUri"]);
+
+            foreach (string name in new[] { "AppCenterAndroidId", "AppCenteriOSId", "AzureAppUri", "AzureSendMailFunctionAddress" })
+            {
+                RegisterString(unityContainer, name, platformConfiguration[name]);
+            }
+
+            string dataDatabaseFile = Path.Combine(platformValues.AppBaseFolder, "data.db3");
+            string settingsDatabaseFile = Path.Combine(platformValues.AppBaseFolder, "settings.db3");
+            RegisterString(unityContainer, "AppBaseFolder", platformValues.AppBaseFolder);
+            RegisterString(unityContainer, "DataDatabaseFile", dataDatabaseFile);
+            RegisterString(unityContainer, "SettingsDatabaseFile", settingsDatabaseFile);
+            RegisterString(unityContainer, "TechnicianPattern", "Techniker|Kundendienst|technician|customer service");
+            unityContainer.RegisterInstance("UseReducedColumnSetForSealChecks", false);
+
+            unityContainer.RegisterFactory<IPermissionChecker>("CameraPermissionChecker", c => BasePermissionChecker.CreateCameraPermissionChecker());
+            unityContainer.RegisterFactory<IPermissionChecker>("ContactsPermissionChecker", c => BasePermissionChecker.CreateContactsPermissionChecker());
+            unityContainer.RegisterFactory<IPermissionChecker>("ExternalStoragePermissionChecker", c => BasePermissionChecker.CreateExternalStoragePermissionChecker());
+
+            // Each resolve gets its own timer, so starting or stopping one leaves the others running.
+            unityContainer.RegisterFactory<ITimer>(c => Libs.App.Threading.Timer.CreateTimerWithPeriod(TimeSpan.FromSeconds(5)));
+            unityContainer.RegisterFactory<ITimer>("DeviceUpdateTimer", c => Libs.App.Threading.Timer.CreateTimerWithPeriod(TimeSpan.FromSeconds(2)));
+            unityContainer.RegisterFactory<ITimer>("RefreshDevicesTimer", c => Libs.App.Threading.Timer.CreateTimerWithPeriod(TimeSpan.FromSeconds(10)));
+            unityContainer.RegisterFactory<IThrottledExecution>("InputThrottledExecution", c => new ThrottledExecution(TimeSpan.FromMilliseconds(300)));
+            unityContainer.RegisterType<ICancellationTokenProvider, CancellationTokenProvider>();
+
+            unityContainer.RegisterType<Libs.App.SystemServices.Contracts.IDispatcher, Libs.App.SystemServices.Dispatcher>();
+            unityContainer.RegisterType<IInternetConnectionChecker, InternetConnectionChecker>(
+                new InjectionConstructor(platformConfiguration["InternetProbeAddress"], int.Parse(platformConfiguration["InternetProbePort"])));
+            unityContainer.RegisterType<IWiFiConnectionChecker, WiFiConnectionChecker>();
+            unityContainer.RegisterType<IDisplayService, DisplayService>();
+            unityContainer.RegisterType<ITimestampProvider, TimestampProvider>();
+            unityContainer.RegisterInstance<IDocumentFactory>(new MimeTypeDocumentFactoryDecorator(new DocumentFactory(), GetMimeTypeMappings()));
+
+            unityContainer.RegisterType<IBackupDirectoryProvider, BackupDirectoryProvider>();
+            unityContainer.RegisterInstance<IBackupableContentProvider>(new BackupableContentProvider(platformValues.AppBaseFolder,
+                new[] { dataDatabaseFile, settingsDatabaseFile, platformValues.ImageFolderPath }));
+
+            unityContainer.RegisterType<IColorProvider, ColorProvider>();
+            unityContainer.RegisterType<ILandingPageElementsProvider, LandingPageElementsProvider>();
+            unityContainer.RegisterSingleton<IContactFilterSettingsStore, Dorrivan.Libs.App.Contacts.ContactFilterSettingsStore>();
+            unityContainer.RegisterType<IOrderedContactGrouperFactory, Dorrivan.Libs.App.Contacts.OrderedContactGrouperFactory>();
+            unityContainer.RegisterType<IDownloadOperations, Dorrivan.DeviceAppEvo.DownloadOperations.DownloadOperations>();
+            unityContainer.RegisterInstance(UserDialogs.Instance);
         }
 
         protected override void ConfigureModuleCatalog(Prism.Modularity.IModuleCatalog moduleCatalog)
@@ -247,6 +361,29 @@ namespace Dorrivan.DeviceAppEvo
             RegisterResourceDocument(unityContainer, fileNameWithoutExtension + ".xml", fileNameWithoutExtension + "ResourceDocument");
             unityContainer.RegisterType<Dorrivan.Libs.App.Configuration.Contracts.IKeyValueParser, Dorrivan.Libs.App.Configuration.KeyValueParser>(fileNameWithoutExtension + "Parser", new InjectionConstructor(new ResolvedParameter<IXDocumentProvider>(fileNameWithoutExtension + "ResourceDocument")));
             unityContainer.RegisterType<Dorrivan.Libs.App.Configuration.Contracts.IConfigDictionary<T>, Dorrivan.Libs.App.Configuration.ConfigDictionary<T>>(fileNameWithoutExtension + "Dictionary", new ContainerControlledLifetimeManager(), new InjectionConstructor(new ResolvedParameter<Dorrivan.Libs.App.Configuration.Contracts.IKeyValueParser>(fileNameWithoutExtension + "Parser")));
+        }
+
+        private static bool IsIntegration(Type type)
+        {
+            return !type.IsAbstract && type.BaseType?.IsGenericType == true && type.BaseType.GetGenericTypeDefinition() == typeof(Integration<>);
+        }
+
+        /// <summary>
+        /// Files are downloaded into the folder, one at a time, from the server address.
+        /// </summary>
+        private void RegisterDocumentDownloader(IUnityContainer unityContainer, string name, string directory, string serverUri)
+        {
+            Directory.CreateDirectory(directory);
+            unityContainer.RegisterInstance<IDocumentDownloader>(name, new QueuedDocumentDownloader(new DocumentDownloader(directory, serverUri)));
+        }
+
+        /// <summary>
+        /// One decorator per document, kept as a singleton, so the colours UpdateCssColors sets are the ones it injects.
+        /// </summary>
+        private void RegisterHtmlDocument(IUnityContainer unityContainer, string fileName, string instanceName)
+        {
+            unityContainer.RegisterInstance<IStringDocumentProvider>(instanceName, new InjectCssResourceDocumentProviderDecorator(
+                new ResourceDocumentProvider(GetType().GetTypeInfo().Assembly, "Dorrivan.DeviceAppEvo.Resources", fileName)));
         }
 
         private void RegisterString(IUnityContainer unityContainer, string name, string stringToRegister)

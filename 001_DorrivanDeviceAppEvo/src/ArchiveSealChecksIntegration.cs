@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
@@ -44,6 +45,30 @@ namespace Dorrivan.DeviceAppEvo
         {
             viewModel.ArchiveSealChecks -= OnArchiveSealChecks;
             viewModel.ContinueArchiveSealChecks -= OnContinueArchiveSealChecks;
+        }
+
+        /// <summary>
+        /// With a stored MELAview address the seal checks are archived at once; otherwise MELAview
+        /// is searched for first, and when none answers the view model leads the user to connect one.
+        /// </summary>
+        private async void OnArchiveSealChecks(IEnumerable<Core.SealCheck> sealChecks)
+        {
+            CancellationToken cancellationToken = _cancellationTokenProvider.GetUncancelledToken();
+            ShowLoading(AppResources.ArchivingSealChecks, _cancellationTokenProvider.Cancel);
+            _sealCheckArchiver.SetSealChecksToArchive(sealChecks);
+
+            if (_sealCheckArchiver.HasValidMelaviewIpAddress)
+            {
+                await ContinueArchiveSealChecks(cancellationToken);
+                return;
+            }
+
+            await _sealCheckArchiver.DetectMelaviewAsync(ContinueArchiveSealChecks,
+                () =>
+                {
+                    DestroyLoadingDialog();
+                    Device.BeginInvokeOnMainThread(() => ViewModel?.OnMelaviewDetectionFailed());
+                }, DestroyLoadingDialog, cancellationToken);
         }
 
         /// <summary>

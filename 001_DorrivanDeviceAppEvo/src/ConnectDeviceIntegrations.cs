@@ -48,6 +48,16 @@ namespace Dorrivan.DeviceAppEvo
             viewModel.QrCodeScanned -= OnQrCodeScanned;
         }
 
+        private void OnConnectDevice(string address)
+        {
+            ConnectDevice(address, device => ViewModel?.OnDeviceConnectedSuccessfully(device), error => ViewModel?.OnDeviceError(error));
+        }
+
+        private void OnQrCodeScanned(string scannedCode)
+        {
+            HandleScannedQrCode(scannedCode, device => ViewModel?.OnDeviceConnectedSuccessfully(device), error => ViewModel?.OnDeviceError(error));
+        }
+
         private void OnCancelRequest()
         {
             _cancellationTokenProvider.Cancel();

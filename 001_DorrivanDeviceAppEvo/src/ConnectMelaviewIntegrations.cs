@@ -141,6 +141,15 @@ namespace Dorrivan.DeviceAppEvo
         }
 
         /// <summary>
+        /// The address that answered is kept for archiving; the view model hears of it on the main thread.
+        /// </summary>
+        private void OnConnectionSuccessful(IPAddress ipAddress)
+        {
+            _melaviewIpAddressProvider.SaveMelaviewIpAddress(ipAddress);
+            _deviceService.BeginInvokeOnMainThread(() => ViewModel?.OnMelaviewConnectionSuccessful());
+        }
+
+        /// <summary>
         /// The flag is not reset on success, so further scans are ignored after a successful
         /// connection.
         /// </summary>

@@ -54,6 +54,12 @@ namespace Dorrivan.DeviceAppEvo
             }
         }
 
+        private void OnContactService()
+        {
+            ContactService(channels => ViewModel?.PromptContactChannel(channels), () => ViewModel?.OnNoContactIsSetUp(),
+                () => ViewModel?.OnHasNoPhoneNumbers());
+        }
+
         private void OnCallPhoneNumber(string phoneNumber) => CallPhoneNumber(phoneNumber);
 
         private void OnComposeEMail(string eMailAddress) => ComposeEMail(eMailAddress);

@@ -51,8 +51,8 @@ namespace Dorrivan.DeviceAppEvo
             DeviceTypeMapping deviceTypeMapping = _deviceTypeMapper.GetMappingByShorthand(deviceType);
             var deviceErrors = await _deviceErrorProvider.FindExactDeviceErrors(errorCode, deviceTypeMapping.TroubleshootingShorthand);
             // A lookup succeeds only if it finds exactly one match. No matches gives
-            // ErrorCodeNotFound, and more than one gives ErrorNotUnique.
-            deviceErrors.GetSingleElement(onFound, () => onError(FindIssueError.ErrorCodeNotFound), () => onError(FindIssueError.ErrorNotUnique));
+            // NoElementFound, and more than one gives AmbiguousElement.
+            deviceErrors.GetSingleElement(onFound, () => onError(FindIssueError.NoElementFound), () => onError(FindIssueError.AmbiguousElement));
         }
 
         private void FindDeviceErrorByQrCode(string scannedCode, Action<DeviceError, string> onFound,
@@ -69,9 +69,9 @@ namespace Dorrivan.DeviceAppEvo
                 }
                 catch (Exception)
                 {
-                    onError(FindIssueError.InvalidQrCode);
+                    onError(FindIssueError.QrCodeParsingFailed);
                 }
-            }, onError: () => onError(FindIssueError.InvalidQrCode));
+            }, onError: () => onError(FindIssueError.QrCodeParsingFailed));
         }
 
         private async void OnFindIssue(string errorCode, string deviceType)

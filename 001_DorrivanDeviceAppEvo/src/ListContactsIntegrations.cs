@@ -54,12 +54,37 @@ namespace Dorrivan.DeviceAppEvo
             viewModel.FilterContacts -= OnFilterContacts;
         }
 
+        private void OnStart()
+        {
+            Start(OnLoadedContacts);
+        }
+
+        private void OnFilterContacts(string filterText)
+        {
+            FilterContacts(filterText, OnLoadedContacts);
+        }
+
+        private void OnSortContacts(ContactSortColumn sortColumn)
+        {
+            SortContacts(sortColumn, OnLoadedContacts);
+        }
+
+        private void OnChangeSortOrder(ContactSortOrder sortOrder)
+        {
+            ChangeSortOrder(sortOrder, OnLoadedContacts);
+        }
+
+        private void OnLoadedContacts(IEnumerable<Group<Libs.App.Core.Contact>> contactGroups)
+        {
+            ViewModel?.OnLoadedContacts(contactGroups);
+        }
+
         private void SortContacts(ContactSortColumn sortColumn,
-                                  Action<IEnumerable<Group<Contact>>> onLoadedContacts)
+                                  Action<IEnumerable<Group<Libs.App.Core.Contact>>> onLoadedContacts)
         {
             // Contacts are fetched fresh on each request, so the result always reflects the
             // service's current contents rather than a cached list.
-            Contact[] contacts = _contactsService.GetBasicContacts();
+            Libs.App.Core.Contact[] contacts = _contactsService.GetBasicContacts();
             // The new column is stored before the sort order and filter are read, so later
             // requests keep this column.
             _contactFilterSettingsStore.SortColumn = sortColumn;
@@ -70,9 +95,9 @@ namespace Dorrivan.DeviceAppEvo
             onLoadedContacts(ProcessContacts(contacts, filter, sortColumn, sortOrder));
         }
 
-        private void Start(Action<IEnumerable<Group<Contact>>> onLoadedContacts)
+        private void Start(Action<IEnumerable<Group<Libs.App.Core.Contact>>> onLoadedContacts)
         {
-            Contact[] contacts = _contactsService.GetBasicContacts();
+            Libs.App.Core.Contact[] contacts = _contactsService.GetBasicContacts();
             // Opening the list resets the stored filter, column and order, so the values read
             // below are the store's reset values, not those of an earlier visit.
             _contactFilterSettingsStore.Reset();
@@ -85,10 +110,10 @@ namespace Dorrivan.DeviceAppEvo
         }
 
         private void ChangeSortOrder(ContactSortOrder sortOrder,
-                                     Action<IEnumerable<Group<Contact>>>
+                                     Action<IEnumerable<Group<Libs.App.Core.Contact>>>
                                          onLoadedContacts)
         {
-            Contact[] contacts = _contactsService.GetBasicContacts();
+            Libs.App.Core.Contact[] contacts = _contactsService.GetBasicContacts();
             // Stored first so a later filter or column change reuses this order.
             _contactFilterSettingsStore.SortOrder = sortOrder;
             ContactSortColumn sortColumn = _contactFilterSettingsStore.SortColumn;
@@ -99,7 +124,7 @@ namespace Dorrivan.DeviceAppEvo
         }
 
         private void FilterContacts(string filterText,
-                                    Action<IEnumerable<Group<Contact>>> onLoadedContacts)
+                                    Action<IEnumerable<Group<Libs.App.Core.Contact>>> onLoadedContacts)
         {
             // The text is stored at once, before the throttled work runs, so a sort change made
             // during the delay already filters with the newest text.
@@ -111,13 +136,13 @@ namespace Dorrivan.DeviceAppEvo
         }
 
         private void FilterContactsDeferred(string filterText,
-                                            Action<IEnumerable<Group<Contact>>> onLoadedContacts)
+                                            Action<IEnumerable<Group<Libs.App.Core.Contact>>> onLoadedContacts)
         {
-            Contact[] contacts = _contactsService.GetBasicContacts();
+            Libs.App.Core.Contact[] contacts = _contactsService.GetBasicContacts();
             ContactSortColumn sortColumn = _contactFilterSettingsStore.SortColumn;
             ContactSortOrder sortOrder = _contactFilterSettingsStore.SortOrder;
 
-            IEnumerable<Group<Contact>> contactGroups =
+            IEnumerable<Group<Libs.App.Core.Contact>> contactGroups =
                 ProcessContacts(contacts, filterText, sortColumn, sortOrder);
 
             // The throttled work may finish off the UI thread, so the result is handed back
@@ -125,7 +150,7 @@ namespace Dorrivan.DeviceAppEvo
             _dispatcher.Dispatch(() => onLoadedContacts(contactGroups));
         }
 
-        private IEnumerable<Group<Contact>> ProcessContacts(Contact[] contacts, string filterText,
+        private IEnumerable<Group<Libs.App.Core.Contact>> ProcessContacts(Libs.App.Core.Contact[] contacts, string filterText,
                                                             ContactSortColumn sortColumn,
                                                             ContactSortOrder sortOrder)
         {

@@ -79,13 +79,13 @@ namespace Dorrivan.DeviceAppEvo
             Locale locale = _localeProvider.GetLocale();
             string fileName = _manualsListFileNameProvider.GetFileName(locale);
 
-            await _documentDownloader.DownloadFileAsync(fileName, progress: null)
+            await _documentDownloader.DownloadFileAsync(fileName, onProgressChanged: null)
                                      .HandleTask(
                                                 onSuccess: onSuccess,
                                                 onCanceled: () =>
                                                             {
                                                             },
-                                                onFailed: exception => onError());
+                                                onException: exception => onError());
         }
 
         private XDocument LoadShippedManualsListDocument(string fileName)

@@ -45,9 +45,9 @@ namespace Dorrivan.DeviceAppEvo
             
             // Select is lazy: history lookups and merges run each time the view model enumerates
             // the devices.
-            devices = _deviceSortingDomain.OrderDevices(devices).Select(FillTransientStateFromHistory);
+            var orderedDevices = _deviceSortingDomain.OrderDevices(devices).Select(FillTransientStateFromHistory);
             
-            ViewModel?.OnLoadedDevices(devices);
+            ViewModel?.OnLoadedDevices(orderedDevices);
         }
 
         private Device FillTransientStateFromHistory(Device device)

@@ -26,6 +26,10 @@ namespace Dorrivan.DeviceAppEvo {
 			viewModel.ResetServiceContact -= OnResetServiceContact;
 		}
 
+		private void OnResetServiceContact() {
+			ResetServiceContact(() => ViewModel?.OnServiceContactWasReset());
+		}
+
 		/// <summary>
 		/// The settings are loaded, changed and saved in that order so that the other settings are
 		/// kept. The callback runs only after the save has returned.

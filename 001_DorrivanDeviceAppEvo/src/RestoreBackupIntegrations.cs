@@ -117,6 +117,27 @@ namespace Dorrivan.DeviceAppEvo {
 			return GetiCloudFiles(f => { ViewModel.Files = f; });
 		}
 
+		private Task OnGetGoogleDriveFiles() {
+			return GetGoogleDriveFiles(NotifyGoogleDriveFiles, e => { ViewModel?.OnError(e); });
+		}
+
+		private Task OnGetLocalFiles() {
+			return GetLocalFiles(NotifyLocalFiles, e => { ViewModel?.OnError(e); });
+		}
+
+		private Task OnRestoreGoogleDriveBackup(FileInfo backupToRestore) {
+			return RestoreGoogleDriveBackup(backupToRestore, () => { ViewModel?.RestoredBackupSuccessfully(); }, e => { ViewModel?.OnError(e); });
+		}
+
+		private Task OnRestoreLocalBackup(FileInfo backupToRestore) {
+			return RestoreLocalBackup(backupToRestore, () => { ViewModel?.RestoredBackupSuccessfully(); }, e => { ViewModel?.OnError(e); });
+		}
+
+		private Task OnRestoreiCloudBackup(FileInfo backupToRestore) {
+			return RestoreiCloudBackup(backupToRestore, () => { ViewModel?.RestoredBackupSuccessfully(); }, e => { ViewModel?.OnError(e); },
+				p => { ViewModel?.OnProgressUpdated(p); });
+		}
+
 		private async Task RestoreGoogleDriveBackup(FileInfo backupToRestore, Action onSuccess, Action<RestoreError> onError) {
 			// Device updates stay suspended and the databases closed until the restore has
 			// finished, so nothing writes to files while they are being replaced.

@@ -63,6 +63,11 @@ namespace Dorrivan.DeviceAppEvo
             ViewModel.OnUpdateiCloudAvailability(CheckiCloudAvailability());
         }
 
+        private void OnIiCloudBackup()
+        {
+            CreateiCloudBackup(() => ViewModel?.OnCreateBackupFinished(), OnBackupError);
+        }
+
         private bool CheckiCloudAvailability()
         {
             return _ubiquityContainerProvider.HasDefaultContainerUri();

@@ -4,18 +4,31 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
+using Dorrivan.DeviceAppEvo.Droid;
+using Dorrivan.DeviceAppEvo.Droid.Services;
+using Dorrivan.DeviceAppEvo.Droid.Services.iCloudNullObjects;
+using Dorrivan.DeviceAppEvo.Initializer;
+using Dorrivan.DeviceAppEvo.SystemServices.Contracts;
+using Dorrivan.Libs.App.Backup.Contracts;
+using Dorrivan.Libs.App.Core;
+using Dorrivan.Libs.App.FileIO;
+using Dorrivan.Libs.App.FileIO.Contracts;
 using Dorrivan.Libs.App.Globalization;
 using Dorrivan.Libs.App.Globalization.Contracts;
 using Dorrivan.Libs.App.Logging;
 using Dorrivan.Libs.App.Logging.Contracts;
 using Dorrivan.Libs.App.PlatformValues.Contracts;
 using Dorrivan.Libs.App.SystemServices.Contracts;
+using Microsoft.WindowsAzure.MobileServices.Sync;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Prism;
 using Prism.Ioc;
 using Prism.Unity;
 using Unity;
+using Unity.Injection;
+using Unity.Lifetime;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -39,10 +52,26 @@ namespace PhoneHost
             container.RegisterInstance<IDocumentService>(services);
             container.RegisterInstance<IApplicationCloser>(services);
             container.RegisterInstance<IKeepAppAwakeService>(services);
+            container.RegisterInstance<IContactsService>(services);
+            container.RegisterInstance<IStatusBarService>(services);
             container.RegisterType<ILocaleProvider, LocaleProvider>();
             container.RegisterSingleton<IMedia, MediaImplementation>();
             container.RegisterSingleton<IMemoryLogger, MemoryLogger>();
             container.RegisterInstance("DeviceName", DeviceInfo.Model);
+
+            // The head's own Android-free classes, registered as AndroidInitializer registers them.
+            container.RegisterFactory<IMobileServiceLocalStore>(c => Azure.AzureLocalStoreProvider.GetLocalStore(
+                c.Resolve<IPlatformValues>(), c.Resolve<IDocumentProvider>("AzureLocalStoreDocument")), new ContainerControlledLifetimeManager());
+            container.RegisterType<IiCloudDocumentFactory, iCloudDocumentFactoryNullObject>();
+            container.RegisterType<IUbiquityContainerProvider, UbiquityContainerProviderNullObject>();
+            container.RegisterType<IFilesLister, iCloudFilesListerNullObject>("iCloudFilesLister");
+            container.RegisterSingleton<IKeyboardService, KeyboardService>();
+            container.RegisterType<IInitializer, MemoryLoggerInitializer>(nameof(MemoryLoggerInitializer));
+            container.RegisterType<IXDocumentProvider, ResourceDocumentProvider>("PlatformConfigurationResourceDocument",
+                new InjectionConstructor(typeof(MemoryLoggerInitializer).Assembly, "Dorrivan.DeviceAppEvo.Droid.Resources", "PlatformConfiguration.xml"));
+
+            // The MELAview gateway and the devices answer on this machine.
+            container.RegisterInstance("UdpBroadcastAddress", "127.0.0.1");
         }
     }
 
@@ -51,9 +80,11 @@ namespace PhoneHost
     {
         private readonly string _dataFolder;
 
+        /// <summary>The app's own folder exists before the app starts, as on the phone.</summary>
         public PlatformValues(string dataFolder)
         {
             _dataFolder = dataFolder;
+            Directory.CreateDirectory(AppBaseFolder);
         }
 
         /// <summary>The trailing separator lets callers append file names directly.</summary>
@@ -75,9 +106,11 @@ namespace PhoneHost
 
     /// <summary>
     /// The phone's own services: memory figures of the runtime, documents written to the data folder and shown on
-    /// the screen, closing the app, and a screen that never dims.
+    /// the screen, closing the app, a screen that never dims, the phone book (contacts.json in the data folder: an
+    /// array of contacts with Id, DisplayName, GivenName, FamilyName, CompanyName, PhoneNumbers, EMailAddresses,
+    /// Addresses) and a status bar that a text screen does not have.
     /// </summary>
-    public class PhoneServices : IMemoryService, IDocumentService, IApplicationCloser, IKeepAppAwakeService
+    public class PhoneServices : IMemoryService, IDocumentService, IApplicationCloser, IKeepAppAwakeService, IContactsService, IStatusBarService
     {
         private readonly Phone _phone;
 
@@ -114,6 +147,23 @@ namespace PhoneHost
 
         public void StopKeepingAppAwake()
         {
+        }
+
+        /// <summary>The names of every contact in the phone book.</summary>
+        public Contact[] GetBasicContacts() => ReadContacts()
+            .Select(c => new Contact { Id = c.Id, DisplayName = c.DisplayName, GivenName = c.GivenName, FamilyName = c.FamilyName }).ToArray();
+
+        /// <summary>The phone book's whole entry for the contact.</summary>
+        public Contact FillContact(Contact contact) => ReadContacts().FirstOrDefault(c => c.Id == contact.Id) ?? contact;
+
+        public void ChangeColor(Color color)
+        {
+        }
+
+        private Contact[] ReadContacts()
+        {
+            var file = Path.Combine(_phone.DataFolder, "contacts.json");
+            return File.Exists(file) ? JsonSerializer.Deserialize<Contact[]>(File.ReadAllText(file)) : new Contact[0];
         }
 
         /// <summary>A document with the same file name overwrites the earlier file.</summary>

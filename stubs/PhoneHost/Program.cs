@@ -3,6 +3,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using Dorrivan.DeviceAppEvo;
+using Dorrivan.DeviceAppEvo.Database;
+using Prism.Unity;
+using Unity;
+using Xamarin.Auth;
 using Xamarin.Forms;
 
 namespace PhoneHost
@@ -12,6 +17,7 @@ namespace PhoneHost
         public static void Main(string[] args)
         {
             var dataFolder = args.SkipWhile(a => a != "--data").Skip(1).FirstOrDefault() ?? Path.Combine(Environment.CurrentDirectory, "phone-data");
+            AccountStore.FilePath = Path.Combine(Path.GetFullPath(dataFolder), "accounts.json");
             using (var phone = Phone.Start(dataFolder, CreateApp))
             {
                 phone.Echo = Console.IsInputRedirected;
@@ -24,6 +30,20 @@ namespace PhoneHost
         /// The application the phone starts, as MainActivity.LoadInitialView creates it, with the platform's
         /// registrations from a <see cref="HostInitializer"/>.
         /// </summary>
-        public static Application CreateApp(Phone phone) => new Application();
+        public static Application CreateApp(Phone phone)
+        {
+            var app = new App(new HostInitializer(phone));
+            phone.DarkModeChanged = dark => app.SetTheme(dark ? AppTheme.Dark : AppTheme.Light);
+            phone.Shortcuts["add-seal-check"] = app.AddSealCheck;
+            phone.Shortcuts["scan-error-code"] = app.ScanErrorCode;
+            phone.Pausing = () =>
+            {
+                foreach (var database in ((UnityContainerExtension)app.Container).Instance.ResolveAll<IDatabase>())
+                {
+                    database.CloseConnection();
+                }
+            };
+            return app;
+        }
     }
 }

@@ -191,7 +191,7 @@ namespace PhoneHost
                 case ViewCell viewCell when viewCell.View?.IsVisible == false:
                     break;
                 default:
-                    Add("row", CellText(cell), cell, cell.IsEnabled ? tap : null);
+                    Add("row", CellText(cell), cell, cell.IsEnabled ? OnClickOf(cell) ?? tap : null);
                     if (cell is ViewCell withView && withView.View != null) Walk(withView.View, true);
                     break;
             }
@@ -217,13 +217,16 @@ namespace PhoneHost
             element is Grid ? element.LogicalChildren.OrderBy(Grid.GetRow).ThenBy(Grid.GetColumn) : (IEnumerable<Element>)element.LogicalChildren;
 
         /// <summary>
-        /// How the user taps a view that is no button: its tap gestures, else its Command or ClickCommand (with the
+        /// How the user taps a view that is no button: its tap gestures, else the click its renderer reports (OnClick,
+        /// as for the app's clickable frames, cells and link labels), else its Command or ClickCommand (with the
         /// matching parameter); null if it cannot be tapped.
         /// </summary>
         private static Action TapOf(View view)
         {
             var taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
             if (taps.Count > 0) return () => taps.ForEach(t => t.SendTapped(view));
+            var click = OnClickOf(view);
+            if (click != null) return click;
             var property = view.GetType().GetProperties().FirstOrDefault(p => (p.Name == "Command" || p.Name == "ClickCommand") && typeof(ICommand).IsAssignableFrom(p.PropertyType));
             if (view is Button || view is ImageButton || !(property?.GetValue(view) is ICommand command)) return null;
             var parameter = view.GetType().GetProperty(property.Name + "Parameter")?.GetValue(view);
@@ -231,6 +234,13 @@ namespace PhoneHost
             {
                 if (command.CanExecute(parameter)) command.Execute(parameter);
             };
+        }
+
+        /// <summary>The element's OnClick(), which the Android renderers call for a click; null if it has none.</summary>
+        private static Action OnClickOf(object element)
+        {
+            var onClick = element.GetType().GetMethod("OnClick", System.Type.EmptyTypes);
+            return onClick == null ? null : () => onClick.Invoke(element, null);
         }
 
         private static string Field(string text, string placeholder) => $"\"{text}\"" + (string.IsNullOrEmpty(placeholder) ? "" : $" ({placeholder})");

@@ -9,7 +9,7 @@ namespace Dorrivan.DeviceAppEvo.Droid.Services.iCloudNullObjects
     {
         public Task<IEnumerable<FileInfo>> ListAvailableBackupFiles(CancellationToken? cancellationToken = null)
         {
-            return null;
+            return Task.FromResult(System.Linq.Enumerable.Empty<FileInfo>());
         }
     }
 }
