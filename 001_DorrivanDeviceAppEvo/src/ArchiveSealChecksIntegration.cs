@@ -10,6 +10,7 @@ using Dorrivan.Libs.App.Communication.Contracts;
 using Dorrivan.Libs.App.Globalization.Contracts;
 using Dorrivan.Libs.App.Threading.Contracts;
 using Xamarin.Forms;
+using Device = Xamarin.Forms.Device;
 
 namespace Dorrivan.DeviceAppEvo
 {
