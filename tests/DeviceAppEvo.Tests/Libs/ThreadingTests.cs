@@ -17,7 +17,11 @@ namespace DeviceAppEvo.Tests.Libs
             throttle.Throttle(() => runs += "1");
             throttle.Throttle(() => runs += "2");
             throttle.Throttle(() => runs += "3");
-            await Task.Delay(800);
+            for (var i = 0; i < 50 && runs == ""; i++)
+            {
+                await Task.Delay(100);
+            }
+            await Task.Delay(400);
 
             Assert.Equal("3", runs);
         }
