@@ -8,8 +8,8 @@ namespace Dorrivan.DeviceAppEvo.Views
     public enum FindIssueError
     {
         None,
-        NoElementFound,
-        AmbiguousElement,
-        QrCodeParsingFailed        
+        ErrorCodeNotFound,
+        ErrorNotUnique,
+        InvalidQrCode
     }
 }

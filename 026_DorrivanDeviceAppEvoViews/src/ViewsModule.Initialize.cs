@@ -26,16 +26,21 @@ namespace Dorrivan.DeviceAppEvo.Views
     using EditDevice;
     using IssueSolution;
     using IssueSolution.ShareIssue;
+    using Manuals;
     using NavigationRoot;
     using PrivacyStatement;
     using Prism.Ioc;
     using SealCheck;
+    using SealCheck.ImageProcessor;
+    using SealCheck.TakeImageService;
     using Settings;
+    using Settings.DisplayServiceContact;
     using Settings.Imprint;
     using Settings.Licenses;
     using Settings.ListContacts;
     using Settings.RestoreBackup;
     using Settings.SelectLanguage;
+    using Settings.SetServiceContact;
     using Troubleshooting;
     using Troubleshooting.ScanIssueCode;
     using Tutorials;
@@ -95,6 +100,14 @@ namespace Dorrivan.DeviceAppEvo.Views
             containerRegistry.RegisterSingleton<AssistantModeProvider, AssistantModeProvider>();
             containerRegistry.Register<IAssistantPageProvider, AssistantPageProvider>();
             containerRegistry.Register<IDialogs, Dialogs.Dialogs>();
+
+            containerRegistry.RegisterForNavigation<SealCheckListPage>();
+            containerRegistry.RegisterForNavigation<IssueSolutionPage>();
+            containerRegistry.RegisterForNavigation<ManualsPage>();
+            containerRegistry.RegisterForNavigation<DisplayServiceContactPage>();
+            containerRegistry.RegisterForNavigation<SetServiceContactPage>();
+            containerRegistry.Register<IImageProcessor, ImageProcessor>();
+            containerRegistry.RegisterSingleton<ITakeImageService, TakeImageService>();
         }
     }
 }

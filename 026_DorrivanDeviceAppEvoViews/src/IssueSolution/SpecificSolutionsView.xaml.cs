@@ -30,7 +30,7 @@ namespace Dorrivan.DeviceAppEvo.Views.IssueSolution
             base.OnPropertyChanged(propertyName);
 
             // Property changes are routed through this override, so each new Solutions value
-            // produces entries here.
+            // rebuilds the entries here.
             if(propertyName == nameof(Solutions))
                 PopulateSubviewsForIssues();
         }
@@ -51,6 +51,8 @@ namespace Dorrivan.DeviceAppEvo.Views.IssueSolution
 
         private void PopulateSubviewsForIssues()
         {
+            // A new Solutions value replaces the entries of the previous one.
+            SolutionsStackLayout.Children.Clear();
             var views = CreateSubviewsForIssues();
             AddSubviews(views);
         }

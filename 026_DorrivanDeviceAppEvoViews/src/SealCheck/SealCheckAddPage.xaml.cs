@@ -21,12 +21,11 @@ namespace Dorrivan.DeviceAppEvo.Views.SealCheck
             = BindableProperty.Create(nameof(GridInsets), typeof(Thickness), typeof(SealCheckAddPage), new Thickness(DEFAULT_INSET_THICKNESS), BindingMode.OneWayToSource);
 
         /// <summary>
-        /// OneWayToSource: the page writes the flag and the binding pushes it to the view model;
-        /// the flag is also read here to decide whether size events are checked against the rotated
-        /// size.
+        /// OneWay: the view model sets the flag after a rotation; it is read here to decide whether
+        /// size events are checked against the rotated size.
         /// </summary>
         public static readonly BindableProperty RotationWasExecutedProperty 
-            = BindableProperty.Create(nameof(RotationWasExecuted), typeof(bool), typeof(SealCheckAddPage), false, BindingMode.OneWayToSource);
+            = BindableProperty.Create(nameof(RotationWasExecuted), typeof(bool), typeof(SealCheckAddPage), false, BindingMode.OneWay);
 
         public Thickness GridInsets
         {

@@ -170,6 +170,7 @@ namespace Dorrivan.DeviceAppEvo.Views.SealCheck
                 SetProperty(ref _sealCheck, value);
                 RaisePropertyChanged(nameof(ImageSource));
                 RaisePropertyChanged(nameof(DateCreated));
+                RaisePropertyChanged(nameof(DateCreatedDisplay));
                 RaisePropertyChanged(nameof(DateRecordedDisplay));
             }
         }

@@ -61,7 +61,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Tutorials
         }
 
         /// <summary>
-        /// The item cell's Tapped and Clicked events both route here.
+        /// The item cell's Clicked event routes here.
         /// </summary>
         private void ClickableViewCell_OnClicked(object sender, EventArgs e)
         {

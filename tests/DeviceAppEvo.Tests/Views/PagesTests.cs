@@ -128,7 +128,7 @@ namespace DeviceAppEvo.Tests.Views
         }
 
         /// <summary>The number the screen gives the line that holds the text.</summary>
-        private static string Number(string screen, string text)
+        internal static string Number(string screen, string text)
         {
             foreach (var line in screen.Split('\n'))
             {

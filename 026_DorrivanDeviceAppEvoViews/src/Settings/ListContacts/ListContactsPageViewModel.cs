@@ -238,18 +238,14 @@ namespace Dorrivan.DeviceAppEvo.Views.Settings.ListContacts
 
 
         /// <summary>
-        /// The continuation runs when UpdateContactsAsync returns at its first await, not when the
-        /// permission flow finishes, because an async void method cannot be awaited. The loading
-        /// mask may therefore be hidden before the contacts load.
+        /// The loading mask stays until the permission flow, and with it the loading of the
+        /// contacts, has finished.
         /// </summary>
-        private void RefreshContacts()
+        private async void RefreshContacts()
         {
             UserDialogs.ShowLoading(null, MaskType.Black);
-            Task.Run(UpdateContactsAsync)
-                .ContinueWith(t =>
-                {
-                    UserDialogs.HideLoading();
-                });
+            await UpdateContactsAsync();
+            UserDialogs.HideLoading();
         }
 
 
@@ -264,7 +260,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Settings.ListContacts
         /// it in system settings, an alert is shown and closing it navigates back. Any other error
         /// shows a two-second toast and the page stays.
         /// </summary>
-        private async void UpdateContactsAsync()
+        private async Task UpdateContactsAsync()
         {
             await _contactsPermissionChecker.CheckAndRequestPermissionAsync(InvokeStart,
                  () => UserDialogs.Alert(new AlertConfig { Message = this["DeniedContactsPermission"], OnAction = () => this.GoBackAsync() }),
