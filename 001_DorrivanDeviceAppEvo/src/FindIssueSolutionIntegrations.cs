@@ -51,8 +51,8 @@ namespace Dorrivan.DeviceAppEvo
             DeviceTypeMapping deviceTypeMapping = _deviceTypeMapper.GetMappingByShorthand(deviceType);
             var deviceErrors = await _deviceErrorProvider.FindExactDeviceErrors(errorCode, deviceTypeMapping.TroubleshootingShorthand);
             // A lookup succeeds only if it finds exactly one match. No matches gives
-            // NoElementFound, and more than one gives AmbiguousElement.
-            deviceErrors.GetSingleElement(onFound, () => onError(FindIssueError.NoElementFound), () => onError(FindIssueError.AmbiguousElement));
+            // ErrorCodeNotFound, and more than one gives ErrorNotUnique.
+            deviceErrors.GetSingleElement(onFound, () => onError(FindIssueError.ErrorCodeNotFound), () => onError(FindIssueError.ErrorNotUnique));
         }
 
         private void FindDeviceErrorByQrCode(string scannedCode, Action<DeviceError, string> onFound,
@@ -69,9 +69,9 @@ namespace Dorrivan.DeviceAppEvo
                 }
                 catch (Exception)
                 {
-                    onError(FindIssueError.QrCodeParsingFailed);
+                    onError(FindIssueError.InvalidQrCode);
                 }
-            }, onError: () => onError(FindIssueError.QrCodeParsingFailed));
+            }, onError: () => onError(FindIssueError.InvalidQrCode));
         }
 
         private async void OnFindIssue(string errorCode, string deviceType)
