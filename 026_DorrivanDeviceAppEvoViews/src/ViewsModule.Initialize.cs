@@ -4,7 +4,10 @@ namespace Dorrivan.DeviceAppEvo.Views
     using Assistant.AssistantAddDeviceHelp;
     using Assistant.AssistantAddDeviceManually;
     using Assistant.AssistantConfirmServiceContact;
+    using Assistant.AssistantAddedDevicesOverview;
+    using Assistant.AssistantConnectMelaviewEnterIpAddress;
     using Assistant.AssistantConnectMelaviewMode;
+    using Assistant.AssistantConnectMelaviewScanQrCode;
     using Assistant.AssistantEditDeviceDesignation;
     using Assistant.AssistantEnterIpAddress;
     using Assistant.AssistantRequestCameraPermission;
@@ -12,6 +15,7 @@ namespace Dorrivan.DeviceAppEvo.Views
     using Assistant.AssistantRestore;
     using Assistant.AssistantSaveDevice;
     using Assistant.AssistantScanQrCode;
+    using Assistant.AssistantSearchDevice;
     using Assistant.AssistantSelectAddDeviceMode;
     using Assistant.AssistantSelectServiceContact;
     using Assistant.AssistantWelcome;
@@ -26,9 +30,11 @@ namespace Dorrivan.DeviceAppEvo.Views
     using EditDevice;
     using IssueSolution;
     using IssueSolution.ShareIssue;
+    using Menu;
     using NavigationRoot;
     using PrivacyStatement;
     using Prism.Ioc;
+    using ProgramStatus;
     using SealCheck;
     using Settings;
     using Settings.Imprint;
@@ -47,10 +53,14 @@ namespace Dorrivan.DeviceAppEvo.Views
         /// </summary>
         private void Initialize(IContainerRegistry containerRegistry)
         {
+            containerRegistry.RegisterForNavigation<MenuViewWrapper>();
             containerRegistry.RegisterForNavigation<NavigationRootPage>();
             containerRegistry.RegisterForNavigation<DevicesPage>();
+            containerRegistry.RegisterForNavigation<ProgramStatusPage>();
             containerRegistry.RegisterForNavigation<DeviceStatusPage>();
             containerRegistry.RegisterForNavigation<DeviceHistoryPage>();
+            containerRegistry.RegisterForNavigation<DeviceHistoryDetailPage>();
+            containerRegistry.RegisterForNavigation<ImageView>();
             containerRegistry.RegisterForNavigation<EditDevicePage>();
 
             containerRegistry.RegisterForNavigation<AssistantSelectRestoreSourcePage>();
@@ -58,6 +68,8 @@ namespace Dorrivan.DeviceAppEvo.Views
             containerRegistry.RegisterForNavigation<AssistantRestorePage>();
             containerRegistry.RegisterForNavigation<AssistantNoRestoreAvailablePage>();
             containerRegistry.RegisterForNavigation<AssistantWelcomePage>();
+            containerRegistry.RegisterForNavigation<AssistantSearchDevicePage>();
+            containerRegistry.RegisterForNavigation<AssistantAddedDevicesOverviewPage>();
             containerRegistry.RegisterForNavigation<AssistantAddDeviceManuallyPage>();
             containerRegistry.RegisterForNavigation<AssistantAddDeviceHelpPage>();
             containerRegistry.RegisterForNavigation<AssistantSelectAddDeviceModePage>();
@@ -70,6 +82,8 @@ namespace Dorrivan.DeviceAppEvo.Views
             containerRegistry.RegisterForNavigation<AssistantSelectServiceContactPage>();
             containerRegistry.RegisterForNavigation<AssistantConfirmServiceContactPage>();
             containerRegistry.RegisterForNavigation<AssistantConnectMelaviewModePage>();
+            containerRegistry.RegisterForNavigation<AssistantConnectMelaviewEnterIpAddressPage>();
+            containerRegistry.RegisterForNavigation<AssistantConnectMelaviewScanQrCodePage>();
 
             containerRegistry.RegisterForNavigation<SealCheckAddPage>();
             containerRegistry.RegisterForNavigation<SealCheckDetailPage>();
@@ -95,6 +109,10 @@ namespace Dorrivan.DeviceAppEvo.Views
             containerRegistry.RegisterSingleton<AssistantModeProvider, AssistantModeProvider>();
             containerRegistry.Register<IAssistantPageProvider, AssistantPageProvider>();
             containerRegistry.Register<IDialogs, Dialogs.Dialogs>();
+            containerRegistry.Register<IAssistantHelper, AssistantHelper>();
+            containerRegistry.Register<IStatusUiRepresentation, StatusUiRepresentation>();
+            containerRegistry.Register<IProgramStatusViewFactory, ProgramStatusViewFactory>();
+            containerRegistry.Register<IMenuLoader, MenuLoader>();
         }
     }
 }

@@ -86,7 +86,8 @@ namespace PhoneHost
         private void Walk(Element element, bool inRow)
         {
             if (element is VisualElement { IsVisible: false }) return;
-            var tap = element is View view ? TapOf(view) : null;
+            // A view that holds a list (a list control with a command for its rows) is shown with its rows.
+            var tap = element is View view && !HoldsList(view) ? TapOf(view) : null;
             switch (element)
             {
                 case Label label:
@@ -215,6 +216,8 @@ namespace PhoneHost
 
         private static IEnumerable<Element> Children(Element element) =>
             element is Grid ? element.LogicalChildren.OrderBy(Grid.GetRow).ThenBy(Grid.GetColumn) : (IEnumerable<Element>)element.LogicalChildren;
+
+        private static bool HoldsList(Element element) => element.LogicalChildren.Any(child => child is ListView || HoldsList(child));
 
         /// <summary>
         /// How the user taps a view that is no button: its tap gestures, else its Command or ClickCommand (with the
