@@ -4,7 +4,10 @@ namespace Dorrivan.DeviceAppEvo.Views
     using Assistant.AssistantAddDeviceHelp;
     using Assistant.AssistantAddDeviceManually;
     using Assistant.AssistantConfirmServiceContact;
+    using Assistant.AssistantAddedDevicesOverview;
+    using Assistant.AssistantConnectMelaviewEnterIpAddress;
     using Assistant.AssistantConnectMelaviewMode;
+    using Assistant.AssistantConnectMelaviewScanQrCode;
     using Assistant.AssistantEditDeviceDesignation;
     using Assistant.AssistantEnterIpAddress;
     using Assistant.AssistantRequestCameraPermission;
@@ -12,6 +15,7 @@ namespace Dorrivan.DeviceAppEvo.Views
     using Assistant.AssistantRestore;
     using Assistant.AssistantSaveDevice;
     using Assistant.AssistantScanQrCode;
+    using Assistant.AssistantSearchDevice;
     using Assistant.AssistantSelectAddDeviceMode;
     using Assistant.AssistantSelectServiceContact;
     using Assistant.AssistantWelcome;
@@ -27,9 +31,11 @@ namespace Dorrivan.DeviceAppEvo.Views
     using IssueSolution;
     using IssueSolution.ShareIssue;
     using Manuals;
+    using Menu;
     using NavigationRoot;
     using PrivacyStatement;
     using Prism.Ioc;
+    using ProgramStatus;
     using SealCheck;
     using SealCheck.ImageProcessor;
     using SealCheck.TakeImageService;
@@ -52,10 +58,14 @@ namespace Dorrivan.DeviceAppEvo.Views
         /// </summary>
         private void Initialize(IContainerRegistry containerRegistry)
         {
+            containerRegistry.RegisterForNavigation<MenuViewWrapper>();
             containerRegistry.RegisterForNavigation<NavigationRootPage>();
             containerRegistry.RegisterForNavigation<DevicesPage>();
+            containerRegistry.RegisterForNavigation<ProgramStatusPage>();
             containerRegistry.RegisterForNavigation<DeviceStatusPage>();
             containerRegistry.RegisterForNavigation<DeviceHistoryPage>();
+            containerRegistry.RegisterForNavigation<DeviceHistoryDetailPage>();
+            containerRegistry.RegisterForNavigation<ImageView>();
             containerRegistry.RegisterForNavigation<EditDevicePage>();
 
             containerRegistry.RegisterForNavigation<AssistantSelectRestoreSourcePage>();
@@ -63,6 +73,8 @@ namespace Dorrivan.DeviceAppEvo.Views
             containerRegistry.RegisterForNavigation<AssistantRestorePage>();
             containerRegistry.RegisterForNavigation<AssistantNoRestoreAvailablePage>();
             containerRegistry.RegisterForNavigation<AssistantWelcomePage>();
+            containerRegistry.RegisterForNavigation<AssistantSearchDevicePage>();
+            containerRegistry.RegisterForNavigation<AssistantAddedDevicesOverviewPage>();
             containerRegistry.RegisterForNavigation<AssistantAddDeviceManuallyPage>();
             containerRegistry.RegisterForNavigation<AssistantAddDeviceHelpPage>();
             containerRegistry.RegisterForNavigation<AssistantSelectAddDeviceModePage>();
@@ -75,6 +87,8 @@ namespace Dorrivan.DeviceAppEvo.Views
             containerRegistry.RegisterForNavigation<AssistantSelectServiceContactPage>();
             containerRegistry.RegisterForNavigation<AssistantConfirmServiceContactPage>();
             containerRegistry.RegisterForNavigation<AssistantConnectMelaviewModePage>();
+            containerRegistry.RegisterForNavigation<AssistantConnectMelaviewEnterIpAddressPage>();
+            containerRegistry.RegisterForNavigation<AssistantConnectMelaviewScanQrCodePage>();
 
             containerRegistry.RegisterForNavigation<SealCheckAddPage>();
             containerRegistry.RegisterForNavigation<SealCheckDetailPage>();
@@ -108,6 +122,10 @@ namespace Dorrivan.DeviceAppEvo.Views
             containerRegistry.RegisterForNavigation<SetServiceContactPage>();
             containerRegistry.Register<IImageProcessor, ImageProcessor>();
             containerRegistry.RegisterSingleton<ITakeImageService, TakeImageService>();
+            containerRegistry.Register<IAssistantHelper, AssistantHelper>();
+            containerRegistry.Register<IStatusUiRepresentation, StatusUiRepresentation>();
+            containerRegistry.Register<IProgramStatusViewFactory, ProgramStatusViewFactory>();
+            containerRegistry.Register<IMenuLoader, MenuLoader>();
         }
     }
 }
