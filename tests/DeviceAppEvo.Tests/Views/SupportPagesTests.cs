@@ -110,7 +110,6 @@ namespace DeviceAppEvo.Tests.Views
                 unity.RegisterInstance<IDisplayService>(new DisplayService());
                 unity.RegisterInstance<IContactsService>(new PhoneBook());
                 unity.RegisterInstance("ContactsPermissionChecker", BasePermissionChecker.CreateContactsPermissionChecker());
-                containerRegistry.RegisterForNavigation<Menu>("MenuViewWrapper");
                 unity.RegisterInstance<IFileManager>(new FileManager());
                 unity.RegisterInstance<ITimestampProvider>(new Clock());
                 unity.RegisterInstance("DataDatabaseFile", Path.Combine(folder, "data.db3"));
@@ -136,6 +135,7 @@ namespace DeviceAppEvo.Tests.Views
 
             protected override void OnInitialized()
             {
+                Container.Resolve<IContainerRegistry>().RegisterForNavigation<Menu>("MenuViewWrapper");
             }
         }
 
