@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Xml.Linq;
 using Dorrivan.DeviceAppEvo.Droid;
 using Dorrivan.DeviceAppEvo.Droid.Services;
 using Dorrivan.DeviceAppEvo.Droid.Services.iCloudNullObjects;
@@ -69,10 +70,32 @@ namespace PhoneHost
             container.RegisterType<IInitializer, MemoryLoggerInitializer>(nameof(MemoryLoggerInitializer));
             container.RegisterType<IXDocumentProvider, ResourceDocumentProvider>("PlatformConfigurationResourceDocument",
                 new InjectionConstructor(typeof(MemoryLoggerInitializer).Assembly, "Dorrivan.DeviceAppEvo.Droid.Resources", "PlatformConfiguration.xml"));
+            if (_phone.CloudPort != null)
+            {
+                container.RegisterInstance<IXDocumentProvider>("PlatformConfigurationResourceDocument", new CloudPortConfiguration(
+                    container.Resolve<IXDocumentProvider>("PlatformConfigurationResourceDocument"), _phone.CloudPort.Value));
+            }
 
             // The MELAview gateway and the devices answer on this machine.
             container.RegisterInstance("UdpBroadcastAddress", "127.0.0.1");
         }
+    }
+
+    /// <summary>The head's configuration with the cloud stand-in on another port than the 8765 it names.</summary>
+    public class CloudPortConfiguration : IXDocumentProvider
+    {
+        private readonly IXDocumentProvider _configuration;
+        private readonly int _port;
+
+        public CloudPortConfiguration(IXDocumentProvider configuration, int port)
+        {
+            _configuration = configuration;
+            _port = port;
+        }
+
+        public XDocument GetXDocument() => XDocument.Parse(_configuration.GetXDocument().ToString().Replace("8765", _port.ToString()));
+
+        public void CopyToFolder(string folder, bool overwrite) => _configuration.CopyToFolder(folder, overwrite);
     }
 
     /// <summary>The phone's folders, under the data folder, and the app's version.</summary>

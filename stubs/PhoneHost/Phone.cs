@@ -53,6 +53,9 @@ namespace PhoneHost
         /// <summary>The longest wait for the UI thread to become idle.</summary>
         public TimeSpan MaxWait { get; set; } = TimeSpan.FromSeconds(5);
 
+        /// <summary>The port of the cloud stand-in (stubs/CloudServer) if not 8765; set before the app starts.</summary>
+        public int? CloudPort { get; set; }
+
         /// <summary>Repeats each command read by Run in the output (for piped input).</summary>
         public bool Echo { get; set; }
 

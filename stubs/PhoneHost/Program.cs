@@ -1,5 +1,5 @@
-// Stand-in for the phone: `dotnet run --project stubs/PhoneHost -- --data DIR` starts the app and reads the commands
-// from standard input, showing the screen after each.
+// Stand-in for the phone: `dotnet run --project stubs/PhoneHost -- --data DIR [--cloud-port N]` starts the app and
+// reads the commands from standard input, showing the screen after each (--cloud-port: the cloud stand-in's port).
 using System;
 using System.IO;
 using System.Linq;
@@ -18,7 +18,12 @@ namespace PhoneHost
         {
             var dataFolder = args.SkipWhile(a => a != "--data").Skip(1).FirstOrDefault() ?? Path.Combine(Environment.CurrentDirectory, "phone-data");
             AccountStore.FilePath = Path.Combine(Path.GetFullPath(dataFolder), "accounts.json");
-            using (var phone = Phone.Start(dataFolder, CreateApp))
+            var cloudPort = args.SkipWhile(a => a != "--cloud-port").Skip(1).Select(int.Parse).Cast<int?>().FirstOrDefault();
+            using (var phone = Phone.Start(dataFolder, p =>
+            {
+                p.CloudPort = cloudPort;
+                return CreateApp(p);
+            }))
             {
                 phone.Echo = Console.IsInputRedirected;
                 if (!phone.Echo) Console.WriteLine("commands: " + Phone.Commands);

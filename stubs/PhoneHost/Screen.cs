@@ -46,7 +46,7 @@ namespace PhoneHost
                 _screen.AppendLine($"== {shown.Title} ==");
                 foreach (var item in _visible.SelectMany(page => page.ToolbarItems))
                 {
-                    Add("toolbar", item.Text, item, item.IsEnabled ? ((IMenuItemController)item).Activate : (Action)null);
+                    Add("toolbar", string.IsNullOrEmpty(item.Text) ? ImageName(item.IconImageSource) : item.Text, item, item.IsEnabled ? ((IMenuItemController)item).Activate : (Action)null);
                 }
 
                 Walk(shown, false);
@@ -85,7 +85,8 @@ namespace PhoneHost
         /// <summary>Shows the visible views in the element; inside a list row only the views that are not text.</summary>
         private void Walk(Element element, bool inRow)
         {
-            if (element is VisualElement { IsVisible: false }) return;
+            if (element is Picker || element is DatePicker) Opens((VisualElement)element);
+            if (element is VisualElement { IsVisible: false, IsFocused: false }) return;
             // A view that holds a list (a list control with a command for its rows) is shown with its rows.
             var tap = element is View view && !HoldsList(view) ? TapOf(view) : null;
             switch (element)
@@ -244,6 +245,22 @@ namespace PhoneHost
         {
             var onClick = element.GetType().GetMethod("OnClick", System.Type.EmptyTypes);
             return onClick == null ? null : () => onClick.Invoke(element, null);
+        }
+
+        /// <summary>
+        /// The picker's list opens when the app focuses the picker, as its renderer does; until an option is picked it
+        /// is shown, also where the picker itself is hidden behind a view showing its value.
+        /// </summary>
+        private static void Opens(VisualElement picker)
+        {
+            picker.FocusChangeRequested -= OnFocusChangeRequested;
+            picker.FocusChangeRequested += OnFocusChangeRequested;
+        }
+
+        private static void OnFocusChangeRequested(object sender, VisualElement.FocusRequestArgs request)
+        {
+            ((VisualElement)sender).SetValue(VisualElement.IsFocusedPropertyKey, request.Focus);
+            request.Result = true;
         }
 
         private static string Field(string text, string placeholder) => $"\"{text}\"" + (string.IsNullOrEmpty(placeholder) ? "" : $" ({placeholder})");

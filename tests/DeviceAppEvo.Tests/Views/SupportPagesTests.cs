@@ -14,21 +14,17 @@ using Dorrivan.DeviceAppEvo.Database.Contracts;
 using Dorrivan.DeviceAppEvo.Devices;
 using Dorrivan.DeviceAppEvo.Export;
 using Dorrivan.DeviceAppEvo.SealCheckServices;
-using Dorrivan.DeviceAppEvo.SealCheckServices.Contracts;
 using Dorrivan.DeviceAppEvo.SystemServices.Contracts;
 using Dorrivan.DeviceAppEvo.Settings;
 using Dorrivan.DeviceAppEvo.Views;
 using Dorrivan.DeviceAppEvo.Views.BarColor;
 using Dorrivan.DeviceAppEvo.Views.ContactUs;
 using Dorrivan.DeviceAppEvo.Views.Manuals;
-using Dorrivan.DeviceAppEvo.Views.SealCheck;
 using Dorrivan.DeviceAppEvo.Views.SealCheck.ImageProcessor;
 using Dorrivan.DeviceAppEvo.Views.SealCheck.TakeImageService;
 using Dorrivan.DeviceAppEvo.Views.Settings;
 using Dorrivan.DeviceAppEvo.Views.Troubleshooting;
-using Dorrivan.DeviceAppEvo.Views.Troubleshooting.ScanIssueCode;
 using Dorrivan.Libs.App.Core;
-using Dorrivan.Libs.App.Extensions;
 using Dorrivan.Libs.App.FileIO;
 using Dorrivan.Libs.App.FileIO.Contracts;
 using Dorrivan.Libs.App.Globalization.Contracts;
@@ -167,7 +163,7 @@ namespace DeviceAppEvo.Tests.Views
         private static T Shown<T>(Phone phone, PrismApplication app) => Assert.IsAssignableFrom<T>(ShownPage(phone, app).BindingContext);
 
         /// <summary>A JPEG, red on its left half and blue on its right.</summary>
-        private static byte[] Picture(int width, int height)
+        internal static byte[] Picture(int width, int height)
         {
             using var bitmap = new SKBitmap(width, height);
             using (var canvas = new SKCanvas(bitmap))
@@ -181,64 +177,6 @@ namespace DeviceAppEvo.Tests.Views
 
         private static DeviceError Error(string code, string device, string cause = "Cause", string solution = "Solution") =>
             new DeviceError { ErrorCode = code, Device = device, CauseDescription = cause, SolutionDescription = solution, Language = "de" };
-
-        [Fact]
-        public async Task A_seal_check_is_added_with_a_photo_the_user_turns_and_saves()
-        {
-            using var phone = Start("NavigationRootPage/SealCheckListPage", out var app);
-            var list = Shown<SealCheckListPageViewModel>(phone, app);
-            var camera = app.Container.Resolve<ITakeImageService>();
-            list.TakePhoto += () => camera.TakeImage().HandleTask(list.OnTakenPhoto, list.TakePhotoCanceled, list.TakePhotoException);
-            var file = Path.Combine(phone.DataFolder, "photo.jpg");
-            File.WriteAllBytes(file, Picture(40, 20));
-
-            phone.Execute("picture " + file);
-            phone.Ui.Invoke(() => list.AddCommand.Execute(null));
-            var add = Shown<SealCheckAddPageViewModel>(phone, app);
-            phone.Execute("tap " + PagesTests.Number(phone.Screen(), "ic_rotate_right.png"));
-
-            using (var turned = SKBitmap.Decode(add.SealCheck.ImageSource))
-            {
-                Assert.Equal((20, 40), (turned.Width, turned.Height));
-            }
-
-            Assert.True(((SealCheckAddPage)ShownPage(phone, app)).RotationWasExecuted);
-            Assert.Contains("[SealCheckAddTitle]", phone.Screen());
-            phone.Execute("tap " + PagesTests.Number(phone.Screen(), "[Save]"));
-            var stored = Assert.Single(await app.Container.Resolve<ISealCheckRepository>().GetAllSealChecksAsync());
-            Assert.NotNull(stored.ImageFileName);
-            Assert.Same(list, Shown<SealCheckListPageViewModel>(phone, app));
-        }
-
-        [Fact]
-        public void Seal_checks_are_searched_sorted_selected_and_deleted()
-        {
-            using var phone = Start("NavigationRootPage/SealCheckListPage", out var app);
-            var list = Shown<SealCheckListPageViewModel>(phone, app);
-            var raised = new List<object>();
-            list.SearchSealCheck += raised.Add;
-            list.ChangeSortColumn += column => raised.Add(column);
-            list.DeleteSealChecks += deleted => raised.Add(deleted.Single().Location);
-            var domain = app.Container.Resolve<ISealCheckDomain>();
-            var sealChecks = new[] { new SealCheck { Id = 1, Location = "Lab", DeviceDesignation = "MELAseal 100+" }, new SealCheck { Id = 2, Location = "Office" } };
-            phone.Ui.Invoke(() =>
-            {
-                list.OnInitialized(domain.GetSortColumns(), domain.GetSortDirections(), new FilterSettings());
-                list.OnLoadedSealChecks(sealChecks);
-                list.OnLoadedFilteredSealChecks(sealChecks);
-            });
-
-            phone.Execute("tap " + PagesTests.Number(phone.Screen(), "ToolbarSearch"));
-            phone.Execute("type " + PagesTests.Number(phone.Screen(), "search:") + " lab");
-            phone.Execute("pick " + PagesTests.Number(phone.Screen(), "[TitleSortBy]") + " [Location]");
-            phone.Ui.Invoke(() => list.LongPressCommand.Execute(list.SelectableSealChecks[1]));
-            Assert.True(list.ShowSealCheckActions);
-            phone.Ui.Invoke(() => list.DeleteCommand.Execute(null));
-            var screen = phone.Execute("answer ok");
-
-            Assert.Contains("MELAseal 100+", screen);
-            Assert.Equal(new object[] { "lab", SealCheckSortColumn.Location, "Office" }, raised);
-        }
 
         [Fact]
         public void Troubleshooting_filters_by_error_code_and_device_type_and_opens_the_solution()
@@ -270,25 +208,6 @@ namespace DeviceAppEvo.Tests.Views
             Assert.Contains("Vacuklav 41 B+ Evolution", solution);
             Assert.Contains("tap: No power", solution);
             Assert.Single(solution.Split('\n'), line => line.Contains("Check the seal"));
-        }
-
-        [Fact]
-        public void A_scanned_error_code_shows_why_it_failed_or_opens_the_solution_in_place_of_the_scanner()
-        {
-            using var phone = Start("NavigationRootPage/TroubleshootingPage?scan=true", out var app);
-            var scan = Shown<ScanIssuePageViewModel>(phone, app);
-            var scanned = new List<string>();
-            scan.ScanIssueCode += scanned.Add;
-
-            phone.Execute("scan 201841-B0001;41");
-            phone.Ui.Invoke(() => scan.OnFindIssueFailed(FindIssueError.ErrorNotUnique));
-            Assert.Contains("[FindIssueError_ErrorNotUnique]", phone.Screen());
-            phone.Ui.Invoke(() => scan.OnFoundIssue(Error("41", "41-B"), "201841-B0001"));
-            Assert.Contains("[IssueSolutionPage_Title]", phone.Screen());
-            var back = phone.Execute("back");
-
-            Assert.Equal(new[] { "201841-B0001;41" }, scanned);
-            Assert.Contains("[Troubleshooting_Title]", back);
         }
 
         [Fact]
