@@ -106,13 +106,14 @@ namespace PhoneHost
 
     /// <summary>
     /// The phone's own services: memory figures of the runtime, documents written to the data folder and shown on
-    /// the screen, closing the app, a screen that never dims, the phone book (contacts.json in the data folder: an
+    /// the screen, closing the app, the screen kept on (shown when it changes), the phone book (contacts.json in the data folder: an
     /// array of contacts with Id, DisplayName, GivenName, FamilyName, CompanyName, PhoneNumbers, EMailAddresses,
     /// Addresses) and a status bar that a text screen does not have.
     /// </summary>
     public class PhoneServices : IMemoryService, IDocumentService, IApplicationCloser, IKeepAppAwakeService, IContactsService, IStatusBarService
     {
         private readonly Phone _phone;
+        private bool _screenKeptOn;
 
         public PhoneServices(Phone phone)
         {
@@ -141,13 +142,9 @@ namespace PhoneHost
 
         public void Close() => _phone.Close();
 
-        public void KeepAppAwake()
-        {
-        }
+        public void KeepAppAwake() => KeepScreenOn(true);
 
-        public void StopKeepingAppAwake()
-        {
-        }
+        public void StopKeepingAppAwake() => KeepScreenOn(false);
 
         /// <summary>The names of every contact in the phone book.</summary>
         public Contact[] GetBasicContacts() => ReadContacts()
@@ -158,6 +155,13 @@ namespace PhoneHost
 
         public void ChangeColor(Color color)
         {
+        }
+
+        /// <summary>The screen tells when it starts or stops staying on.</summary>
+        private void KeepScreenOn(bool on)
+        {
+            if (on != _screenKeptOn) _phone.Show(on ? "the screen stays on" : "the screen may turn off");
+            _screenKeptOn = on;
         }
 
         private Contact[] ReadContacts()

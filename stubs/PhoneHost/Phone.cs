@@ -367,7 +367,21 @@ namespace PhoneHost
         {
             var enabled = element is VisualElement visual && !visual.IsPlatformEnabled;
             if (enabled) ((VisualElement)element).IsPlatformEnabled = true;
+            if (enabled && element is Picker picker) picker.FocusChangeRequested += OpenList;
             return element.LogicalChildren.Aggregate(enabled, (any, child) => Enable(child) || any);
+        }
+
+        /// <summary>A picker the app focuses opens its list, as on the phone: a dialog whose answer is the option picked.</summary>
+        private static void OpenList(object sender, VisualElement.FocusRequestArgs request)
+        {
+            var picker = (Picker)sender;
+            if (!request.Focus) return;
+            request.Result = true;
+            UserDialogs.Instance.ActionSheet(new ActionSheetConfig
+            {
+                Title = picker.Title,
+                Options = picker.Items.Select((item, i) => new ActionSheetOption(item, () => Focus(picker, () => picker.SelectedIndex = i))).ToList()
+            });
         }
 
         /// <summary>The top modal page or the main page, and the pages shown inside it, the shown page last.</summary>

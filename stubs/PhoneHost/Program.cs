@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using Dorrivan.DeviceAppEvo;
 using Dorrivan.DeviceAppEvo.Database;
+using Microsoft.AppCenter.Crashes;
 using Prism.Unity;
 using Unity;
 using Xamarin.Auth;
@@ -18,6 +19,7 @@ namespace PhoneHost
         {
             var dataFolder = args.SkipWhile(a => a != "--data").Skip(1).FirstOrDefault() ?? Path.Combine(Environment.CurrentDirectory, "phone-data");
             AccountStore.FilePath = Path.Combine(Path.GetFullPath(dataFolder), "accounts.json");
+            Crashes.ReportFolder = Path.Combine(Path.GetFullPath(dataFolder), "crashes");
             using (var phone = Phone.Start(dataFolder, CreateApp))
             {
                 phone.Echo = Console.IsInputRedirected;

@@ -251,13 +251,15 @@ namespace PhoneHost
         private static string ImageName(ImageSource source) =>
             source is FileImageSource file ? file.File : source is UriImageSource uri ? uri.Uri?.ToString() : source == null ? "-" : $"({source.GetType().Name})";
 
-        /// <summary>A web page's address, or the text of its HTML.</summary>
+        /// <summary>A web page's address, or the text of its HTML followed by its style sheet (the colours it is shown in).</summary>
         private static string WebText(WebViewSource source)
         {
             if (source is UrlWebViewSource url) return url.Url;
-            var html = Regex.Replace((source as HtmlWebViewSource)?.Html ?? "", "<(style|script)[^>]*>.*?</\\1>", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+            var html = (source as HtmlWebViewSource)?.Html ?? "";
+            var style = Regex.Replace(Regex.Match(html, "<style[^>]*>(.*?)</style>", RegexOptions.Singleline | RegexOptions.IgnoreCase).Groups[1].Value, "\\s+", " ").Trim();
+            html = Regex.Replace(html, "<(style|script)[^>]*>.*?</\\1>", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase);
             var text = WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(html, "<[^>]*>", " "), "\\s+", " ")).Trim();
-            return text.Length > 300 ? text.Substring(0, 300) + "..." : text;
+            return (text.Length > 300 ? text.Substring(0, 300) + "..." : text) + (style == "" ? "" : $" [style: {style}]");
         }
     }
 }

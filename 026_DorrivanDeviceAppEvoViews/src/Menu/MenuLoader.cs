@@ -25,7 +25,9 @@ namespace Dorrivan.DeviceAppEvo.Views.Menu
                 Item("Manuals", "ManualsPage", service),
                 Item("Tutorials", "TutorialsPage", service),
                 Item("ContactMenuItem", "ContactPage", service),
-                Item("Settings_Title", "SettingsPage", service)
+                Item("Settings_Title", "SettingsPage", service),
+                Item("ImprintMenuItem", "ImprintPage", service),
+                Item("PrivacyStatement", "PrivacyStatementPage", service)
             };
         }
 

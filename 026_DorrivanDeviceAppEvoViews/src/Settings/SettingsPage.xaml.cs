@@ -136,12 +136,14 @@ namespace Dorrivan.DeviceAppEvo.Views.Settings
         }
 
         /// <summary>
-        /// Android gets the local file backup and restore cells once at construction; iOS cells
-        /// come and go later through IsiCloudAvailable.
+        /// Android gets the local file backup and restore cells once at construction, DEBUG builds
+        /// the cell that forgets the MELAview address; iOS cells come and go later through
+        /// IsiCloudAvailable.
         /// </summary>
         private void AddDynamicCells()
         {
             RunOnPlatform( "Android", AddAndroidCells );
+            AddForgetMelaviewIpCell();
         }
 
         /// <summary>

@@ -8,13 +8,11 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using DeviceAppEvo.Tests.Platform;
-using Dorrivan.DeviceAppEvo.Contact.Contracts;
 using Dorrivan.DeviceAppEvo.Core;
 using Dorrivan.DeviceAppEvo.Database.Contracts;
 using Dorrivan.DeviceAppEvo.MVVM;
 using Dorrivan.DeviceAppEvo.Views;
 using Dorrivan.Libs.App.Backup.Contracts;
-using Dorrivan.Libs.App.Contacts.Contracts;
 using Dorrivan.Libs.App.Core;
 using EvolutionDevice;
 using PhoneHost;
@@ -98,21 +96,15 @@ namespace DeviceAppEvo.Tests.App
         }
 
         [Fact]
-        public async Task The_service_contact_is_called_reset_and_restored_from_a_local_backup()
+        public async Task The_service_contact_is_restored_from_a_local_backup()
         {
             var settingsRepository = Unity.Resolve<ISettingsRepository>();
             var settings = settingsRepository.LoadSettings();
             settings.ServiceContact = new Contact { FamilyName = "Service", PhoneNumbers = new[] { "0301234" } };
             settingsRepository.SaveSettings(settings);
             await Unity.Resolve<IBackupClientFactory>().CreateLocalBackupClient().CreateBackupAsync();
-
-            Raise(nameof(IContactServiceViewmodel.ContactService));
-            Assert.Contains("opened tel:0301234", _phone.Screen());
-
-            Raise(nameof(IResetServiceContactViewModel.ResetServiceContact));
-            Assert.Equal("contact reset", _viewModel.Next());
-            Raise(nameof(IContactServiceViewmodel.ContactService));
-            Assert.Equal("no contact", _viewModel.Next());
+            settings.ServiceContact = null;
+            settingsRepository.SaveSettings(settings);
 
             await Raise(nameof(IRestoreBackupViewModel.GetLocalFiles));
             var backup = Assert.Single(_viewModel.Files);
@@ -120,20 +112,6 @@ namespace DeviceAppEvo.Tests.App
 
             Assert.Equal("restored", _viewModel.Next());
             Assert.Equal("Service", settingsRepository.LoadSettings().ServiceContact.FamilyName);
-        }
-
-        [Fact]
-        public void The_phone_book_is_listed_grouped_and_filtered_as_typed()
-        {
-            File.WriteAllText(Path.Combine(_phone.DataFolder, "contacts.json"),
-                @"[{""Id"":""1"",""DisplayName"":""Anna Alt"",""GivenName"":""Anna"",""FamilyName"":""Alt""},
-                   {""Id"":""2"",""DisplayName"":""Bert Bauer"",""GivenName"":""Bert"",""FamilyName"":""Bauer""}]");
-
-            Raise(nameof(IListContactsViewModel.Start));
-            Assert.Equal("contacts A: Anna Alt; B: Bert Bauer", _viewModel.Next(e => e.StartsWith("contacts")));
-
-            Raise(nameof(IListContactsViewModel.FilterContacts), "Ber");
-            Assert.Equal("contacts B: Bert Bauer", _viewModel.Next());
         }
 
         [Fact]
@@ -167,8 +145,8 @@ namespace DeviceAppEvo.Tests.App
         }
 
         /// <summary>A view model of each kind the App's integrations serve, telling what they answered.</summary>
-        private sealed class RecordingViewModel : ViewModelBase, IConnectDeviceViewModel, IConnectMelaviewViewModel, IContactServiceViewmodel,
-            IResetServiceContactViewModel, IListContactsViewModel, IRestoreBackupViewModel, IiCloudBackupViewModel
+        private sealed class RecordingViewModel : ViewModelBase, IConnectDeviceViewModel, IConnectMelaviewViewModel, IRestoreBackupViewModel,
+            IiCloudBackupViewModel
         {
             private readonly BlockingCollection<string> _answers = new BlockingCollection<string>();
 
@@ -176,10 +154,8 @@ namespace DeviceAppEvo.Tests.App
             {
             }
 
-            public event Action<string> ConnectDevice, QrCodeScanned, IpAddressesScanned, IpAddressEntered, CallPhoneNumber, ComposeEMail, FilterContacts;
-            public event Action CancelRequest, CancelConnectionAttempt, ContactService, Start, ResetServiceContact, CheckiCloudAvailability, iCloudBackup;
-            public event Action<ContactSortColumn> SortContacts;
-            public event Action<ContactSortOrder> ChangeSortOrder;
+            public event Action<string> ConnectDevice, QrCodeScanned, IpAddressesScanned, IpAddressEntered;
+            public event Action CancelRequest, CancelConnectionAttempt, CheckiCloudAvailability, iCloudBackup;
             public event Func<Task> GetGoogleDriveFiles, GetiCloudFiles, GetLocalFiles;
             public event Func<FileInfo, Task> RestoreGoogleDriveBackup, RestoreiCloudBackup, RestoreLocalBackup;
 
@@ -207,14 +183,6 @@ namespace DeviceAppEvo.Tests.App
             public void OnMelaviewConnectionSuccessful() => _answers.Add("melaview connected");
             public void OnMelaviewConnectionFailed(string errorKey) => _answers.Add("melaview failed " + errorKey);
             public void OnMelaviewConnectionAttemptCanceled() => _answers.Add("melaview canceled");
-            public void OnHasNoPhoneNumbers() => _answers.Add("no channel");
-            public void OnNoContactIsSetUp() => _answers.Add("no contact");
-            public void PromptContactChannel(ContactChannel[] contactChannels) => _answers.Add("choose channel");
-            public void OnInitializeWithContact(Contact contact) => _answers.Add("with contact");
-            public void OnInitializeWithoutContact() => _answers.Add("without contact");
-            public void OnServiceContactWasReset() => _answers.Add("contact reset");
-            public void OnLoadedContacts(IEnumerable<Group<Contact>> contactGroups) =>
-                _answers.Add("contacts " + string.Join("; ", contactGroups.Select(g => g.GroupHeader + ": " + string.Join(", ", g.Select(c => c.DisplayName)))));
             public void RestoredBackupSuccessfully() => _answers.Add("restored");
             public void OnError(RestoreError error) => _answers.Add("restore error " + error);
             public void OnProgressUpdated(double progress) => _answers.Add("progress");

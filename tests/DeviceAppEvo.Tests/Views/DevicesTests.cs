@@ -294,7 +294,7 @@ namespace DeviceAppEvo.Tests.Views
             var menu = phone.Execute("menu");
             Assert.Contains("[DemoMode]", menu);
             Assert.Equal(new[] { "[MenuGroup_Devices]", "[DevicesMenuItem]", "[SealChecksTitle]", "[Troubleshooting_Title]", "[MenuGroup_Service]",
-                "[Manuals]", "[Tutorials]", "[ContactMenuItem]", "[Settings_Title]" },
+                "[Manuals]", "[Tutorials]", "[ContactMenuItem]", "[Settings_Title]", "[ImprintMenuItem]", "[PrivacyStatement]" },
                 menu.Split('\n').SkipWhile(line => !line.Contains("-- menu --")).Where(line => line.Contains("[Menu") || line.Contains("row:")).Select(line => line.Substring(line.IndexOf(": ") + 2).Replace(" (disabled)", "").Trim()));
 
             phone.Execute("tap " + Number(menu, "[DevicesMenuItem]"));

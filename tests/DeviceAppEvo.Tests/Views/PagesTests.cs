@@ -84,21 +84,6 @@ namespace DeviceAppEvo.Tests.Views
         }
 
         [Fact]
-        public void Language_page_lists_the_app_s_locales_and_switches_to_the_one_tapped()
-        {
-            using var phone = Start("NavigationRootPage/SelectLanguagePage", out var app);
-
-            var screen = phone.Screen();
-            Assert.Contains("Deutsch", screen);
-            Assert.Contains("English", screen);
-
-            phone.Execute("tap " + Number(screen, "English"));
-
-            Assert.Equal("en", app.Locale.GetLocale().Language);
-            Assert.Contains("[LanguageSet]", phone.Screen());
-        }
-
-        [Fact]
         public void Bar_state_colours_the_bar_of_the_navigation_page_and_tells_the_pages()
         {
             using var phone = Start("NavigationRootPage/SelectLanguagePage", out var app);

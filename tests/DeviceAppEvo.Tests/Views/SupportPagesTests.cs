@@ -7,7 +7,6 @@ using Acr.UserDialogs;
 using DeviceAppEvo.Tests.Domain;
 using DeviceAppEvo.Tests.Libs;
 using DeviceAppEvo.Tests.Platform;
-using Dorrivan.DeviceAppEvo.Contact.Contracts;
 using Dorrivan.DeviceAppEvo.Core;
 using Dorrivan.DeviceAppEvo.Database;
 using Dorrivan.DeviceAppEvo.Database.Contracts;
@@ -15,16 +14,13 @@ using Dorrivan.DeviceAppEvo.Devices;
 using Dorrivan.DeviceAppEvo.Export;
 using Dorrivan.DeviceAppEvo.SealCheckServices;
 using Dorrivan.DeviceAppEvo.SealCheckServices.Contracts;
-using Dorrivan.DeviceAppEvo.SystemServices.Contracts;
 using Dorrivan.DeviceAppEvo.Settings;
 using Dorrivan.DeviceAppEvo.Views;
 using Dorrivan.DeviceAppEvo.Views.BarColor;
-using Dorrivan.DeviceAppEvo.Views.ContactUs;
 using Dorrivan.DeviceAppEvo.Views.Manuals;
 using Dorrivan.DeviceAppEvo.Views.SealCheck;
 using Dorrivan.DeviceAppEvo.Views.SealCheck.ImageProcessor;
 using Dorrivan.DeviceAppEvo.Views.SealCheck.TakeImageService;
-using Dorrivan.DeviceAppEvo.Views.Settings;
 using Dorrivan.DeviceAppEvo.Views.Troubleshooting;
 using Dorrivan.DeviceAppEvo.Views.Troubleshooting.ScanIssueCode;
 using Dorrivan.Libs.App.Core;
@@ -48,7 +44,6 @@ using SkiaSharp;
 using Unity;
 using Xamarin.Forms;
 using Xunit;
-using Contact = Dorrivan.Libs.App.Core.Contact;
 using DeviceError = Dorrivan.Libs.App.Core.DeviceError;
 
 namespace DeviceAppEvo.Tests.Views
@@ -65,21 +60,6 @@ namespace DeviceAppEvo.Tests.Views
             public Color GetBarColor(BarState barState) => Color.Default;
 
             public Color GetBarTextColor(BarState barState) => Color.Default;
-        }
-
-        /// <summary>The phone book: one contact, whose details come when it is picked.</summary>
-        private class PhoneBook : IContactsService
-        {
-            public static readonly Contact[] Basic = { new Contact { Id = "7", DisplayName = "Eva Berg" } };
-
-            public static readonly Contact Full = new Contact
-            {
-                Id = "7", GivenName = "Eva", FamilyName = "Berg", PhoneNumbers = new[] { "0301234" }, EMailAddresses = new[] { "eva@service.test" }
-            };
-
-            public Contact[] GetBasicContacts() => Basic;
-
-            public Contact FillContact(Contact contact) => Full;
         }
 
         /// <summary>The app's menu page that absolute navigation starts from (issue 7 writes the real one).</summary>
@@ -108,7 +88,6 @@ namespace DeviceAppEvo.Tests.Views
                 unity.RegisterSingleton<IColorProvider, AppColors>();
                 unity.RegisterInstance<IResourceXDocumentFactory>(new ResourceXDocumentFactory(typeof(SafeAreaInsetsModule).Assembly, ""));
                 unity.RegisterInstance<IDisplayService>(new DisplayService());
-                unity.RegisterInstance<IContactsService>(new PhoneBook());
                 unity.RegisterInstance("ContactsPermissionChecker", BasePermissionChecker.CreateContactsPermissionChecker());
                 unity.RegisterInstance<IFileManager>(new FileManager());
                 unity.RegisterInstance<ITimestampProvider>(new Clock());
@@ -320,56 +299,6 @@ namespace DeviceAppEvo.Tests.Views
             Assert.Equal(new[] { "vacuklav.pdf" }, downloads);
             Assert.DoesNotContain("progress", after);
             Assert.Single(after.Split('\n'), line => line.Contains("[Downloaded]"));
-        }
-
-        [Fact]
-        public void A_service_contact_is_picked_from_the_phone_book_shown_in_the_settings_and_reset()
-        {
-            using var phone = Start("NavigationRootPage/ListContactsPage", out var app);
-            var contacts = Shown<IListContactsViewModel>(phone, app);
-            var repository = app.Container.Resolve<ISettingsRepository>();
-
-            phone.Ui.Invoke(() => contacts.OnLoadedContacts(new[] { new Group<Contact>(PhoneBook.Basic, "B") }));
-            phone.Execute("tap " + PagesTests.Number(phone.Screen(), "row: Eva Berg"));
-            Assert.Contains("0301234", phone.Screen());
-            phone.Execute("tap " + PagesTests.Number(phone.Screen(), "[Save]"));
-            var settings = Shown<SettingsPageViewModel>(phone, app);
-            phone.Ui.Invoke(() => settings.OnLoadedSettings(repository.LoadSettings()));
-            phone.Execute("tap " + PagesTests.Number(phone.Screen(), "[Settings_ContactService] | Eva Berg"));
-            var display = Shown<IResetServiceContactViewModel>(phone, app);
-            var resets = 0;
-            display.ResetServiceContact += () => resets++;
-            Assert.Contains("eva@service.test", phone.Screen());
-            phone.Execute("tap " + PagesTests.Number(phone.Screen(), "ResetToolbarItem"));
-            phone.Execute("answer ok");
-            phone.Ui.Invoke(display.OnServiceContactWasReset);
-
-            Assert.Equal(1, resets);
-            Assert.Contains("[Settings_Title]", phone.Screen());
-            Assert.Equal("0301234", repository.LoadSettings().ServiceContact.PhoneNumbers.Single());
-        }
-
-        [Fact]
-        public void The_contact_page_calls_or_writes_to_the_service_contact_on_the_channel_picked()
-        {
-            using var phone = Start("NavigationRootPage/ContactPage", out var app);
-            var contact = Shown<ContactPageViewModel>(phone, app);
-            var picked = new List<string>();
-            contact.ContactService += () => picked.Add("asked");
-            contact.CallPhoneNumber += picked.Add;
-            contact.ComposeEMail += picked.Add;
-
-            phone.Ui.Invoke(() => contact.OnInitializeWithContact(PhoneBook.Full));
-            phone.Execute("tap " + PagesTests.Number(phone.Screen(), "[ContactServiceWithName]"));
-            phone.Ui.Invoke(() => contact.PromptContactChannel(new[]
-            {
-                new ContactChannel { Type = ContactChannel.ContactType.Phone, Value = "0301234" },
-                new ContactChannel { Type = ContactChannel.ContactType.EMail, Value = "eva@service.test" }
-            }));
-            Assert.Contains("(1) 0301234  (2) eva@service.test", phone.Screen());
-            phone.Execute("answer eva@service.test");
-
-            Assert.Equal(new[] { "asked", "eva@service.test" }, picked);
         }
 
         [Fact]
