@@ -205,10 +205,12 @@ namespace Dorrivan.DeviceAppEvo
             RegisterDocumentDownloader(unityContainer, "ManualsDownloader", Path.Combine(platformValues.AppBaseFolder, "manuals"), platformConfiguration["ManualsServerUri"]);
             RegisterDocumentDownloader(unityContainer, "TutorialsDownloader", Path.Combine(platformValues.AppBaseFolder, "tutorials"), platformConfiguration["TutorialsServerUri"]);
 
-            foreach (string name in new[] { "AppCenterAndroidId", "AppCenteriOSId", "AzureAppUri", "AzureSendMailFunctionAddress" })
+            foreach (string name in new[] { "AppCenterAndroidId", "AppCenteriOSId", "AzureAppUri", "AzureSendMailFunctionAddress", "VideoProbeAddress" })
             {
                 RegisterString(unityContainer, name, platformConfiguration[name]);
             }
+
+            unityContainer.RegisterInstance("VideoProbePort", int.Parse(platformConfiguration["VideoProbePort"]));
 
             string dataDatabaseFile = Path.Combine(platformValues.AppBaseFolder, "data.db3");
             string settingsDatabaseFile = Path.Combine(platformValues.AppBaseFolder, "settings.db3");

@@ -58,6 +58,9 @@ namespace CloudServer
 
         public string OutboxFile => Path.Combine(_stateFolder, "outbox.txt");
 
+        /// <summary>How long each uploaded chunk takes to arrive, as over a slow line (none by default).</summary>
+        public TimeSpan UploadDelay { get; set; }
+
         private string DriveFolder => Path.Combine(_stateFolder, "drive");
 
         public void Start()
@@ -243,6 +246,7 @@ namespace CloudServer
                 return;
             }
 
+            System.Threading.Thread.Sleep(UploadDelay);
             if (long.Parse(range.Groups[1].Value) == upload.Contents.Length) request.InputStream.CopyTo(upload.Contents);
             if (upload.Contents.Length < upload.Length)
             {

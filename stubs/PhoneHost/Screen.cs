@@ -46,7 +46,7 @@ namespace PhoneHost
                 _screen.AppendLine($"== {shown.Title} ==");
                 foreach (var item in _visible.SelectMany(page => page.ToolbarItems))
                 {
-                    Add("toolbar", item.Text, item, item.IsEnabled ? ((IMenuItemController)item).Activate : (Action)null);
+                    Add("toolbar", string.IsNullOrEmpty(item.Text) ? ImageName(item.IconImageSource) : item.Text, item, item.IsEnabled ? ((IMenuItemController)item).Activate : (Action)null);
                 }
 
                 Walk(shown, false);
@@ -85,7 +85,8 @@ namespace PhoneHost
         /// <summary>Shows the visible views in the element; inside a list row only the views that are not text.</summary>
         private void Walk(Element element, bool inRow)
         {
-            if (element is VisualElement { IsVisible: false }) return;
+            if (element is Picker || element is DatePicker) Opens((VisualElement)element);
+            if (element is VisualElement { IsVisible: false, IsFocused: false }) return;
             // A view that holds a list (a list control with a command for its rows) is shown with its rows.
             var tap = element is View view && !HoldsList(view) ? TapOf(view) : null;
             switch (element)
@@ -178,7 +179,10 @@ namespace PhoneHost
             if (list.Footer is View footer) Walk(footer, false);
         }
 
-        /// <summary>A list row: its texts, tapped as a whole; a view cell's switches, entries and buttons follow it.</summary>
+        /// <summary>
+        /// A list row: its texts, tapped as a whole; a view cell's switches, entries and buttons follow it, then the
+        /// actions a long press on the row offers.
+        /// </summary>
         private void Row(Cell cell, Action tap)
         {
             switch (cell)
@@ -194,6 +198,11 @@ namespace PhoneHost
                 default:
                     Add("row", CellText(cell), cell, cell.IsEnabled ? OnClickOf(cell) ?? tap : null);
                     if (cell is ViewCell withView && withView.View != null) Walk(withView.View, true);
+                    foreach (var action in cell.ContextActions)
+                    {
+                        Add("action", action.Text, action, action.IsEnabled ? ((IMenuItemController)action).Activate : (Action)null);
+                    }
+
                     break;
             }
         }
@@ -246,16 +255,33 @@ namespace PhoneHost
             return onClick == null ? null : () => onClick.Invoke(element, null);
         }
 
+        /// <summary>
+        /// The picker's list opens when the app focuses the picker, as its renderer does; until an option is picked it
+        /// is shown, also where the picker itself is hidden behind a view showing its value.
+        /// </summary>
+        private static void Opens(VisualElement picker)
+        {
+            picker.FocusChangeRequested -= OnFocusChangeRequested;
+            picker.FocusChangeRequested += OnFocusChangeRequested;
+        }
+
+        private static void OnFocusChangeRequested(object sender, VisualElement.FocusRequestArgs request)
+        {
+            ((VisualElement)sender).SetValue(VisualElement.IsFocusedPropertyKey, request.Focus);
+            request.Result = true;
+        }
+
         private static string Field(string text, string placeholder) => $"\"{text}\"" + (string.IsNullOrEmpty(placeholder) ? "" : $" ({placeholder})");
 
         private static string ImageName(ImageSource source) =>
             source is FileImageSource file ? file.File : source is UriImageSource uri ? uri.Uri?.ToString() : source == null ? "-" : $"({source.GetType().Name})";
 
-        /// <summary>A web page's address, or the text of its HTML.</summary>
+        /// <summary>A web page's address, or the text of its HTML (a frame shows as its address).</summary>
         private static string WebText(WebViewSource source)
         {
             if (source is UrlWebViewSource url) return url.Url;
             var html = Regex.Replace((source as HtmlWebViewSource)?.Html ?? "", "<(style|script)[^>]*>.*?</\\1>", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+            html = Regex.Replace(html, "<iframe[^>]*\\ssrc=\"([^\"]*)\"[^>]*>", " $1 ", RegexOptions.IgnoreCase);
             var text = WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(html, "<[^>]*>", " "), "\\s+", " ")).Trim();
             return text.Length > 300 ? text.Substring(0, 300) + "..." : text;
         }

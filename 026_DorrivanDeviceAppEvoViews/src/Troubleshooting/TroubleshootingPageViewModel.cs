@@ -144,6 +144,9 @@ namespace Dorrivan.DeviceAppEvo.Views.Troubleshooting
             // A sync that brought errors leaves local data behind.
             HasLocalItems |= issues.Any();
             MatchingIssues = issues;
+
+            // A sync ends here; its integration reports no busy state of its own.
+            IsBusy = false;
         }
 
         /// <summary>

@@ -18,6 +18,8 @@ namespace Dorrivan.DeviceAppEvo.Views.Tutorials
         private readonly IDeviceService _deviceService;
         private readonly IInternetConnectionChecker _internetConnectionChecker;
         private readonly IWiFiConnectionChecker _wiFiConnectionChecker;
+        private readonly string _videoProbeAddress;
+        private readonly int _videoProbePort;
         private DateTime _fileDate;
         private bool _isUpdating;
         private Group<Tutorial>[] _tutorials;
@@ -28,7 +30,9 @@ namespace Dorrivan.DeviceAppEvo.Views.Tutorials
             IUserDialogs userDialogs,
             IDeviceService deviceService,
             IInternetConnectionChecker internetConnectionChecker,
-            IWiFiConnectionChecker wiFiConnectionChecker)
+            IWiFiConnectionChecker wiFiConnectionChecker,
+            [Unity.Dependency("VideoProbeAddress")] string videoProbeAddress,
+            [Unity.Dependency("VideoProbePort")] int videoProbePort)
             : base(navigationService, stringLocalizer, userDialogs)
         {
             // Loading is delegated to subscribers of LoadTutorials each time the page is navigated
@@ -38,6 +42,8 @@ namespace Dorrivan.DeviceAppEvo.Views.Tutorials
             _deviceService = deviceService;
             _internetConnectionChecker = internetConnectionChecker;
             _wiFiConnectionChecker = wiFiConnectionChecker;
+            _videoProbeAddress = videoProbeAddress;
+            _videoProbePort = videoProbePort;
         }
 
         public event Action LoadTutorials;
@@ -183,9 +189,9 @@ namespace Dorrivan.DeviceAppEvo.Views.Tutorials
         {
             UserDialogs.ShowLoading();
 
-            // Reachability is judged by a connection to port 443 on the video host, not by general
-            // network state.
-            var result = await _internetConnectionChecker.IsReachableAsync("www.youtube.com", 443);
+            // Reachability is judged by a connection to the video host's port (configured as
+            // VideoProbeAddress and VideoProbePort), not by general network state.
+            var result = await _internetConnectionChecker.IsReachableAsync(_videoProbeAddress, _videoProbePort);
 
             UserDialogs.HideLoading();
 

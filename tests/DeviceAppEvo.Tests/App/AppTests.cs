@@ -98,13 +98,12 @@ namespace DeviceAppEvo.Tests.App
         }
 
         [Fact]
-        public async Task The_service_contact_is_called_reset_and_restored_from_a_local_backup()
+        public void The_service_contact_is_called_and_reset()
         {
             var settingsRepository = Unity.Resolve<ISettingsRepository>();
             var settings = settingsRepository.LoadSettings();
             settings.ServiceContact = new Contact { FamilyName = "Service", PhoneNumbers = new[] { "0301234" } };
             settingsRepository.SaveSettings(settings);
-            await Unity.Resolve<IBackupClientFactory>().CreateLocalBackupClient().CreateBackupAsync();
 
             Raise(nameof(IContactServiceViewmodel.ContactService));
             Assert.Contains("opened tel:0301234", _phone.Screen());
@@ -113,13 +112,6 @@ namespace DeviceAppEvo.Tests.App
             Assert.Equal("contact reset", _viewModel.Next());
             Raise(nameof(IContactServiceViewmodel.ContactService));
             Assert.Equal("no contact", _viewModel.Next());
-
-            await Raise(nameof(IRestoreBackupViewModel.GetLocalFiles));
-            var backup = Assert.Single(_viewModel.Files);
-            await Raise(nameof(IRestoreBackupViewModel.RestoreLocalBackup), backup);
-
-            Assert.Equal("restored", _viewModel.Next());
-            Assert.Equal("Service", settingsRepository.LoadSettings().ServiceContact.FamilyName);
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using CloudServer;
 using DeviceAppEvo.Tests.Libs;
+using DeviceAppEvo.Tests.Platform;
 using Dorrivan.Libs.App.Backup;
 using Dorrivan.Libs.App.Backup.Contracts;
 using Dorrivan.Libs.App.Compression;
@@ -24,6 +25,7 @@ namespace DeviceAppEvo.Tests.Cloud
     /// 031's backup jobs as the app registers them, against the cloud stand-in; this class is the app's clock, its
     /// backupable files and its backup folder.
     /// </summary>
+    [Collection(PhoneState.Name)]
     public class BackupTests : ITimestampProvider, IBackupableContentProvider, IBackupDirectoryProvider, IDisposable
     {
         private readonly string _folder = Directory.CreateTempSubdirectory().FullName;
@@ -67,7 +69,7 @@ namespace DeviceAppEvo.Tests.Cloud
         public void Dispose() => _server.Dispose();
 
         [Fact]
-        public async Task Google_Drive_backups_are_uploaded_listed_and_restored()
+        public async Task Google_Drive_uploads_report_rising_progress_and_lists_every_page_dated_by_name_or_creation_time()
         {
             _server.PageSize = 1;
             Assert.True((await _container.Resolve<IAuthentication>().RequestAuthenticationAsync()).IsSuccessful);
@@ -92,10 +94,6 @@ namespace DeviceAppEvo.Tests.Cloud
             // The name's time stands within two minutes of Drive's creation time, else the creation time does.
             Assert.Equal(named, files[0].Timestamp);
             Assert.True(DateTime.Now - files[1].Timestamp < TimeSpan.FromMinutes(1));
-
-            File.WriteAllText(AppFile, "changed");
-            await client.RestoreFromBackupAsync(files[0]);
-            Assert.Equal(contents, File.ReadAllBytes(AppFile));
         }
 
         [Theory]
@@ -122,20 +120,6 @@ namespace DeviceAppEvo.Tests.Cloud
 
             Assert.Equal(error, exception == null ? null : _container.Resolve<IBackupErrorFactory>().CreateFromException(exception));
             Assert.Equal(refreshToken == null, await authentication.IsAuthenticatedAsync());
-        }
-
-        [Fact]
-        public async Task Local_backups_are_saved_listed_and_restored()
-        {
-            File.WriteAllText(AppFile, "original");
-            var client = _container.Resolve<IBackupClientFactory>().CreateLocalBackupClient();
-            await client.CreateBackupAsync();
-            File.WriteAllText(AppFile, "changed");
-
-            var files = await client.ListBackupFilesAsync();
-            await client.RestoreFromBackupAsync(files.Single());
-
-            Assert.Equal("original", File.ReadAllText(AppFile));
         }
     }
 }

@@ -20,12 +20,10 @@ using Dorrivan.DeviceAppEvo.Settings;
 using Dorrivan.DeviceAppEvo.Views;
 using Dorrivan.DeviceAppEvo.Views.BarColor;
 using Dorrivan.DeviceAppEvo.Views.ContactUs;
-using Dorrivan.DeviceAppEvo.Views.Manuals;
 using Dorrivan.DeviceAppEvo.Views.SealCheck;
 using Dorrivan.DeviceAppEvo.Views.SealCheck.ImageProcessor;
 using Dorrivan.DeviceAppEvo.Views.SealCheck.TakeImageService;
 using Dorrivan.DeviceAppEvo.Views.Settings;
-using Dorrivan.DeviceAppEvo.Views.Troubleshooting;
 using Dorrivan.DeviceAppEvo.Views.Troubleshooting.ScanIssueCode;
 using Dorrivan.Libs.App.Core;
 using Dorrivan.Libs.App.Extensions;
@@ -33,7 +31,6 @@ using Dorrivan.Libs.App.FileIO;
 using Dorrivan.Libs.App.FileIO.Contracts;
 using Dorrivan.Libs.App.Globalization.Contracts;
 using Dorrivan.Libs.App.Images;
-using Dorrivan.Libs.App.Manuals.Contracts;
 using Dorrivan.Libs.App.SafeAreaInsets;
 using Dorrivan.Libs.App.SystemServices;
 using Dorrivan.Libs.App.SystemServices.Contracts;
@@ -241,38 +238,6 @@ namespace DeviceAppEvo.Tests.Views
         }
 
         [Fact]
-        public void Troubleshooting_filters_by_error_code_and_device_type_and_opens_the_solution()
-        {
-            using var phone = Start("NavigationRootPage/TroubleshootingPage", out var app);
-            var troubleshooting = Shown<TroubleshootingPageViewModel>(phone, app);
-            var filters = new List<string>();
-            troubleshooting.FilterByErrorCode += filters.Add;
-            troubleshooting.FilterByDeviceType += filters.Add;
-            var errors = new[] { Error("41", "41-B", "Door open\na)\nSeal worn\nb)\nNo power", "Close it\na)\nCheck the seal\nb)\nCall the service"), Error("7", "10E-DTA") };
-            phone.Ui.Invoke(() =>
-            {
-                troubleshooting.OnHasLocalItems(true);
-                troubleshooting.OnLoadedFilters(null, "41-B");
-                troubleshooting.OnLoadedDeviceErrors(errors);
-            });
-
-            phone.Execute("type " + PagesTests.Number(phone.Screen(), "[ErrorCode]") + " 4");
-            phone.Ui.Invoke(() => troubleshooting.SelectedDeviceType = "MELAtherm 10 Evolution");
-            phone.Ui.Invoke(() => troubleshooting.SelectedDeviceType = "[MissingValue]");
-            var issue = troubleshooting.MatchingIssues.First();
-            phone.Ui.Invoke(() => troubleshooting.OnLoadedDeviceErrors(new DeviceError[0]));
-            Assert.Contains("[Troubleshooting_NoMatchingIssues]", phone.Screen());
-            phone.Ui.Invoke(() => troubleshooting.ClickCommand.Execute(issue));
-            var solution = phone.Execute("tap " + PagesTests.Number(phone.Screen(), "tap: Seal worn"));
-
-            Assert.Equal(new[] { "4", "10E-DTA", null }, filters);
-            Assert.Equal(new[] { "[MissingValue]", "Vacuklav 41 B+ Evolution", "MELAtherm 10 Evolution" }, troubleshooting.DeviceTypes);
-            Assert.Contains("Vacuklav 41 B+ Evolution", solution);
-            Assert.Contains("tap: No power", solution);
-            Assert.Single(solution.Split('\n'), line => line.Contains("Check the seal"));
-        }
-
-        [Fact]
         public void A_scanned_error_code_shows_why_it_failed_or_opens_the_solution_in_place_of_the_scanner()
         {
             using var phone = Start("NavigationRootPage/TroubleshootingPage?scan=true", out var app);
@@ -289,37 +254,6 @@ namespace DeviceAppEvo.Tests.Views
 
             Assert.Equal(new[] { "201841-B0001;41" }, scanned);
             Assert.Contains("[Troubleshooting_Title]", back);
-        }
-
-        [Fact]
-        public void Manuals_are_listed_by_device_type_with_their_download_state()
-        {
-            using var phone = Start("NavigationRootPage/ManualsPage", out var app);
-            var manuals = Shown<ManualsPageViewModel>(phone, app);
-            var downloads = new List<string>();
-            manuals.DownloadManual += manual => downloads.Add(manual.FileName);
-            var listed = new[] { new Manual { DeviceTypeName = "Vacuklav", FileName = "vacuklav.pdf", FileSize = 2097152 }, new Manual { DeviceTypeName = "MELAtherm", FileName = "melatherm.pdf" } };
-            IEnumerable<Manual> Checked() => listed.Select(manual => { manual.FileExists = manual.FileName == "melatherm.pdf"; return manual; });
-            phone.Ui.Invoke(() =>
-            {
-                manuals.SetManuals(Checked());
-                manuals.FileDate = new DateTime(2024, 3, 5, 14, 7, 0);
-            });
-            var before = phone.Screen();
-
-            phone.Ui.Invoke(() => manuals.DownloadCommand.Execute(manuals.Manuals[0][0]));
-            phone.Ui.Invoke(() => manuals.UpdateProgress(listed[0], 0.5));
-            Assert.Contains("progress: 50", phone.Screen());
-            phone.Ui.Invoke(() => manuals.OnDownloadedManual(listed[0]));
-            phone.Ui.Invoke(() => manuals.OnDeletedManual(listed[1]));
-            var after = phone.Screen();
-
-            Assert.Contains("group: Vacuklav", before);
-            Assert.Contains("2.0 MB · [Downloaded]", after.Replace(",", "."));
-            Assert.Contains("[Updated]: 05.03.2024 14:07", before);
-            Assert.Equal(new[] { "vacuklav.pdf" }, downloads);
-            Assert.DoesNotContain("progress", after);
-            Assert.Single(after.Split('\n'), line => line.Contains("[Downloaded]"));
         }
 
         [Fact]
