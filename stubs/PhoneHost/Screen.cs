@@ -179,7 +179,10 @@ namespace PhoneHost
             if (list.Footer is View footer) Walk(footer, false);
         }
 
-        /// <summary>A list row: its texts, tapped as a whole; a view cell's switches, entries and buttons follow it.</summary>
+        /// <summary>
+        /// A list row: its texts, tapped as a whole; a view cell's switches, entries and buttons follow it, then the
+        /// actions a long press on the row offers.
+        /// </summary>
         private void Row(Cell cell, Action tap)
         {
             switch (cell)
@@ -195,6 +198,11 @@ namespace PhoneHost
                 default:
                     Add("row", CellText(cell), cell, cell.IsEnabled ? OnClickOf(cell) ?? tap : null);
                     if (cell is ViewCell withView && withView.View != null) Walk(withView.View, true);
+                    foreach (var action in cell.ContextActions)
+                    {
+                        Add("action", action.Text, action, action.IsEnabled ? ((IMenuItemController)action).Activate : (Action)null);
+                    }
+
                     break;
             }
         }
@@ -268,13 +276,14 @@ namespace PhoneHost
         private static string ImageName(ImageSource source) =>
             source is FileImageSource file ? file.File : source is UriImageSource uri ? uri.Uri?.ToString() : source == null ? "-" : $"({source.GetType().Name})";
 
-        /// <summary>A web page's address, or the text of its HTML followed by its style sheet (the colours it is shown in).</summary>
+        /// <summary>A web page's address, or the text of its HTML (a frame shows as its address) followed by its style sheet (the colours it is shown in).</summary>
         private static string WebText(WebViewSource source)
         {
             if (source is UrlWebViewSource url) return url.Url;
             var html = (source as HtmlWebViewSource)?.Html ?? "";
             var style = Regex.Replace(Regex.Match(html, "<style[^>]*>(.*?)</style>", RegexOptions.Singleline | RegexOptions.IgnoreCase).Groups[1].Value, "\\s+", " ").Trim();
             html = Regex.Replace(html, "<(style|script)[^>]*>.*?</\\1>", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+            html = Regex.Replace(html, "<iframe[^>]*\\ssrc=\"([^\"]*)\"[^>]*>", " $1 ", RegexOptions.IgnoreCase);
             var text = WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(html, "<[^>]*>", " "), "\\s+", " ")).Trim();
             return (text.Length > 300 ? text.Substring(0, 300) + "..." : text) + (style == "" ? "" : $" [style: {style}]");
         }

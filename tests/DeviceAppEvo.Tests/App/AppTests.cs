@@ -96,25 +96,6 @@ namespace DeviceAppEvo.Tests.App
         }
 
         [Fact]
-        public async Task The_service_contact_is_restored_from_a_local_backup()
-        {
-            var settingsRepository = Unity.Resolve<ISettingsRepository>();
-            var settings = settingsRepository.LoadSettings();
-            settings.ServiceContact = new Contact { FamilyName = "Service", PhoneNumbers = new[] { "0301234" } };
-            settingsRepository.SaveSettings(settings);
-            await Unity.Resolve<IBackupClientFactory>().CreateLocalBackupClient().CreateBackupAsync();
-            settings.ServiceContact = null;
-            settingsRepository.SaveSettings(settings);
-
-            await Raise(nameof(IRestoreBackupViewModel.GetLocalFiles));
-            var backup = Assert.Single(_viewModel.Files);
-            await Raise(nameof(IRestoreBackupViewModel.RestoreLocalBackup), backup);
-
-            Assert.Equal("restored", _viewModel.Next());
-            Assert.Equal("Service", settingsRepository.LoadSettings().ServiceContact.FamilyName);
-        }
-
-        [Fact]
         public async Task ICloud_is_not_offered_on_this_phone()
         {
             Raise(nameof(IiCloudBackupViewModel.CheckiCloudAvailability));

@@ -132,7 +132,7 @@ namespace DeviceAppEvo.Tests.EndToEnd
                 return PhoneHost.Program.CreateApp(phone);
             });
             var photo = Path.Combine(_phone.DataFolder, "photo.jpg");
-            File.WriteAllBytes(photo, SupportPagesTests.Picture(40, 20));
+            File.WriteAllBytes(photo, ImageProcessorTests.Picture(40, 20));
             _phone.Execute("picture " + photo);
             if (locations.Length == 0) return;
 
