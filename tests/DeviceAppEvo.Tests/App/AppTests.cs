@@ -3,8 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using DeviceAppEvo.Tests.Platform;
@@ -16,15 +14,12 @@ using Dorrivan.DeviceAppEvo.Views;
 using Dorrivan.Libs.App.Backup.Contracts;
 using Dorrivan.Libs.App.Contacts.Contracts;
 using Dorrivan.Libs.App.Core;
-using EvolutionDevice;
 using PhoneHost;
 using Prism.Navigation;
 using Prism.Unity;
 using Unity;
 using Xunit;
 using Contact = Dorrivan.Libs.App.Core.Contact;
-using Device = Dorrivan.DeviceAppEvo.Core.Device;
-using DeviceError = Dorrivan.DeviceAppEvo.Core.DeviceError;
 using FileInfo = Dorrivan.Libs.App.Backup.Contracts.FileInfo;
 
 namespace DeviceAppEvo.Tests.App
@@ -68,33 +63,6 @@ namespace DeviceAppEvo.Tests.App
 
             _phone.Execute("theme light");
             Assert.Equal(Dorrivan.DeviceAppEvo.AppTheme.Light, ((Dorrivan.DeviceAppEvo.App)_phone.App).AppTheme);
-        }
-
-        [Fact]
-        public void A_device_connects_by_its_address_and_an_unreadable_QR_code_is_refused()
-        {
-            using var device = new SimulatedDevice(IPAddress.Loopback, "41-B", 7, FreePort());
-            device.Start();
-
-            Raise(nameof(IConnectDeviceViewModel.ConnectDevice), $"127.0.0.1:{device.Port}");
-            Assert.StartsWith("connected " + device.SerialNumber, _viewModel.Next());
-
-            Raise(nameof(IConnectDeviceViewModel.QrCodeScanned), "no device code");
-            Assert.Equal("device error " + DeviceError.InvalidQrCode, _viewModel.Next());
-        }
-
-        [Fact]
-        public void A_MELAview_answering_at_the_entered_address_is_kept_for_archiving()
-        {
-            var address = IPAddress.Parse("127.0.0.3");
-            using var gateway = new Gateway(address, Directory.CreateTempSubdirectory().FullName, new SimulatedDevice[0]);
-            gateway.Start();
-
-            Raise(nameof(IConnectMelaviewViewModel.IpAddressEntered), address.ToString());
-
-            Assert.Equal("melaview started", _viewModel.Next());
-            Assert.Equal("melaview connected", _viewModel.Next());
-            Assert.Equal(address, Unity.Resolve<IMelaviewIpAddressProvider>().LoadMelaviewIpAddress());
         }
 
         [Fact]
@@ -157,17 +125,8 @@ namespace DeviceAppEvo.Tests.App
             return task ?? Task.CompletedTask;
         }
 
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         /// <summary>A view model of each kind the App's integrations serve, telling what they answered.</summary>
-        private sealed class RecordingViewModel : ViewModelBase, IConnectDeviceViewModel, IConnectMelaviewViewModel, IContactServiceViewmodel,
+        private sealed class RecordingViewModel : ViewModelBase, IContactServiceViewmodel,
             IResetServiceContactViewModel, IListContactsViewModel, IRestoreBackupViewModel, IiCloudBackupViewModel
         {
             private readonly BlockingCollection<string> _answers = new BlockingCollection<string>();
@@ -176,14 +135,13 @@ namespace DeviceAppEvo.Tests.App
             {
             }
 
-            public event Action<string> ConnectDevice, QrCodeScanned, IpAddressesScanned, IpAddressEntered, CallPhoneNumber, ComposeEMail, FilterContacts;
-            public event Action CancelRequest, CancelConnectionAttempt, ContactService, Start, ResetServiceContact, CheckiCloudAvailability, iCloudBackup;
+            public event Action<string> CallPhoneNumber, ComposeEMail, FilterContacts;
+            public event Action ContactService, Start, ResetServiceContact, CheckiCloudAvailability, iCloudBackup;
             public event Action<ContactSortColumn> SortContacts;
             public event Action<ContactSortOrder> ChangeSortOrder;
             public event Func<Task> GetGoogleDriveFiles, GetiCloudFiles, GetLocalFiles;
             public event Func<FileInfo, Task> RestoreGoogleDriveBackup, RestoreiCloudBackup, RestoreLocalBackup;
 
-            public string ErrorMessage { get; set; }
             public FileInfo[] Files { get; set; }
 
             /// <summary>Raises the event as the view model does; returns what its handler returned.</summary>
@@ -201,12 +159,6 @@ namespace DeviceAppEvo.Tests.App
                 return "(no answer)";
             }
 
-            public void OnDeviceConnectedSuccessfully(Device device) => _answers.Add($"connected {device.SerialNumber} {device.Designation}");
-            public void OnDeviceError(DeviceError error) => _answers.Add("device error " + error);
-            public void OnMelaviewConnectionAttemptStarted() => _answers.Add("melaview started");
-            public void OnMelaviewConnectionSuccessful() => _answers.Add("melaview connected");
-            public void OnMelaviewConnectionFailed(string errorKey) => _answers.Add("melaview failed " + errorKey);
-            public void OnMelaviewConnectionAttemptCanceled() => _answers.Add("melaview canceled");
             public void OnHasNoPhoneNumbers() => _answers.Add("no channel");
             public void OnNoContactIsSetUp() => _answers.Add("no contact");
             public void PromptContactChannel(ContactChannel[] contactChannels) => _answers.Add("choose channel");

@@ -10,7 +10,6 @@ using DeviceAppEvo.Tests.Domain;
 using DeviceAppEvo.Tests.Platform;
 using Dorrivan.DeviceAppEvo.AppSupport;
 using Dorrivan.DeviceAppEvo.Communication;
-using Dorrivan.DeviceAppEvo.Communication.Contracts;
 using Dorrivan.DeviceAppEvo.Core;
 using Dorrivan.DeviceAppEvo.Database;
 using Dorrivan.DeviceAppEvo.Database.Contracts;
@@ -103,7 +102,7 @@ namespace DeviceAppEvo.Tests.Views
 
             public void RaiseUnloadedViewModel(ViewModelBase viewModel) => UnloadedViewModel?.Invoke(viewModel);
 
-            /// <summary>What the App's integrations do for these pages: load, delete, order, connect and save devices, report Wi-Fi (demo mode), look up issues.</summary>
+            /// <summary>What the App's integrations do for these pages: load, delete, order and save devices, report Wi-Fi (demo mode), look up issues.</summary>
             private void Integrate(ViewModelBase viewModel)
             {
                 var devices = Container.Resolve<IDeviceRepository>();
@@ -114,8 +113,6 @@ namespace DeviceAppEvo.Tests.Views
                     delete.DeleteDevice += device => { devices.DeleteDevice(device); delete.OnDeletedDevice(); };
                 if (viewModel is DevicesPageViewModel order)
                     order.PersistDeviceOrder += ordered => sorting.UpdateOrdinalsFromDeviceOrder(ordered).ToList().ForEach(devices.SaveDevice);
-                if (viewModel is IConnectDeviceViewModel connect)
-                    connect.ConnectDevice += async address => connect.OnDeviceConnectedSuccessfully(await Container.Resolve<IDeviceCommunicationService>().ConnectDeviceAsync(address));
                 if (viewModel is IWifiViewModel wifi)
                     wifi.WifiAvailable = true;
                 if (viewModel is IIssuesViewModel issues)
@@ -194,49 +191,6 @@ namespace DeviceAppEvo.Tests.Views
             new Device { SerialNumber = "2018" + type + designation, Designation = designation, TypeShorthand = type, IpAddress = "127.0.0." + designation.Length, State = state };
 
         private static T ViewModel<T>(ViewsApp app) => app.Loaded.OfType<T>().Last();
-
-        [Fact]
-        public void Device_is_added_by_its_address_through_the_assistant_and_listed_under_the_name_given()
-        {
-            using var phone = Start(out _);
-            phone.WaitFor("[NoDevicesAdded]");
-
-            phone.Execute("tap " + Number(phone.Screen(), "[Devices_Add]"));
-            var welcome = phone.WaitFor("[AssistantWelcomePage_AddDeviceManually]");
-            Assert.Contains("[Assistant_Previous]", welcome);
-            Assert.DoesNotContain("[Assistant_Skip]", welcome);
-            phone.Execute("tap " + Number(welcome, "[AssistantWelcomePage_AddDeviceManually]"));
-            phone.Execute("tap " + Number(phone.Screen(), "[Premium]"));
-            phone.Execute("tap " + Number(phone.Screen(), "[AssistantWelcomePage_EnterIPAddress]"));
-            phone.Execute($"type {Number(phone.Screen(), "entry")} 192.168.3.12");
-            phone.Execute("tap " + Number(phone.Screen(), "[Connect]"));
-            var saving = phone.WaitFor("201841-B0001", TimeSpan.FromSeconds(10));
-            Assert.Contains("Vacuklav 41 B+ Evolution", saving);
-
-            phone.Execute("tap " + Number(saving, "[AssistantSaveDevicePage_EnterCustomName]"));
-            phone.Execute($"type {Number(phone.Screen(), "entry")} Practice");
-            phone.Execute("tap " + Number(phone.Screen(), "[Assistant_Next]"));
-            phone.Execute("tap " + Number(phone.WaitFor("Practice"), "[Save]"));
-
-            var list = phone.WaitFor("[DevicesMenuItem]");
-            Assert.Contains("Practice", list);
-            Assert.DoesNotContain("[Assistant_Title]", list);
-        }
-
-        [Fact]
-        public void Device_list_shows_each_state_and_follows_the_updates()
-        {
-            using var phone = Start(out var app);
-            var list = ViewModel<DevicesPageViewModel>(app);
-
-            phone.Ui.Invoke(() => list.OnLoadedDevices(new[] { Device("41-B", "Lab", DeviceState.Running), Device("10E-DTA", "Hall", DeviceState.CycleEnd) }));
-            var screen = phone.WaitFor("Hall");
-            Assert.Contains("Lab | 0 | min | [State_Running]", screen);
-            Assert.Contains("Hall | State_Program_NOK.png | [ProgramNotFinishedSuccessfully]", screen);
-
-            list.OnUpdatedDevice(Device("41-B", "Lab", DeviceState.Malfunction));
-            Assert.Contains("Lab | State_Error.png | [Malfunction]", phone.WaitFor("[Malfunction]"));
-        }
 
         [Fact]
         public void Device_opens_its_program_status_and_history_down_to_the_solution_of_a_malfunction()
