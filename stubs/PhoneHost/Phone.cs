@@ -127,7 +127,7 @@ namespace PhoneHost
         /// <summary>Reads the screen until it holds the text or the time is up; returns the last screen.</summary>
         public string WaitFor(string text, TimeSpan? timeout = null)
         {
-            var end = DateTime.UtcNow + (timeout ?? TimeSpan.FromSeconds(10));
+            var end = DateTime.UtcNow + (timeout ?? TimeSpan.FromSeconds(30));
             string screen = null;
             while (!IsClosed && DateTime.UtcNow < end && screen?.Contains(text) != true)
             {
