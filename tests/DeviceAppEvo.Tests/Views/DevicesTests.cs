@@ -201,12 +201,12 @@ namespace DeviceAppEvo.Tests.Views
             app.Container.Resolve<IDeviceHistoryProvider>().AddState(failed);
             phone.Ui.Invoke(() => ViewModel<DevicesPageViewModel>(app).OnLoadedDevices(new[] { failed }));
 
-            Assert.Contains("State_Program_NOK.png", phone.Execute("tap " + Number(phone.WaitFor("Lab"), "Lab")));
-            phone.Execute("tap " + Number(phone.Screen(), "[DeviceHistory_Title]"));
-            var detail = phone.Execute("tap " + Number(phone.Screen(), "[Malfunction]"));
+            Assert.Contains("State_Program_NOK.png", phone.Execute("tap " + PagesTests.Number(phone.WaitFor("Lab"), "Lab")));
+            phone.Execute("tap " + PagesTests.Number(phone.Screen(), "[DeviceHistory_Title]"));
+            var detail = phone.Execute("tap " + PagesTests.Number(phone.Screen(), "[Malfunction]"));
             Assert.Contains("Door open", detail);
 
-            phone.Execute("tap " + Number(detail, "[IssueSolutionPage_Title]"));
+            phone.Execute("tap " + PagesTests.Number(detail, "[IssueSolutionPage_Title]"));
             Assert.Equal(new[] { "10 41-B" }, app.IssuesLookedUp);
         }
 
@@ -228,8 +228,8 @@ namespace DeviceAppEvo.Tests.Views
 
             phone.Ui.Invoke(() => list.EditDeviceCommand.Execute(list.Devices[0]));
             var edit = phone.WaitFor("[SaveDevicePage_DeviceDesignation]");
-            phone.Execute($"type {Number(edit, "\"Hall\"")} Hall 2");
-            phone.Execute("tap " + Number(phone.Screen(), "[Save]"));
+            phone.Execute($"type {PagesTests.Number(edit, "\"Hall\"")} Hall 2");
+            phone.Execute("tap " + PagesTests.Number(phone.Screen(), "[Save]"));
             Assert.Contains("Hall 2", phone.WaitFor("[DevicesMenuItem]"));
 
             phone.Ui.Invoke(() => list.DeleteDeviceCommand.Execute(list.Devices[1]));
@@ -243,7 +243,7 @@ namespace DeviceAppEvo.Tests.Views
         public void Menu_lists_the_top_pages_in_groups_and_opens_one_on_a_new_stack()
         {
             using var phone = Start(out var app, false, Device("41-B", "Lab", DeviceState.Standby));
-            phone.Execute("tap " + Number(phone.WaitFor("Lab"), "Lab"));
+            phone.Execute("tap " + PagesTests.Number(phone.WaitFor("Lab"), "Lab"));
 
             var menu = phone.Execute("menu");
             Assert.Contains("[DemoMode]", menu);
@@ -251,7 +251,7 @@ namespace DeviceAppEvo.Tests.Views
                 "[Manuals]", "[Tutorials]", "[ContactMenuItem]", "[Settings_Title]", "[ImprintMenuItem]", "[PrivacyStatement]" },
                 menu.Split('\n').SkipWhile(line => !line.Contains("-- menu --")).Where(line => line.Contains("[Menu") || line.Contains("row:")).Select(line => line.Substring(line.IndexOf(": ") + 2).Replace(" (disabled)", "").Trim()));
 
-            phone.Execute("tap " + Number(menu, "[DevicesMenuItem]"));
+            phone.Execute("tap " + PagesTests.Number(menu, "[DevicesMenuItem]"));
             var navigation = (NavigationPage)((MenuViewWrapper)app.MainPage).Detail;
             Assert.IsType<DevicesPage>(Assert.Single(navigation.Navigation.NavigationStack));
         }
@@ -261,7 +261,7 @@ namespace DeviceAppEvo.Tests.Views
         {
             using var phone = Start(out var app, true);
             var restore = phone.WaitFor("[Assistant_SelectRestoreSource_Description]");
-            var welcome = phone.Execute("tap " + Number(restore, "[Assistant_Skip]"));
+            var welcome = phone.Execute("tap " + PagesTests.Number(restore, "[Assistant_Skip]"));
             Assert.Contains("[AssistantWelcomePage_Title]", welcome);
             Assert.DoesNotContain("[Assistant_Previous]", welcome);
 
@@ -302,14 +302,6 @@ namespace DeviceAppEvo.Tests.Views
             app.Container.Resolve<IAssistantPageProvider>().CheckNavigationAfterMelaviewConnection((p, parameters) => next = (p, parameters), parameters => next = (null, parameters));
 
             Assert.Equal((page, archive), (next.page, next.parameters?.GetValue<bool>("archive") ?? false));
-        }
-
-        /// <summary>The number the screen gives the first line that holds the text.</summary>
-        private static string Number(string screen, string text)
-        {
-            var line = screen.Split('\n').Select(l => l.TrimStart()).FirstOrDefault(l => l.Contains(text) && l.StartsWith("["))
-                       ?? throw new InvalidOperationException(text + " is not on the screen:\n" + screen);
-            return line.Substring(1, line.IndexOf(']') - 1);
         }
     }
 }
