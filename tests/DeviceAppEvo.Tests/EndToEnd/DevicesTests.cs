@@ -4,13 +4,17 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading;
+using CloudServer;
 using DeviceAppEvo.Tests.Platform;
 using DeviceAppEvo.Tests.Views;
 using Dorrivan.DeviceAppEvo.Database.Contracts;
 using Dorrivan.DeviceAppEvo.SealCheckServices.Contracts;
+using Dorrivan.DeviceAppEvo.Views.Devices;
+using Dorrivan.DeviceAppEvo.Views.Menu;
 using EvolutionDevice;
 using PhoneHost;
 using Prism.Ioc;
+using Xamarin.Forms;
 using Xunit;
 
 namespace DeviceAppEvo.Tests.EndToEnd
@@ -65,6 +69,16 @@ namespace DeviceAppEvo.Tests.EndToEnd
         }
 
         [Fact]
+        public void A_refused_camera_permission_is_explained_on_the_way_to_the_QR_code_scan()
+        {
+            Start();
+            _phone.Execute("deny camera");
+            AddManually("Vacuklav", "Mit QR-Code hinzufügen");
+
+            Assert.Contains("Der Zugriff auf die Kamera wurde verweigert.", Tap("Zugriff erlauben"));
+        }
+
+        [Fact]
         public void Devices_are_found_through_the_MELAview_and_one_is_added_from_the_list()
         {
             var devices = new[] { Device("127.0.0.72", "41-B", 72), Device("127.0.0.73", "10E-DTA", 73) };
@@ -88,12 +102,7 @@ namespace DeviceAppEvo.Tests.EndToEnd
         {
             var device = Device("127.0.0.74", "10E-DTA", 74);
             device.Speed = 1;
-            Start(app => app.Resolve<IDeviceRepository>().SaveDevice(new Dorrivan.DeviceAppEvo.Core.Device
-            {
-                SerialNumber = device.SerialNumber, Designation = "Hall", TypeShorthand = "10E-DTA", IpAddress = "127.0.0.74",
-            }));
-            _phone.Execute("menu");
-            Tap("row: Geräte");
+            Start(Saved((device, "Hall")));
 
             device.StartProgram();
             Assert.Contains("Hall | 28 | min | Programm läuft", _phone.WaitFor("Programm läuft", Poll));
@@ -104,6 +113,61 @@ namespace DeviceAppEvo.Tests.EndToEnd
             device.Fail(51);
 
             Assert.Contains("Hall | State_Error.png | Störung", _phone.WaitFor("Störung", Poll));
+        }
+
+        [Fact]
+        public void A_malfunction_is_opened_from_the_device_through_its_history_down_to_its_solution_from_the_cloud()
+        {
+            using var cloud = new Server(Path.Combine(AppContext.BaseDirectory, "CloudServerData"), Directory.CreateTempSubdirectory().FullName);
+            cloud.Start();
+            var device = Device("127.0.0.80", "41-B", 80);
+            device.Fail(12);
+            Start(Saved((device, "Labor")), cloud.Port);
+
+            Tap("Labor");
+            Assert.Contains("label: Nicht erfolgreich", _phone.WaitFor("Nicht erfolgreich", Poll));
+            Tap("toolbar: Verlauf");
+            Assert.Contains("label: Door seal dirty or damaged.", Tap("row: State_Error.png | Störung"));
+            Tap("button: Lösung");
+            Assert.Contains("label: Türdichtung reinigen und auf Risse prüfen", _phone.WaitFor("Türdichtung reinigen", Poll));
+        }
+
+        [Fact]
+        public void Devices_are_reordered_renamed_and_deleted_from_the_list()
+        {
+            Start(Saved((Device("127.0.0.81", "41-B", 81), "Labor"), (Device("127.0.0.82", "10E-DTA", 82), "Halle")));
+            _phone.WaitFor("Halle");
+
+            Tap("StartListEditToolbarIcon");
+            var wrapper = (MenuViewWrapper)_phone.App.MainPage;
+            Assert.False(wrapper.IsGestureEnabled);
+            // The host cannot drag a row: the list is reordered as a drag does it.
+            _phone.Ui.Invoke(() => ((DevicesPageViewModel)((NavigationPage)wrapper.Detail).CurrentPage.BindingContext).Devices.ChangeOrdinal(1, 0));
+            Tap("EndListEditToolbarIcon");
+            Tap("action: Bearbeiten");
+            _phone.Execute($"type {Number("entry:")} Halle 2");
+            var renamed = Tap("button: Speichern");
+            _phone.Execute($"tap {int.Parse(Number("| Labor |")) + 2}");
+            var deleted = _phone.Execute("answer Ja");
+
+            Assert.Matches("(?s)Halle 2 .* Labor ", renamed);
+            Assert.Contains("Halle 2", deleted);
+            Assert.DoesNotContain("Labor", deleted);
+        }
+
+        [Fact]
+        public void Menu_lists_the_top_pages_in_groups_and_opens_one_on_a_new_stack()
+        {
+            Start();
+            _phone.Execute("menu");
+            Tap("row: Einstellungen");
+            Tap("row: Sprache");
+
+            var menu = _phone.Execute("menu").Split('\n').SkipWhile(line => !line.Contains("-- menu --")).Where(line => line.StartsWith("[")).Select(line => line.Substring(line.IndexOf(' ') + 1).Trim());
+            Assert.Equal(new[] { "group: Meine Geräte (disabled)", "row: Geräte", "row: Siegelnahtprüfungen", "row: Fehlerhilfe", "group: Hilfe und Service (disabled)",
+                "row: Handbücher", "row: Tutorials", "row: Kontakt", "row: Einstellungen", "row: Impressum", "row: Datenschutz" }, menu);
+            Tap("row: Geräte");
+            Assert.IsType<DevicesPage>(Assert.Single(((MenuViewWrapper)_phone.App.MainPage).Detail.Navigation.NavigationStack));
         }
 
         [Fact]
@@ -173,13 +237,32 @@ namespace DeviceAppEvo.Tests.EndToEnd
             return gateway;
         }
 
-        /// <summary>Starts the app on a new phone, skips the first-start assistant and stores what the user has stored since.</summary>
-        private void Start(Action<IContainerProvider> stored = null)
+        /// <summary>Starts the app on a new phone, skips the first-start assistant and shows the devices with what the user has stored since.</summary>
+        private void Start(Action<IContainerProvider> stored = null, int? cloudPort = null)
         {
-            _phone = Phone.Start(_data, PhoneHost.Program.CreateApp);
+            _phone = Phone.Start(_data, phone =>
+            {
+                phone.CloudPort = cloudPort;
+                return PhoneHost.Program.CreateApp(phone);
+            });
             for (var i = 0; i < 3; i++) Tap("Überspringen");
-            _phone.Ui.Invoke(() => stored?.Invoke(((Dorrivan.DeviceAppEvo.App)_phone.App).Container));
+            if (stored == null) return;
+            _phone.Ui.Invoke(() => stored(((Dorrivan.DeviceAppEvo.App)_phone.App).Container));
+            _phone.Execute("menu");
+            Tap("row: Geräte"); // the list as stored
         }
+
+        /// <summary>Stores the stand-in devices under these designations, as the user saved them.</summary>
+        private static Action<IContainerProvider> Saved(params (SimulatedDevice Device, string Designation)[] devices) => app =>
+        {
+            foreach (var (device, designation) in devices)
+            {
+                app.Resolve<IDeviceRepository>().SaveDevice(new Dorrivan.DeviceAppEvo.Core.Device
+                {
+                    SerialNumber = device.SerialNumber, Designation = designation, TypeShorthand = device.TypeShorthand, IpAddress = device.Address.ToString(),
+                });
+            }
+        };
 
         /// <summary>From the device list through the assistant's pages for adding a device of the type in the way chosen.</summary>
         private void AddManually(string type, string way)
