@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Xml.Linq;
 using CloudServer;
 using DeviceAppEvo.Tests.Platform;
 using PhoneHost;
@@ -12,8 +11,8 @@ using Xunit;
 namespace DeviceAppEvo.Tests.EndToEnd
 {
     /// <summary>
-    /// The cloud jobs through the app as the phone host starts it, against the cloud stand-in started on the port the
-    /// app's configuration (PlatformConfiguration.xml) names, on a copy of its data that a test may change.
+    /// The cloud jobs through the app as the phone host starts it, against the cloud stand-in started on a free port that
+    /// the host hands the app, on a copy of its data that a test may change.
     /// </summary>
     [Collection(PhoneState.Name)]
     public sealed class CloudTests : IDisposable
@@ -31,15 +30,12 @@ namespace DeviceAppEvo.Tests.EndToEnd
                 File.Copy(file, Data(Path.GetRelativePath(data, file)));
             }
 
-            var configuration = XDocument.Load(System.Reflection.Assembly.Load("Dorrivan.DeviceAppEvo.Droid").GetManifestResourceStream(
-                "Dorrivan.DeviceAppEvo.Droid.Resources.PlatformConfiguration.xml"));
-            var address = configuration.Root.Elements().First(e => (string)e.Attribute("key") == "AzureAppUri").Attribute("value").Value;
-            _server = new Server(Data(""), Path.Combine(_folder, "cloud"), new Uri(address).Port);
+            _server = new Server(Data(""), Path.Combine(_folder, "cloud"));
             _server.Start();
             AccountStore.FilePath = Path.Combine(_folder, "accounts.json");
         }
 
-        private Phone Phone => _phone ??= Phone.Start(Path.Combine(_folder, "phone"), PhoneHost.Program.CreateApp);
+        private Phone Phone => _phone ??= Start("phone");
 
         public void Dispose()
         {
@@ -93,7 +89,7 @@ namespace DeviceAppEvo.Tests.EndToEnd
             _phone.Dispose();
 
             File.Copy(backup, Path.Combine(Directory.CreateDirectory(Path.Combine(_folder, "new phone", backups)).FullName, Path.GetFileName(backup)));
-            _phone = Phone.Start(Path.Combine(_folder, "new phone"), PhoneHost.Program.CreateApp);
+            _phone = Start("new phone");
             // The storage access granted to the first phone stays granted in this process.
             if (Tap("Lokale Sicherung wiederherstellen").Contains("Zugriff erlauben")) Tap("Zugriff erlauben");
             Assert.Contains("toast: Die Sicherung wurde wiederhergestellt.", Until(Tap("backup_"), "toast:"));
@@ -186,6 +182,12 @@ namespace DeviceAppEvo.Tests.EndToEnd
             Assert.DoesNotContain("Gerät verbinden", refreshed);
             Assert.Contains("web: https://www.youtube.com/embed/tutorial-seal?", player);
         }
+
+        private Phone Start(string phoneFolder) => Phone.Start(Path.Combine(_folder, phoneFolder), phone =>
+        {
+            phone.CloudPort = _server.Port;
+            return PhoneHost.Program.CreateApp(phone);
+        });
 
         private string Data(params string[] path) => Path.Combine(new[] { _folder, "data" }.Concat(path).ToArray());
 
