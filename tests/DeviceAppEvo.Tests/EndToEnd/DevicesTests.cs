@@ -82,8 +82,8 @@ namespace DeviceAppEvo.Tests.EndToEnd
         public void Devices_are_found_through_the_MELAview_and_one_is_added_from_the_list()
         {
             var devices = new[] { Device("127.0.0.72", "41-B", 72), Device("127.0.0.73", "10E-DTA", 73) };
-            Gateway(devices);
-            Start(app => app.Resolve<IMelaviewIpAddressProvider>().SaveMelaviewIpAddress(IPAddress.Parse("127.0.0.75")));
+            Gateway(IPAddress.Loopback, devices); // where the app's discovery broadcast goes
+            Start();
 
             Tap("Gerät hinzufügen");
             Tap("Geräte über MELAview suchen");
@@ -173,7 +173,7 @@ namespace DeviceAppEvo.Tests.EndToEnd
         [Fact]
         public void Selected_seal_checks_are_archived_to_the_MELAview_connected_by_its_address()
         {
-            var gateway = Gateway();
+            var gateway = Gateway(IPAddress.Parse("127.0.0.75"));
             Start(app =>
             {
                 foreach (var location in new[] { "Labor", "Praxis" })
@@ -229,9 +229,9 @@ namespace DeviceAppEvo.Tests.EndToEnd
             return device;
         }
 
-        private Gateway Gateway(params SimulatedDevice[] devices)
+        private Gateway Gateway(IPAddress address, params SimulatedDevice[] devices)
         {
-            var gateway = new Gateway(IPAddress.Parse("127.0.0.75"), Directory.CreateTempSubdirectory().FullName, devices);
+            var gateway = new Gateway(address, Directory.CreateTempSubdirectory().FullName, devices);
             gateway.Start();
             _standIns.Add(gateway);
             return gateway;
@@ -245,7 +245,13 @@ namespace DeviceAppEvo.Tests.EndToEnd
                 phone.CloudPort = cloudPort;
                 return PhoneHost.Program.CreateApp(phone);
             });
-            for (var i = 0; i < 3; i++) Tap("Überspringen");
+            for (var i = 0; i < 3; i++)
+            {
+                var skipped = _phone.WaitFor("Überspringen");
+                var next = Tap("Überspringen");
+                for (var tries = 0; next == skipped && tries < 50; tries++) next = _phone.Screen(); // the next page, not the skipped one again
+            }
+
             if (stored == null) return;
             _phone.Ui.Invoke(() => stored(((Dorrivan.DeviceAppEvo.App)_phone.App).Container));
             _phone.Execute("menu");
