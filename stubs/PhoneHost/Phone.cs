@@ -175,6 +175,8 @@ namespace PhoneHost
         public void Dispose()
         {
             Close();
+            // The app's process ends with the phone: its singletons (sockets, timers) go with it.
+            Ui.Invoke(() => ((App as Prism.Unity.PrismApplication)?.Container as Prism.Unity.UnityContainerExtension)?.Instance.Dispose());
             Ui.Dispose();
         }
 
