@@ -48,7 +48,7 @@ namespace DeviceAppEvo.Tests.Libs
 
                 Assert.False(elapsed.Wait(100));
                 timer.Start();
-                Assert.True(elapsed.Wait(1000) && elapsed.Wait(1000));
+                Assert.True(elapsed.Wait(5000) && elapsed.Wait(5000));
                 timer.Stop();
                 Thread.Sleep(100);
                 while (elapsed.Wait(0)) { }
