@@ -64,7 +64,7 @@ namespace Dorrivan.DeviceAppEvo
 				CreateGoogleDriveBackupAsync(cancellationToken,
 					(progress) => { ViewModel?.OnBackupProgressUpdated(progress); },
 					() => { ViewModel?.OnBackupError(Libs.App.Backup.Contracts.BackupError.NoInternetConnection); }),
-				() => { ViewModel?.OnCreateBackupFinished(); },
+				(connected) => { if (connected) ViewModel?.OnCreateBackupFinished(); },
 				() => { ViewModel?.OnBackupCanceled(); },
 				(Exception e) =>
 				{
@@ -73,7 +73,7 @@ namespace Dorrivan.DeviceAppEvo
 				});
 		}
 
-		private async Task CreateGoogleDriveBackupAsync(CancellationToken cancellationToken, BackupProgressCallback onBackupProgressUpdated, Action onNoInternetConnection)
+		private async Task<bool> CreateGoogleDriveBackupAsync(CancellationToken cancellationToken, BackupProgressCallback onBackupProgressUpdated, Action onNoInternetConnection)
 		{
 			try
 			{
@@ -84,7 +84,7 @@ namespace Dorrivan.DeviceAppEvo
 				if (!await _internetConnectionChecker.IsConnectedAsync(cancellationToken))
 				{
 					onNoInternetConnection();
-					return;
+					return false;
 				}
 
 				var remoteBackupClient = _backupClientFactory.CreateRemoteBackupClient();
@@ -92,6 +92,7 @@ namespace Dorrivan.DeviceAppEvo
 				await remoteBackupClient.CreateBackupAsync(
 					onBackupProgressUpdated,
 					cancellationToken);
+				return true;
 			}
 			finally
 			{

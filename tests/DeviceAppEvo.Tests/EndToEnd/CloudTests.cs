@@ -69,6 +69,12 @@ namespace DeviceAppEvo.Tests.EndToEnd
             Assert.Contains("toast: Die Sicherung wurde wiederhergestellt.", Until(Phone.Execute("answer ok"), "toast:"));
             Assert.Contains("switch: off", Line("Bildschirm anlassen", "switch:"));
 
+            // With the cloud unreachable the backup only tells that it needs the internet.
+            _server.Dispose();
+            var offline = Until(Tap("Sicherung in Google Drive erstellen"), "Internetverbindung nötig");
+            Assert.Contains("Für die Sicherung ist eine Internetverbindung nötig.", offline);
+            Assert.DoesNotContain("toast: Die Sicherung wurde erstellt.", offline + Phone.Execute("answer ok"));
+
             Assert.Contains("Sicherung in Google Drive erstellen (disabled)", Tap("Von Google abmelden"));
             Assert.Equal("[]", File.ReadAllText(AccountStore.FilePath));
         }
