@@ -12,8 +12,8 @@ using Device = Dorrivan.DeviceAppEvo.Core.Device;
 namespace Dorrivan.DeviceAppEvo.Views.DeviceHistory
 {
     /// <summary>
-    /// The states the app recorded for the device given as "device", newest first; a state opens
-    /// in the detail page.
+    /// The states the app recorded for the device given as "device", newest first; an error or
+    /// warning opens in the detail page.
     /// </summary>
     public class DeviceHistoryPageViewModel : ViewModelBase
     {
@@ -40,7 +40,9 @@ namespace Dorrivan.DeviceAppEvo.Views.DeviceHistory
 
         protected override void InitializeCommands()
         {
-            ItemSelectedCommand = new Command<Device>(device => NavigateAsync("DeviceHistoryDetailPage", new NavigationParameters { { "device", device } }));
+            // The detail page shows errors and warnings only; other entries stay as they are when tapped.
+            ItemSelectedCommand = new Command<Device>(device => NavigateAsync("DeviceHistoryDetailPage", new NavigationParameters { { "device", device } }),
+                device => device.State == Core.DeviceState.Error || device.State == Core.DeviceState.Interrupted || device.State == Core.DeviceState.Warning);
         }
 
         private void OnNavigatingTo(INavigationParameters parameters)

@@ -121,12 +121,14 @@ namespace DeviceAppEvo.Tests.EndToEnd
             using var cloud = new Server(Path.Combine(AppContext.BaseDirectory, "CloudServerData"), Directory.CreateTempSubdirectory().FullName);
             cloud.Start();
             var device = Device("127.0.0.80", "41-B", 80);
-            device.Fail(12);
             Start(Saved((device, "Labor")), cloud.Port);
+            _phone.WaitFor("Bereit", Poll);
+            device.Fail(12);
 
             Tap("Labor");
             Assert.Contains("label: Nicht erfolgreich", _phone.WaitFor("Nicht erfolgreich", Poll));
             Tap("toolbar: Verlauf");
+            Assert.Contains("row: State_Error.png | Störung", Tap("row: State_Standby.png | Bereit")); // no error or warning: the history stays
             Assert.Contains("label: Door seal dirty or damaged.", Tap("row: State_Error.png | Störung"));
             Tap("button: Lösung");
             Assert.Contains("label: Türdichtung reinigen und auf Risse prüfen", _phone.WaitFor("Türdichtung reinigen", Poll));
