@@ -2,11 +2,13 @@
 // the lifecycle calls a phone sends (start, pages appearing and disappearing, back button, theme, sleep), and lets a
 // person or a test use it by text commands; after each command it returns the screen as text.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using Acr.UserDialogs;
+using Dorrivan.DeviceAppEvo.Views.Support;
 using Plugin.Media;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
@@ -17,7 +19,7 @@ namespace PhoneHost
 {
     public partial class Phone : IDisposable
     {
-        public const string Commands = "tap N | type N TEXT | pick N OPTION | toggle N | back | menu | scan TEXT | answer N|ok|cancel|TEXT"
+        public const string Commands = "tap N | type N TEXT | pick N OPTION | toggle N | move N PLACE | back | menu | scan TEXT | answer N|ok|cancel|TEXT"
                                        + " | theme dark|light | shortcut NAME | network wifi|mobile|none | deny camera|contacts|storage"
                                        + " | picture [FILE] | quit (an empty line shows the screen again)";
 
@@ -198,6 +200,9 @@ namespace PhoneHost
                 case "toggle":
                     Toggle(Item(argument).Element);
                     return;
+                case "move":
+                    Move(Item(argument).Element, Rest(argument));
+                    return;
                 case "back":
                     Back();
                     return;
@@ -301,6 +306,19 @@ namespace PhoneHost
             if (element is Switch toggle) toggle.IsToggled = !toggle.IsToggled;
             else if (element is SwitchCell cell) cell.On = !cell.On;
             else throw new UsageException("only switches toggle");
+        }
+
+        /// <summary>
+        /// The drag of a row to another place (1 the first) while the list's Sorting.IsReorderable is on, as the Android
+        /// head's IsReorderableEffect does it: through the ChangeOrdinal of the list's items.
+        /// </summary>
+        private static void Move(object element, string place)
+        {
+            var list = (element as Cell)?.Parent as ListView;
+            if (list == null || !Sorting.GetIsReorderable(list) || !(list.ItemsSource is IOrderableCollection orderable)) throw new UsageException("only rows of a reorderable list move");
+            var items = (IList)list.ItemsSource;
+            if (!int.TryParse(place, out var target) || target < 1 || target > items.Count) throw new UsageException($"move N PLACE (1 to {items.Count})");
+            orderable.ChangeOrdinal(items.IndexOf(((Cell)element).BindingContext), target - 1);
         }
 
         /// <summary>The user touches the view, changes it and leaves it, as with a keyboard or a picker's list.</summary>

@@ -143,9 +143,11 @@ namespace DeviceAppEvo.Tests.EndToEnd
             Tap("StartListEditToolbarIcon");
             var wrapper = (MenuViewWrapper)_phone.App.MainPage;
             Assert.False(wrapper.IsGestureEnabled);
-            // The host cannot drag a row: the list is reordered as a drag does it.
-            _phone.Ui.Invoke(() => ((DevicesPageViewModel)((NavigationPage)wrapper.Detail).CurrentPage.BindingContext).Devices.ChangeOrdinal(1, 0));
+            _phone.Execute($"move {Number("Halle")} 1");
             Tap("EndListEditToolbarIcon");
+            _phone.Dispose();
+            _phone = Phone.Start(_data, PhoneHost.Program.CreateApp);
+            Assert.Matches("(?s)Halle .* Labor ", _phone.WaitFor("Halle"));
             Tap("action: Bearbeiten");
             _phone.Execute($"type {Number("entry:")} Halle 2");
             var renamed = Tap("button: Speichern");
