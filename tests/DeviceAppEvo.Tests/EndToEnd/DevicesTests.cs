@@ -14,7 +14,6 @@ using Dorrivan.DeviceAppEvo.Views.Menu;
 using EvolutionDevice;
 using PhoneHost;
 using Prism.Ioc;
-using Xamarin.Forms;
 using Xunit;
 
 namespace DeviceAppEvo.Tests.EndToEnd
