@@ -25,10 +25,9 @@ namespace Dorrivan.Libs.App.Communication
             containerRegistry.RegisterInstance(new HttpClient(new ModernHttpClient.NativeMessageHandler()));
             containerRegistry.Register<IHttpClientWrapper, HttpClientWrapper>();
             containerRegistry.Register<IHttpClientWrapperPool, HttpClientWrapperPool>();
-            // The project file defines NOT_DEBUG_FAKEDEVICES; a DEBUG_FAKEDEVICES build also
-            // registers the stub, last, so it wins.
+            // This call is compiled in only when NOT_DEBUG_FAKEDEVICES is defined; otherwise this
+            // method registers no IUdpCommunication.
             RegisterUdpCommunication(containerRegistry);
-            RegisterFakeUdpCommunication(containerRegistry);
             {
                 // Both TCP services are single shared instances on the same port, and their status
                 // callbacks discard every message.
