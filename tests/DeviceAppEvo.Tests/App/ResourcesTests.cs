@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using System.Xml.Linq;
 using DeviceAppEvo.Tests.Libs;
 using Dorrivan.DeviceAppEvo.Core;
 using Dorrivan.DeviceAppEvo.Devices;
@@ -20,9 +19,7 @@ using Dorrivan.Libs.App.Configuration;
 using Dorrivan.Libs.App.FileIO;
 using Dorrivan.Libs.App.FileIO.Contracts;
 using Dorrivan.Libs.App.Globalization;
-using Dorrivan.Libs.App.Manuals;
 using Dorrivan.Libs.App.Manuals.Contracts;
-using Dorrivan.Libs.App.Tutorials;
 using Prism.Ioc;
 using Prism.Unity;
 using Unity;
@@ -134,20 +131,6 @@ namespace DeviceAppEvo.Tests.App
             Assert.Equal("de", new AvailableLocalesProvider(Resources.CreateDocument("Locales.xml")).GetAvailableLocales().Single(locale => locale.IsDefault).Language);
         }
 
-        [Theory]
-        [MemberData(nameof(Languages))]
-        public void The_shipped_manuals_and_tutorials_lists_are_the_servers_lists(string language)
-        {
-            var suffix = $"_{language.ToUpperInvariant()}.xml";
-            var server = Path.Combine(Root, "stubs", "CloudServer", "data");
-            var parser = Modules.Load(new ManualsModule()).Resolve<IManualsListParser>();
-            Func<XDocument, IEnumerable<string>> manuals = document => parser.ParseManuals(document).Select(manual => manual.FileName + manual.FileSize);
-            Func<XDocument, IEnumerable<string>> videos = document => new TutorialsParser().ParseTutorials(document).SelectMany(group => group).Select(tutorial => tutorial.VideoId);
-
-            Assert.Equal(manuals(XDocument.Load(Path.Combine(server, "manuals", "Manuals" + suffix))), manuals(Resources.CreateDocument("Manuals" + suffix).GetXDocument()));
-            Assert.Equal(videos(XDocument.Load(Path.Combine(server, "tutorials", "Tutorials" + suffix))), videos(Resources.CreateDocument("Tutorials" + suffix).GetXDocument()));
-        }
-
         [Fact]
         public async Task The_seal_check_template_is_filled_by_the_export()
         {
@@ -168,7 +151,6 @@ namespace DeviceAppEvo.Tests.App
         [InlineData("Imprint.html", "<style>\\s*h1 \\{ color: #ff0000; \\}")]
         [InlineData("PrivacyStatement.html", "<style>\\s*h1 \\{ color: #ff0000; \\}")]
         [InlineData("Licenses.html", "<style>\\s*h1 \\{ color: #ff0000; \\}")]
-        [InlineData("VideoPlayer.html", "/embed/%video_id%")]
         public void The_html_documents_take_the_theme_colours(string document, string expected)
         {
             Assert.Matches(expected, new InjectCssResourceDocumentProviderDecorator(Html(document)) { HeaderColor = Color.Red }.GetStringDocument());

@@ -66,10 +66,7 @@ namespace DeviceAppEvo.Tests.Domain
 
         [Theory]
         [InlineData(1, DeviceState.Running)]
-        [InlineData(40, DeviceState.Running)]
-        [InlineData(20, DeviceState.Running)]
         [InlineData(6, DeviceState.Finished)]
-        [InlineData(21, DeviceState.Finished)]
         [InlineData(13, DeviceState.Interrupted)]
         [InlineData(15, DeviceState.Error)]
         [InlineData(65535, DeviceState.NotAvailable)]

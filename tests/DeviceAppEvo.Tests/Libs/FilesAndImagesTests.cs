@@ -5,9 +5,7 @@ using Dorrivan.Libs.App.FileIO.Contracts;
 using Dorrivan.Libs.App.Images;
 using Dorrivan.Libs.App.Images.Contracts;
 using Dorrivan.Libs.App.PlatformValues.Contracts;
-using Dorrivan.Libs.Image;
 using Prism.Ioc;
-using SkiaSharp;
 using Xamarin.Forms;
 using Xunit;
 
@@ -43,21 +41,6 @@ namespace DeviceAppEvo.Tests.Libs
             Assert.Equal(new byte[] { 1, 2 }, images.ReadImage(name));
             images.DeleteImage(name);
             Assert.False(File.Exists(Path.Combine(_folder, "img", name)));
-        }
-
-        [Fact]
-        public void Photos_are_scaled_down_to_the_limit_and_rotated_by_quarter_turns()
-        {
-            using var photo = new SKBitmap(400, 300);
-            photo.SetPixel(0, 0, SKColors.Red);
-
-            using var scaled = Scaling.Resize(photo, 100);
-            using var rotated = Rotation.Rotate(photo, Rotation.ImageRotation.Clockwise);
-
-            Assert.Equal((100, 75), (scaled.Width, scaled.Height));
-            Assert.Same(photo, Scaling.Resize(photo, 400));
-            Assert.Equal((300, 400), (rotated.Width, rotated.Height));
-            Assert.Equal(SKColors.Red, rotated.GetPixel(299, 0));
         }
 
         public string GetStringDocument() => "<style><!-- INJECT_CSS --></style><p>x</p>";

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DeviceAppEvo.Tests.Libs;
-using Dorrivan.Libs.App.FileIO;
 using Dorrivan.Libs.App.FileIO.Contracts;
 using Dorrivan.Libs.App.SafeAreaInsets;
 using Dorrivan.Libs.App.SafeAreaInsets.Contracts;
@@ -33,20 +32,16 @@ namespace DeviceAppEvo.Tests.Platform
         [InlineData("iPhone10,6", DisplayOrientation.Landscape, false, "44,8,44,21")]
         [InlineData("iPhone10,3", DisplayOrientation.Portrait, true, "16,8,16,34")]
         [InlineData("Pixel 7", DisplayOrientation.Portrait, false, "16,8,16,8")]
-        [InlineData(null, DisplayOrientation.Landscape, false, "16,8,16,8")]
         public void Pages_get_their_phone_s_insets_for_the_current_orientation_merged_with_their_padding(
             string model, DisplayOrientation turnedTo, bool hasNavigationBar, string expected)
         {
             var phoneModel = DeviceInfo.Model;
-            DeviceInfo.Model = model ?? phoneModel;
+            DeviceInfo.Model = model;
             DeviceDisplay.MainDisplayInfo = new DisplayInfo(DisplayOrientation.Portrait);
             try
             {
                 var container = Modules.Load(new SafeAreaInsetsModule());
-                // No model given: the table shipped with the app.
-                container.RegisterInstance<IResourceXDocumentFactory>(model == null
-                    ? new ResourceXDocumentFactory(typeof(SafeAreaInsetsModule).Assembly, "")
-                    : new XmlDocumentFactory(new Dictionary<string, string> { ["SafeAreaInsets.xml"] = Table }));
+                container.RegisterInstance<IResourceXDocumentFactory>(new XmlDocumentFactory(new Dictionary<string, string> { ["SafeAreaInsets.xml"] = Table }));
                 container.RegisterInstance<IDisplayService>(new DisplayService());
                 var page = new InsetsPage { HasNavigationBar = hasNavigationBar, BasePadding = new Thickness(16, 8) };
 

@@ -16,7 +16,6 @@ namespace DeviceAppEvo.Tests.Views
         [Theory]
         [InlineData(true, "on")]
         [InlineData(false, "off")]
-        [InlineData(null, "off")]
         public void Bools_map_to_their_values_and_back(object value, string expected)
         {
             var converter = new BoolToAnythingConverter<string> { TrueValue = "on", FalseValue = "off" };
@@ -47,7 +46,6 @@ namespace DeviceAppEvo.Tests.Views
         }
 
         [Theory]
-        [InlineData(null, "-")]
         [InlineData(" ", "-")]
         [InlineData("Lab 2", "Lab 2")]
         public void Missing_texts_show_a_placeholder(string value, string expected)

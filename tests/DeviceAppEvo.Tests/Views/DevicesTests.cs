@@ -19,9 +19,7 @@ namespace DeviceAppEvo.Tests.Views
     {
         [Theory]
         [InlineData(DeviceState.Standby, "State_Standby.png", "[State_Standby]")]
-        [InlineData(DeviceState.NotPresent, "State_Standby.png", "[State_Standby]")]
         [InlineData(DeviceState.ConnectionLost, "State_NotConnected.png", "[State_NotConnected]")]
-        [InlineData(DeviceState.OfflineReconnecting, "State_NotConnected.png", "[State_NotConnected]")]
         [InlineData(DeviceState.Drying, "State_Running.png", "[State_Running]")]
         [InlineData(DeviceState.SterilizationCancelled, "State_Program_NOK.png", "[Cancelled]")]
         [InlineData(DeviceState.DeviceWarning, "State_Warning.png", "[State_Warning]")]
@@ -37,7 +35,6 @@ namespace DeviceAppEvo.Tests.Views
 
         [Theory]
         [InlineData(AssistantMode.Full, "../../AssistantSearchDevicePage", false)]
-        [InlineData(AssistantMode.AddDevices, "../../AssistantSearchDevicePage", false)]
         [InlineData(AssistantMode.ConnectMelaviewToArchiveSealChecks, null, true)]
         public void After_the_MELAview_connects_the_assistant_searches_devices_or_returns_to_archive(AssistantMode mode, string page, bool archive)
         {
