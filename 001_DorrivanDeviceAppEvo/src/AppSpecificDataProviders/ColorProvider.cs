@@ -34,7 +34,7 @@ namespace Dorrivan.DeviceAppEvo.AppSpecificDataProviders
 
             // A readonly bar always has black text, disabled or not, because its background is
             // white.
-            if (barState == BarState.Readonly)
+            if ((barState & (BarState.Readonly | BarState.Selected)) == BarState.Readonly)
             {
                 return Color.Black;
             }
