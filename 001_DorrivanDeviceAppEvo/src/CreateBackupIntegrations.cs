@@ -69,7 +69,7 @@ namespace Dorrivan.DeviceAppEvo
 				(Exception e) =>
 				{
 					var backupError = _backupErrorFactory.CreateFromException(e);
-					ViewModel.OnBackupError(backupError);
+					ViewModel?.OnBackupError(backupError);
 				});
 		}
 
