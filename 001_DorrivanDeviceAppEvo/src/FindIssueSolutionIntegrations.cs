@@ -77,7 +77,14 @@ namespace Dorrivan.DeviceAppEvo
         private async void OnFindIssue(string errorCode, string deviceType)
         {
             // A manual search has no serial number, so an empty string is passed in its place.
-            await FindDeviceError(deviceType, errorCode, foundIssue => ViewModel?.OnFoundIssue(foundIssue, string.Empty), error => ViewModel?.OnFindIssueFailed(error));
+            try
+            {
+                await FindDeviceError(deviceType, errorCode, foundIssue => ViewModel?.OnFoundIssue(foundIssue, string.Empty), error => ViewModel?.OnFindIssueFailed(error));
+            }
+            catch (Exception)
+            {
+                ViewModel?.OnFindIssueFailed(FindIssueError.ErrorCodeNotFound);
+            }
         }
 
         private void OnScanIssueCode(string code)
