@@ -121,9 +121,9 @@ namespace Dorrivan.DeviceAppEvo
                                                           });
                                           }, () =>
                                              {
-                                                 // Unlike the success path, this callback does not
-                                                 // check the view model for null.
-                                                 ViewModel.OnManualDownloadError(
+                                                 // As on the success path, the view model is checked
+                                                 // for null before the error is reported.
+                                                 ViewModel?.OnManualDownloadError(
                                                      ManualDownloadError.DownloadOfListFileFailed);
                                              });
         }
