@@ -86,34 +86,43 @@ namespace Dorrivan.DeviceAppEvo
 
         /// <summary>
         /// Device updates are suspended and connections closed before the files are zipped, so the
-        /// database files are not written during the copy. ResumeDatabaseAccess runs only if every
-        /// step before it finishes without throwing.
+        /// database files are not written during the copy. ResumeDatabaseAccess runs once the
+        /// steps before it have finished, whether or not one of them throws.
         /// </summary>
         private async void CreateiCloudBackupForFileUri(Uri fileUri, Action onSuccess, Action<BackupError> onError)
         {
-            SuspendDatabaseAccess();
-
-            var elementsToBackup = _backupableContentProvider.GetElementsToBackup();
-            var zipStream = await ZipBackupElementsAsync(elementsToBackup);
-            using (var iCloudDocument = _iCloudDocumentFactory.Create(fileUri))
+            try
             {
-                iCloudDocument.SetStream(zipStream);
-                bool savedSuccessfully = await iCloudDocument.SaveAsync();
-                if (savedSuccessfully)
-                {
-                    onSuccess();
-                }
-                else
-                {
-                    onError(BackupError.CannotSaveFile);
-                }
+                SuspendDatabaseAccess();
 
-                // The document is closed after the user has already been told the outcome, whether
-                // the save succeeded or not.
-                await iCloudDocument.CloseAsync();
+                var elementsToBackup = _backupableContentProvider.GetElementsToBackup();
+                var zipStream = await ZipBackupElementsAsync(elementsToBackup);
+                using (var iCloudDocument = _iCloudDocumentFactory.Create(fileUri))
+                {
+                    iCloudDocument.SetStream(zipStream);
+                    bool savedSuccessfully = await iCloudDocument.SaveAsync();
+                    if (savedSuccessfully)
+                    {
+                        onSuccess();
+                    }
+                    else
+                    {
+                        onError(BackupError.CannotSaveFile);
+                    }
+
+                    // The document is closed after the user has already been told the outcome, whether
+                    // the save succeeded or not.
+                    await iCloudDocument.CloseAsync();
+                }
             }
-
-            ResumeDatabaseAccess();
+            catch (Exception)
+            {
+                onError(BackupError.CannotSaveFile);
+            }
+            finally
+            {
+                ResumeDatabaseAccess();
+            }
         }
 
         private async Task<Stream> ZipBackupElementsAsync(BackupElement[] backupElements)
@@ -150,7 +159,7 @@ namespace Dorrivan.DeviceAppEvo
 
         private void OnBackupError(BackupError error)
         {
-            ViewModel.OnBackupError(error);
+            ViewModel?.OnBackupError(error);
         }
     }
 }
