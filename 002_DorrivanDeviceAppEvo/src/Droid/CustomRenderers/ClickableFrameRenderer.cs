@@ -27,13 +27,17 @@ namespace Dorrivan.DeviceAppEvo.Droid.CustomRenderers
 
             base.OnElementChanged(e);
 
+            if (ClickableFrame == null)
+            {
+                return;
+            }
+
             MakeClickable();
             
             Foreground = DrawableHelper.CreateRippleDrawable(Android.App.Application.Context);
             
             SubscribeClickEvent();
 
-            // Assumes the new element is a ClickableFrame; any other frame throws here.
             Elevation = (float)((ClickableFrame) e.NewElement).ShadowRadius;
 
         }
@@ -56,8 +60,11 @@ namespace Dorrivan.DeviceAppEvo.Droid.CustomRenderers
 
         private void SubscribeClickEvent()
         {
-            // Handlers are added on each element change and never removed, so a reused renderer
-            // gathers duplicates.
+            // Handlers from a previous element are removed first, so a reused renderer holds at
+            // most one of each.
+            Touch -= ClickableFrameRenderer_Touch;
+            LongClick -= OnLongClick;
+
             if (ClickableFrame.IsClickable)
             {
                 Touch += ClickableFrameRenderer_Touch;
