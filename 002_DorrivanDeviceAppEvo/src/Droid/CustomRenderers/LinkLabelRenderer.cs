@@ -30,8 +30,9 @@ namespace Dorrivan.DeviceAppEvo.Droid.CustomRenderers
             // The ripple starts hidden and shows only on touch.
             Ripple.SetVisible(false, true);
             Clickable = true;
-            // Handlers are added on every element change and never removed, so a recycled renderer
-            // raises click more than once.
+            // The handler is removed before it is added on every element change, so a recycled renderer
+            // raises click only once.
+            Click -= LinkLabelRenderer_OnClick;
             Click += LinkLabelRenderer_OnClick;
             Ripple.SetBounds(Left, Top, Right, Bottom);
 
