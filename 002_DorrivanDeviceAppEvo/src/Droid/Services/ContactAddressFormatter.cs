@@ -57,7 +57,7 @@ namespace Dorrivan.DeviceAppEvo.Droid.Services {
             // A blank or missing label drops the whole prefix, leaving the bare address.
             if (!IsEmpty(addressLabel))
             {
-                return string.Format(format + $" ({addressLabel}):\r\n");
+                return string.Format(format + " ({0}):\r\n", addressLabel);
             }
 
             return string.Empty;
