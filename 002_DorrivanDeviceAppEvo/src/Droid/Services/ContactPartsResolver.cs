@@ -28,7 +28,14 @@ namespace Dorrivan.DeviceAppEvo.Droid.Services
         public string[] GetAddresses()
         {
             var queryCursor = QueryFilteredById(Android.Provider.ContactsContract.CommonDataKinds.StructuredPostal.ContentUri);
-            return _contactAddressFormatter.GetFormattedAddresses(queryCursor);
+            try
+            {
+                return _contactAddressFormatter.GetFormattedAddresses(queryCursor);
+            }
+            finally
+            {
+                queryCursor?.Close();
+            }
         }
 
         public string GetCompanyName()
@@ -37,9 +44,16 @@ namespace Dorrivan.DeviceAppEvo.Droid.Services
             // name. Returns null when the contact has no organization row.
             var queryCursor = QueryFilteredById(Android.Provider.ContactsContract.Data.ContentUri, "vnd.android.cursor.item/organization");
 
-            return queryCursor.MoveToNext()
-                ? queryCursor.GetString("data1")
-                : null;
+            try
+            {
+                return queryCursor.MoveToNext()
+                    ? queryCursor.GetString("data1")
+                    : null;
+            }
+            finally
+            {
+                queryCursor?.Close();
+            }
         }
 
         public string[] GetEmailAddresses()
@@ -47,10 +61,17 @@ namespace Dorrivan.DeviceAppEvo.Droid.Services
             var queryCursor = QueryFilteredById(Android.Provider.ContactsContract.CommonDataKinds.Email.ContentUri);
 
             var addresses = new List<string>();
-            while (queryCursor.MoveToNext())
+            try
             {
-                var value = queryCursor.GetString("data1");
-                addresses.Add(value);
+                while (queryCursor.MoveToNext())
+                {
+                    var value = queryCursor.GetString("data1");
+                    addresses.Add(value);
+                }
+            }
+            finally
+            {
+                queryCursor?.Close();
             }
 
             return addresses.ToArray();
@@ -61,11 +82,18 @@ namespace Dorrivan.DeviceAppEvo.Droid.Services
             // For name rows, data2 is the given name and data3 the family name. Both are empty
             // strings when there is no row.
             var queryCursor = QueryFilteredById(Android.Provider.ContactsContract.Data.ContentUri, "vnd.android.cursor.item/name");
-            if (queryCursor.MoveToNext())
+            try
             {
-                var givenName = queryCursor.GetString("data2");
-                var familyName = queryCursor.GetString("data3");
-                return (givenName, familyName);
+                if (queryCursor.MoveToNext())
+                {
+                    var givenName = queryCursor.GetString("data2");
+                    var familyName = queryCursor.GetString("data3");
+                    return (givenName, familyName);
+                }
+            }
+            finally
+            {
+                queryCursor?.Close();
             }
 
             return (string.Empty, string.Empty);
@@ -76,10 +104,17 @@ namespace Dorrivan.DeviceAppEvo.Droid.Services
             var queryCursor = QueryFilteredById(Android.Provider.ContactsContract.CommonDataKinds.Phone.ContentUri);
 
             var numbers = new List<string>();
-            while (queryCursor.MoveToNext())
+            try
             {
-                var value = queryCursor.GetString("data1");
-                numbers.Add(value);
+                while (queryCursor.MoveToNext())
+                {
+                    var value = queryCursor.GetString("data1");
+                    numbers.Add(value);
+                }
+            }
+            finally
+            {
+                queryCursor?.Close();
             }
 
             // Identical numbers from several rows are kept once. Distinct compares exact text, so
