@@ -39,10 +39,17 @@ namespace Dorrivan.DeviceAppEvo.Droid.Services
                 var results = new List<Contact>();
 
                 var queryCursor = QueryBasicContacts();
-                while (MoveToNextQueryEntry(queryCursor))
+                try
                 {
-                    var contact = BuildBasicContact(queryCursor);
-                    results.Add(contact);
+                    while (MoveToNextQueryEntry(queryCursor))
+                    {
+                        var contact = BuildBasicContact(queryCursor);
+                        results.Add(contact);
+                    }
+                }
+                finally
+                {
+                    queryCursor?.Close();
                 }
 
                 return results.ToArray();
