@@ -105,7 +105,7 @@ namespace Dorrivan.DeviceAppEvo.Droid.Services
         {
             intent.PutExtra(Intent.ExtraSubject, subject);
             intent.SetType("*/*");
-            intent.SetFlags(ActivityFlags.NewDocument | ActivityFlags.NewTask);
+            intent.SetFlags(ActivityFlags.NewDocument | ActivityFlags.NewTask | ActivityFlags.GrantReadUriPermission);
 
             return intent;
         }
