@@ -21,7 +21,18 @@ namespace Dorrivan.Libs.Csv.Writer
         /// the separator.
         /// </summary>
         public void WriteValue(object value) =>
-            _textWriter.Write(value + _listSeparator);
+            _textWriter.Write(Quote(value) + _listSeparator);
+
+        private string Quote(object value)
+        {
+            var text = value?.ToString() ?? string.Empty;
+            if (text.Contains(_listSeparator) || text.Contains("\"") || text.Contains("\n") || text.Contains("\r"))
+            {
+                return "\"" + text.Replace("\"", "\"\"") + "\"";
+            }
+
+            return text;
+        }
 
         public void EndLine() =>
             _textWriter.Write(Environment.NewLine);
