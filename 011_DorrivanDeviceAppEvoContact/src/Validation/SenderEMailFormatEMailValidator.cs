@@ -16,7 +16,7 @@ namespace Dorrivan.DeviceAppEvo.Contact.Validation
         private static readonly string EMailRegex =
             @"^([" + ValidLocalPartCharsWithoutDot + @"][" + ValidLocalPartCharsWithoutDot + @".]*[" + ValidLocalPartCharsWithoutDot +
             @"]|[" + ValidLocalPartCharsWithoutDot + @"])" +
-            @"@[a-zA-Z0-9\-]+\.[a-zA-Z]{2,}$";
+            @"@([a-zA-Z0-9\-]+\.)+[a-zA-Z]{2,}$";
 
         public (bool IsValid, EMailValidationResult ValidationResult) IsValid(EMail eMail)
         {

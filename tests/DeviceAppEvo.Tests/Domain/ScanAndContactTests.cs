@@ -36,6 +36,7 @@ namespace DeviceAppEvo.Tests.Domain
 
         [Theory]
         [InlineData("Hello", "a.b@example.de", null, "")]
+        [InlineData("Hello", "a.b@mail.example.co.uk", null, "")]
         [InlineData("Hello", null, "0123", "")]
         [InlineData("Hello", "a..b@example", null, "EMailFormatIncorrect")]
         [InlineData(" ", " ", "", "NoContactInformationGiven,MessageIsNotSet")]
