@@ -59,6 +59,8 @@ namespace Dorrivan.DeviceAppEvo.Views.Assistant.AssistantAddDeviceHelp
 
         private void AddItemViews()
         {
+            StackLayout.Children.Clear();
+
             // The position becomes the view model's Index, which the template turns into
             // automation ids such as HelpImage_0 and HelpText_0.
             foreach (var helpImage in Items.Select((helpImage, index) => new HelpImageViewModel(helpImage, index)))
