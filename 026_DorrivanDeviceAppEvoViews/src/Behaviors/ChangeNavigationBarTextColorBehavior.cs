@@ -177,6 +177,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Behaviors
         SetNavigationPage(navigationPage);
         SubscribeNavigationPageEvents();
         SetBarTextColor();
+        IsActive = true;
       }
     }
   }
