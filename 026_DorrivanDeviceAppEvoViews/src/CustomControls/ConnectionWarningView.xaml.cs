@@ -61,6 +61,7 @@ namespace Dorrivan.DeviceAppEvo.Views.CustomControls
             {
                 // The banner is offset by its own height before it becomes visible, so its first
                 // frame sits below its bottom-aligned resting place instead of flashing there.
+                this.AbortAnimation("Out");
                 TranslationY = Height;
                 IsVisible = true;
 
@@ -71,6 +72,7 @@ namespace Dorrivan.DeviceAppEvo.Views.CustomControls
             }
             else
             {
+                this.AbortAnimation("In");
                 TranslationY = 0;
                 this.Animate("Out", ((double d) => {
                     TranslationY = d;
