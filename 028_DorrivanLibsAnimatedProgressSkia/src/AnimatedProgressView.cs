@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Threading;
 using System.Threading.Tasks;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
@@ -37,6 +38,7 @@ namespace Dorrivan.Libs.AnimatedProgress.SkiaSharp {
     private readonly object _lockObject = new object();
     private readonly List<ISkiaObject> _skiaObjects = new List<ISkiaObject>();
     private readonly Stopwatch _stopwatch = new Stopwatch();
+    private int _loopActive;
     /// <summary>
     /// Paint reads only this snapshot, under _lockObject. It is replaced whole and never changed in
     /// place. It starts empty, so a paint before the first update draws nothing.
@@ -51,9 +53,15 @@ namespace Dorrivan.Libs.AnimatedProgress.SkiaSharp {
       _animationSystem.OffsetX = 0;
       _animationSystem.OffsetY = 0;
       _animationSystem.Init();
-      // RunAnimation defaults to true, so the loop starts here. Later loops are started only by
-      // OnRunAnimationChanged.
-      Task.Factory.StartNew(AnimationLoop);
+      // RunAnimation defaults to true, so the loop starts here. Later loops are started by
+      // OnRunAnimationChanged, or by a loop that ends while RunAnimation is true again.
+      StartAnimationLoop();
+    }
+
+    private void StartAnimationLoop() {
+      if (Interlocked.CompareExchange(ref _loopActive, 1, 0) == 0) {
+        Task.Factory.StartNew(AnimationLoop);
+      }
     }
 
     public double Progress {
@@ -114,11 +122,11 @@ namespace Dorrivan.Libs.AnimatedProgress.SkiaSharp {
     private static void OnRunAnimationChanged(BindableObject bindable,
       object oldvalue,
       object newvalue) {
-      // Only a change to true starts a loop. A running loop ends by itself when it next reads
-      // false.
+      // Only a change to true starts a loop, and only when none is running. A running loop ends
+      // by itself when it next reads false.
       if (bindable is AnimatedProgressView view && newvalue is bool b &&
           b) {
-        Task.Factory.StartNew(view.AnimationLoop);
+        view.StartAnimationLoop();
       }
     }
 
@@ -142,13 +150,18 @@ namespace Dorrivan.Libs.AnimatedProgress.SkiaSharp {
           // The snapshot is taken after the update, so paint sees the dot set that this update
           // produced.
           PersistObjectsForRendering();
-          InvalidateSurface();
+          Device.BeginInvokeOnMainThread(InvalidateSurface);
           // The 10 ms delay limits the loop to at most about 100 updates per second.
           await Task.Delay(TimeSpan.FromSeconds(0.01));
         }
         _stopwatch.Stop();
+        Interlocked.Exchange(ref _loopActive, 0);
+        if (RunAnimation) {
+          StartAnimationLoop();
+        }
       }
       catch (Exception e) {
+        Interlocked.Exchange(ref _loopActive, 0);
         Console.WriteLine(e);
       }
     }

@@ -14,6 +14,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using SkiaSharp.Views.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -207,7 +208,8 @@ namespace PhoneHost
             DependencyService.RegisterSingleton<IDeserializer>(this);
         }
 
-        void IPlatformServices.BeginInvokeOnMainThread(Action action) => Ui.Enqueue(action, true);
+        /// <summary>A canvas repaint is animation work, as the ticker's is, so it does not keep the phone from being idle.</summary>
+        void IPlatformServices.BeginInvokeOnMainThread(Action action) => Ui.Enqueue(action, !(action.Target is SKCanvasView));
 
         Ticker IPlatformServices.CreateTicker() => new PhoneTicker(Ui);
 

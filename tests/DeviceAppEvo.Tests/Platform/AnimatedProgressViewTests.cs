@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Threading.Tasks;
 using Dorrivan.Libs.AnimatedProgress.SkiaSharp;
+using PhoneHost;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using Xamarin.Forms;
@@ -8,6 +10,7 @@ using Xunit;
 
 namespace DeviceAppEvo.Tests.Platform
 {
+    [Collection(PhoneState.Name)]
     public class AnimatedProgressViewTests
     {
         private class PaintedView : AnimatedProgressView
@@ -24,6 +27,8 @@ namespace DeviceAppEvo.Tests.Platform
         [Fact]
         public async Task View_draws_the_progress_arc_over_its_ring_and_dots_at_their_diameter()
         {
+            // The animation loop repaints on the UI thread, so the view needs a phone's.
+            using var phone = Phone.Start(Directory.CreateTempSubdirectory().FullName, _ => new Application { MainPage = new ContentPage() });
             var view = new PaintedView { RunAnimation = false, BackgroundColor = Color.Black, Progress = 0.25 };
             await Task.Delay(200); // the loop the constructor started ends
             var dot = new SkiaDotFactory().CreateDot();
