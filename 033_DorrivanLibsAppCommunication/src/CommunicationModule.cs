@@ -25,9 +25,10 @@ namespace Dorrivan.Libs.App.Communication
             containerRegistry.RegisterInstance(new HttpClient(new ModernHttpClient.NativeMessageHandler()));
             containerRegistry.Register<IHttpClientWrapper, HttpClientWrapper>();
             containerRegistry.Register<IHttpClientWrapperPool, HttpClientWrapperPool>();
-            // This call is compiled in only when NOT_DEBUG_FAKEDEVICES is defined; otherwise this
-            // method registers no IUdpCommunication.
+            // This call is compiled in only when NOT_DEBUG_FAKEDEVICES is defined; the fake
+            // registration below is compiled in only when DEBUG_FAKEDEVICES is defined.
             RegisterUdpCommunication(containerRegistry);
+            RegisterFakeUdpCommunication(containerRegistry);
             {
                 // Both TCP services are single shared instances on the same port, and their status
                 // callbacks discard every message.
