@@ -70,6 +70,10 @@ namespace Dorrivan.Libs.App.Communication.UdpCommunication
 
                 if (nonNullCancellationToken.IsCancellationRequested)
                 {
+                    _udpClientReceive.Close();
+                    _udpClientReceive.Dispose();
+                    _udpClientReceive = null;
+                    _ipEndPointReceive = null;
                     await Task.FromCanceled<string>(nonNullCancellationToken);
                 }
 

@@ -104,6 +104,30 @@ namespace DeviceAppEvo.Tests.Domain
             tcpPeer.Stop();
         }
 
+        [Fact]
+        public async Task Melaview_is_detected_again_after_a_canceled_detection()
+        {
+            var container = DomainData.Load();
+            var answerPort = DomainData.FreePort(SocketType.Dgram);
+            using var udpPeer = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            using var udp = new UdpCommunication(((IPEndPoint)udpPeer.Client.LocalEndPoint).Port, answerPort, null, IPAddress.Loopback);
+            var archiver = new Archiver(null, null, null, udp, container.Resolve<IMelaviewIpAddressProvider>());
+            var outcome = "";
+            using var cancel = new CancellationTokenSource(TimeSpan.FromMilliseconds(300));
+
+            await archiver.DetectMelaviewAsync(_ => Task.CompletedTask, () => outcome += "failed ", () => outcome += "canceled ", cancel.Token);
+            await udpPeer.ReceiveAsync();
+            var broadcastAnswered = Task.Run(async () =>
+            {
+                var broadcast = await udpPeer.ReceiveAsync();
+                await udpPeer.SendAsync(Encoding.ASCII.GetBytes("MELAview"), new IPEndPoint(broadcast.RemoteEndPoint.Address, answerPort));
+            });
+            await archiver.DetectMelaviewAsync(_ => { outcome += "detected"; return Task.CompletedTask; }, () => outcome += "failed", () => outcome += "canceled", null);
+
+            Assert.Equal("canceled detected", outcome);
+            await broadcastAnswered;
+        }
+
         [Theory]
         [InlineData("OK", null, "SealCheck_20240301_20240305_140709.html\x1C<h1>[SealCheck]</h1><p>Vacuklav 05.03.2024 14:07:09 AQI=</p>\x1C")]
         [InlineData("NOK", SendSealCheckError.RejectedBecauseOtherCommandIsProcessing, "")]
