@@ -54,7 +54,7 @@ namespace Dorrivan.Libs.App.DeviceErrors
         private static bool HasMatchingDeviceType(DeviceError error, string deviceType)
         {
             return string.IsNullOrEmpty(deviceType) ||
-                   error.Device.Trim(new char[] {'\r', '\n'}) == deviceType;
+                   (error.Device != null && error.Device.Trim(new char[] {'\r', '\n'}) == deviceType);
         }
     }
 }

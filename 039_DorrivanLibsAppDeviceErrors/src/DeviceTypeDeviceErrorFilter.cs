@@ -19,7 +19,7 @@ namespace Dorrivan.Libs.App.DeviceErrors
             // The stored device name is trimmed of CR and LF characters only; spaces remain and
             // take part in the comparison. Null or empty device type disables the filter.
             return deviceErrors.Where(deviceError => string.IsNullOrEmpty(_deviceType) ||
-                                                     deviceError.Device.Trim(new char[] {'\r', '\n'}) == _deviceType);
+                                                     deviceError.Device?.Trim(new char[] {'\r', '\n'}) == _deviceType);
         }
     }
 }
