@@ -114,7 +114,7 @@ namespace Dorrivan.Libs.App.Extensions
             var target = new T();
 
             // Only properties that are both readable and writable on the source are considered; on
-            // the target only the name and exact type must match.
+            // the target the name and exact type must match and the property must be writable.
             foreach (var property in source.GetType().GetRuntimeProperties().Where(property => property.CanRead && property.CanWrite))
             {
                 CopyProperty(property.Name, source, target);
@@ -128,7 +128,7 @@ namespace Dorrivan.Libs.App.Extensions
             PropertyInfo sourceProperty = source.GetType().GetRuntimeProperty(name);
             PropertyInfo targetProperty = target.GetType().GetRuntimeProperty(name);
             // Properties whose names match but whose types differ are skipped without an error.
-            if (sourceProperty != null && targetProperty != null && sourceProperty.PropertyType == targetProperty.PropertyType)
+            if (sourceProperty != null && targetProperty != null && targetProperty.CanWrite && sourceProperty.PropertyType == targetProperty.PropertyType)
             {
                 // Values are assigned as they are, so reference-type properties end up shared
                 // between source and target.
