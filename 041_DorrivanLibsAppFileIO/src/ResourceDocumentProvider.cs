@@ -39,9 +39,10 @@ namespace Dorrivan.Libs.App.FileIO
             // Leaves an existing file untouched unless overwrite is set.
             if (SkipWritingFile(destinationFilePath, overwrite)) return;
 
-            // A missing resource gives a null stream here, and CopyTo then throws.
+            // A missing resource gives a null stream here, which throws before the destination is touched.
             using (var sourceStream = GetResourceStream())
             {
+                if (sourceStream == null) throw new FileNotFoundException();
                 WriteStreamToFile(destinationFilePath, sourceStream);
             }
         }
