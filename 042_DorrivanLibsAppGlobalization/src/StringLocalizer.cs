@@ -76,9 +76,8 @@ namespace Dorrivan.Libs.App.Globalization
                 return null;
             }
 
-            // Two valid Text elements with the same key make ToDictionary throw an
-            // ArgumentException.
-            return languageDocument.Descendants("Text").Where(IsValidDictionaryEntry).ToDictionary(GetKey, GetValue);
+            // When two valid Text elements share a key, the first one in document order is kept.
+            return languageDocument.Descendants("Text").Where(IsValidDictionaryEntry).GroupBy(GetKey).ToDictionary(g => g.Key, g => GetValue(g.First()));
         }
     }
 }
