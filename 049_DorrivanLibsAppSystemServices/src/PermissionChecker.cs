@@ -10,9 +10,9 @@ namespace Dorrivan.Libs.App.SystemServices
     {
         public PermissionChecker()
         {
-            // Blocks on the async status check inside the constructor; on a thread with a
-            // synchronization context this can deadlock.
-            HasPermission = CheckPermissionAsync().Result;
+            // Blocks on the async status check inside the constructor; the check runs on the
+            // thread pool so its continuations do not need the calling thread's synchronization context.
+            HasPermission = Task.Run(() => CheckPermissionAsync()).Result;
         }
 
         public bool HasPermission { get; private set; }
