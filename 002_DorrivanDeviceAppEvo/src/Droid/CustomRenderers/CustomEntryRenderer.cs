@@ -54,9 +54,9 @@ namespace Dorrivan.DeviceAppEvo.Droid.CustomRenderers
             SubscribeEvents(e.NewElement);
             if (ShouldMakeFlat) FlattenLayout();
 
-            // Each call adds another handler to the native control, so a renderer that gets a new
-            // element forwards EditorAction once per call.
-            Control.EditorAction += (sender, args) => { CustomEntry.OnCompleted(sender, args); };
+            // The handler is added only for the first element and reads the current one, so a
+            // renderer that gets a new element forwards EditorAction once.
+            if (e.OldElement == null) Control.EditorAction += (sender, args) => { CustomEntry.OnCompleted(sender, args); };
 
             DisableFullscreenKeyboardInLandscapeMode();
         }
