@@ -114,10 +114,10 @@ namespace Dorrivan.DeviceAppEvo {
 						});
 					},
 					() => {
-						ViewModel.OnUpdateTutorialsError();
+						ViewModel?.OnUpdateTutorialsError();
 					},
 					e => {
-						ViewModel.OnUpdateTutorialsError();
+						ViewModel?.OnUpdateTutorialsError();
 					});
 		}
 	}
