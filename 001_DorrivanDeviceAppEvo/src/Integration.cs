@@ -44,9 +44,9 @@ namespace Dorrivan.DeviceAppEvo
             }
         }
 
-        internal void OnLoadedViewModel(object viewmodel)
+        internal void OnLoadedViewModel(object loadedViewModel)
         {
-            if (viewmodel is TViewModel viewModel)
+            if (loadedViewModel is TViewModel viewModel)
             {
                 // The events of any previous view model are removed first, so only one instance is
                 // ever wired.

@@ -9,10 +9,10 @@ namespace Dorrivan.DeviceAppEvo.SealCheckServices
         private readonly ITimestampProvider _timestampProvider;
 
         public SealCheckFactory(
-            IGetSealCheckService getGetSealCheckService,
+            IGetSealCheckService getSealCheckService,
             ITimestampProvider timestampProvider)
         {
-            _getSealCheckService = getGetSealCheckService;
+            _getSealCheckService = getSealCheckService;
             _timestampProvider = timestampProvider;
         }
 

@@ -109,9 +109,9 @@ namespace Dorrivan.Libs.AnimatedProgress
             HasDeceased = _elapsedLifeTime >= TotalLifeTime || _killTime >= 2.0f;
         }
 
-        private void SetDotPosition(Point dot)
+        private void SetDotPosition(Point position)
         {
-            Dot.Position = dot;
+            Dot.Position = position;
         }
 
         private void UpdateLifeTime(float deltaTimeInSeconds)

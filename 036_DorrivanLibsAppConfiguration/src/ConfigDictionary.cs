@@ -91,13 +91,13 @@ namespace Dorrivan.Libs.App.Configuration
             return _keyValueParser.Parse();
         }
 
-        private void AddKeyValuePair(KeyValuePair deviceTypeImage)
+        private void AddKeyValuePair(KeyValuePair keyValuePair)
         {
             // Dictionary.Add throws on a duplicate key, including two spellings that convert to
             // the same value, such as "1" and "01" for an int key.
             _base.Add(
-                ChangeToKeyType(deviceTypeImage.Key),
-                deviceTypeImage.Value);
+                ChangeToKeyType(keyValuePair.Key),
+                keyValuePair.Value);
         }
 
         private T ChangeToKeyType(string value)

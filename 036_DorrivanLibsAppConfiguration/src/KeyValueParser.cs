@@ -61,9 +61,9 @@ namespace Dorrivan.Libs.App.Configuration
         public KeyValuePair[] Parse()
         {
             _keyValuePairs.Clear();
-            foreach (XElement deviceTypeElement in GetKeyValuePairs())
+            foreach (XElement keyValuePairElement in GetKeyValuePairs())
             {
-                ParseKeyValuePair(deviceTypeElement);
+                ParseKeyValuePair(keyValuePairElement);
             }
 
             return _keyValuePairs.ToArray();
@@ -77,10 +77,10 @@ namespace Dorrivan.Libs.App.Configuration
                 .Elements("KeyValuePair") ?? Array.Empty<XElement>();
         }
 
-        private void ParseKeyValuePair(XElement imageElement)
+        private void ParseKeyValuePair(XElement keyValuePairElement)
         {
-            var key = imageElement.Attribute("key");
-            var value = imageElement.Attribute("value");
+            var key = keyValuePairElement.Attribute("key");
+            var value = keyValuePairElement.Attribute("value");
 
             // Elements missing either attribute are skipped silently rather than reported.
             if (key != null && value != null)

@@ -31,10 +31,10 @@ namespace Dorrivan.Libs.App.DeviceErrors
         {
             var data = await _deviceErrorDataService.GetData();
             // Materialized so the fetched data is enumerated once here.
-            var l = data.ToArray();
+            var allDeviceErrors = data.ToArray();
 
             var locale = _localeProvider.GetLocale();
-            var deviceErrors = _deviceErrorFilter.FilterByLanguage(l, locale.Language);
+            var deviceErrors = _deviceErrorFilter.FilterByLanguage(allDeviceErrors, locale.Language);
             deviceErrors = _deviceErrorFilter.FilterByDeviceType(deviceErrors, deviceType);
             deviceErrors = _deviceErrorFilter.FilterByExactErrorCode(deviceErrors, errorCode);
             // Sorting runs last, over the already reduced set. Everything before it is deferred

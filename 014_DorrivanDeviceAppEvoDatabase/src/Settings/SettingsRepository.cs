@@ -30,9 +30,9 @@ namespace Dorrivan.DeviceAppEvo.Database.Settings
             var settingsFromDb = GetSettingsFromConnection(GetConnection());
             // The defaults are read on every load but only take effect when no settings row exists
             // yet.
-            var trialSettings = _defaultSettingsProvider.GetSettings();
+            var defaultSettings = _defaultSettingsProvider.GetSettings();
 
-            return GetEffectiveSettings(settingsFromDb, trialSettings);
+            return GetEffectiveSettings(settingsFromDb, defaultSettings);
         }
 
         /// <inheritdoc />

@@ -84,11 +84,11 @@ namespace Dorrivan.DeviceAppEvo.Views.Assistant
 
         public async Task<string> GetSetupDevicesPage()
         {
-            var devices = await HasDevicesAsync();
+            var hasDevices = await HasDevicesAsync();
 
             // Devices already stored lead to their overview, so running the assistant again does
             // not restart setup from the welcome page.
-            return devices ? "AssistantAddedDevicesOverviewPage" : "AssistantWelcomePage";
+            return hasDevices ? "AssistantAddedDevicesOverviewPage" : "AssistantWelcomePage";
         }
 
         /// <summary>

@@ -114,9 +114,9 @@ namespace Dorrivan.DeviceAppEvo.Views.Devices
         {
             // Stays null whenever the method returns false.
             deviceViewModel = null;
-            if (sender is ViewCell viewCell && viewCell.BindingContext is DeviceViewModel deviceViewModelLambda)
+            if (sender is ViewCell viewCell && viewCell.BindingContext is DeviceViewModel cellViewModel)
             {
-                deviceViewModel = deviceViewModelLambda;
+                deviceViewModel = cellViewModel;
                 return true;
             }
 

@@ -130,9 +130,9 @@ namespace Dorrivan.DeviceAppEvo.Views.Settings
             GeneralSettingsSection.Add( crashCell );
         }
 
-        private void AddBackupCell( Cell localBackupCell )
+        private void AddBackupCell( Cell cell )
         {
-            BackupTableSection.Add( localBackupCell );
+            BackupTableSection.Add( cell );
         }
 
         /// <summary>

@@ -244,9 +244,9 @@ namespace Dorrivan.DeviceAppEvo.Views.Settings
         {
             get
             {
-                var version = this["Version"];
-                var value = _platformValues.GetVersion();
-                return version + " " + value;
+                var label = this["Version"];
+                var version = _platformValues.GetVersion();
+                return label + " " + version;
             }
         }
 

@@ -48,9 +48,9 @@ namespace Dorrivan.DeviceAppEvo.Droid.Services
         private static Uri WriteDataToExternalStorage(Document document)
         {
             var extPath = Application.Context.GetExternalFilesDir(null).AbsolutePath;
-            var imgFile = Path.Combine(extPath, document.FileName);
+            var filePath = Path.Combine(extPath, document.FileName);
 
-            using (var file = File.OpenWrite(imgFile))
+            using (var file = File.OpenWrite(filePath))
             {
                 // OpenWrite does not truncate. Without this, a shorter document would keep the
                 // trailing bytes of a longer earlier file.
@@ -58,10 +58,10 @@ namespace Dorrivan.DeviceAppEvo.Droid.Services
                 document.Stream.CopyTo(file);
             }
 
-            new Java.IO.File(imgFile).SetReadable(true);
+            new Java.IO.File(filePath).SetReadable(true);
 
             // GetUriForFile throws if no FileProvider is registered under this authority.
-            return FileProvider.GetUriForFile(MainActivity.Instance, $"de.dorrivan.deviceapp.fileprovider", new Java.IO.File(imgFile));
+            return FileProvider.GetUriForFile(MainActivity.Instance, $"de.dorrivan.deviceapp.fileprovider", new Java.IO.File(filePath));
         }
 
         private static Intent CreateActionSendTextIntent(string text, string subject)

@@ -80,10 +80,10 @@ namespace Dorrivan.DeviceAppEvo.Views.Assistant.AssistantAddDeviceHelp
         {
             // The template's root must be a View. Each call builds a fresh copy bound to one
             // entry.
-            var itemTemplate = ItemTemplate.CreateContent() as View;
-            itemTemplate.BindingContext = helpImage;
+            var itemView = ItemTemplate.CreateContent() as View;
+            itemView.BindingContext = helpImage;
 
-            return itemTemplate;
+            return itemView;
         }
 
         private void HideSpacer(View view)

@@ -59,8 +59,8 @@ namespace Dorrivan.DeviceAppEvo.Views.Assistant.AssistantAddDeviceManually
             var propertyName = SettingsPropertyMapper.GetDisableHelpPropertyForType(type);
             // When the stored flag for this type is true, the help page is skipped. When it is
             // false or unset, the help page is shown first.
-            var showHelp = _settingsRepository.GetValue<bool>(propertyName);
-            var targetPage = showHelp ? "AssistantSelectAddDeviceModePage" : "AssistantAddDeviceHelpPage";
+            var helpDisabled = _settingsRepository.GetValue<bool>(propertyName);
+            var targetPage = helpDisabled ? "AssistantSelectAddDeviceModePage" : "AssistantAddDeviceHelpPage";
             // For example, type "x" gives "AssistantAddDeviceHelpPage?type=x".
             NavigateAsync($"{targetPage}?type={type}");
         }
