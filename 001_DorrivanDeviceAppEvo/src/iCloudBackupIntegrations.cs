@@ -49,13 +49,13 @@ namespace Dorrivan.DeviceAppEvo
         protected override void SubscribeEvents(IiCloudBackupViewModel viewModel)
         {
             viewModel.CheckiCloudAvailability += OnCheckiCloudAvailability;
-            viewModel.iCloudBackup += OnIiCloudBackup;
+            viewModel.iCloudBackup += OniCloudBackup;
         }
 
         protected override void UnsubscribeEvents(IiCloudBackupViewModel viewModel)
         {
             viewModel.CheckiCloudAvailability -= OnCheckiCloudAvailability;
-            viewModel.iCloudBackup -= OnIiCloudBackup;
+            viewModel.iCloudBackup -= OniCloudBackup;
         }
 
         private void OnCheckiCloudAvailability()
@@ -63,7 +63,7 @@ namespace Dorrivan.DeviceAppEvo
             ViewModel.OnUpdateiCloudAvailability(CheckiCloudAvailability());
         }
 
-        private void OnIiCloudBackup()
+        private void OniCloudBackup()
         {
             CreateiCloudBackup(() => ViewModel?.OnCreateBackupFinished(), OnBackupError);
         }

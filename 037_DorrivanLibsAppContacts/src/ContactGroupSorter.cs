@@ -14,7 +14,7 @@ namespace Dorrivan.Libs.App.Contacts
             _sortOrder = sortOrder;
         }
 
-        public IOrderedEnumerable<Group<Contact>> SortGorups(IEnumerable<Group<Contact>> groups)
+        public IOrderedEnumerable<Group<Contact>> SortGroups(IEnumerable<Group<Contact>> groups)
         {
             // Headers compare as strings with the default comparer, so "#" and "?" sort relative
             // to letters by that comparison.

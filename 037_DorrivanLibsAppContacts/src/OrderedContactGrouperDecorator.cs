@@ -28,7 +28,7 @@ namespace Dorrivan.Libs.App.Contacts
             var groupedContacts = _contactGrouper.GroupContacts(sortedContacts);
             // Group headers get their own ordering because grouping follows first appearance, not
             // header order.
-            return _contactGroupSorter.SortGorups(groupedContacts);
+            return _contactGroupSorter.SortGroups(groupedContacts);
         }
     }
 }
