@@ -241,14 +241,14 @@ namespace Dorrivan.DeviceAppEvo {
 			return await _internetConnectionChecker.IsConnectedAsync();
 		}
 
-		private void NotifyLocalFiles(FileInfo[] f) {
-			ViewModel.Files = f;
+		private void NotifyLocalFiles(FileInfo[] files) {
+			ViewModel.Files = files;
 		}
 
-		private void NotifyGoogleDriveFiles(FileInfo[] f) {
+		private void NotifyGoogleDriveFiles(FileInfo[] files) {
 			// The notifier guards the assignment to the view model for this path.
 			_safeViewModelNotification.NotifyViewModel(() => {
-				ViewModel.Files = f;
+				ViewModel.Files = files;
 			});
 		}
 

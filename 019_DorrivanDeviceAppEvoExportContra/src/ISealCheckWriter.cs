@@ -9,6 +9,6 @@ namespace Dorrivan.DeviceAppEvo.Export.Contracts
         /// Returns a Task so the write can be awaited before the stream it was created over is
         /// disposed.
         /// </summary>
-        Task WriteSealCheckAsync(SealCheck s);
+        Task WriteSealCheckAsync(SealCheck sealCheck);
     }
 }

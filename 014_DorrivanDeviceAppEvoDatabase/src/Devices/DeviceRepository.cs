@@ -97,17 +97,17 @@ namespace Dorrivan.DeviceAppEvo.Database.Devices
             return result;
         }
 
-        private Device ToDevice(DeviceDataObject arg)
+        private Device ToDevice(DeviceDataObject dataObject)
         {
             var result = new Device
             {
-                Designation = arg.Designation,
-                IpAddress = arg.IpAddress,
-                SerialNumber = arg.SerialNumber,
-                Timestamp = arg.Timestamp,
-                TypeShorthand = arg.DeviceType,
-                Ordinal = arg.Ordinal,
-                TimestampAdded = arg.TimestampAdded,
+                Designation = dataObject.Designation,
+                IpAddress = dataObject.IpAddress,
+                SerialNumber = dataObject.SerialNumber,
+                Timestamp = dataObject.Timestamp,
+                TypeShorthand = dataObject.DeviceType,
+                Ordinal = dataObject.Ordinal,
+                TimestampAdded = dataObject.TimestampAdded,
             };
 
             return result;

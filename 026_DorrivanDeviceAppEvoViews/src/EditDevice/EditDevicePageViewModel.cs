@@ -310,9 +310,9 @@ namespace Dorrivan.DeviceAppEvo.Views.EditDevice
             }
         }
 
-        private void InvokeDeleteDevice(Device obj)
+        private void InvokeDeleteDevice(Device device)
         {
-            DeleteDevice?.Invoke(obj);
+            DeleteDevice?.Invoke(device);
         }
 
         private void ResetValidationErrors()

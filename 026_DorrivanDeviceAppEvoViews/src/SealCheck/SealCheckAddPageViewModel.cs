@@ -492,9 +492,9 @@ namespace Dorrivan.DeviceAppEvo.Views.SealCheck
             return SelectedDeviceType.Equals(other);
         }
 
-        private bool IsSpecificDeviceType(string val)
+        private bool IsSpecificDeviceType(string designation)
         {
-            return _deviceTypes.Contains(val);
+            return _deviceTypes.Contains(designation);
         }
 
         private readonly IAddSealCheckService _addSealCheckService;

@@ -574,7 +574,7 @@ namespace Dorrivan.DeviceAppEvo.Views.SealCheck
             OnAdd();
         }
 
-        private void OnNavigatingTo(INavigationParameters obj)
+        private void OnNavigatingTo(INavigationParameters parameters)
         {
             // Start is raised on every navigation to this page. The "update" flag in OnNavigatedTo
             // raises it a second time.

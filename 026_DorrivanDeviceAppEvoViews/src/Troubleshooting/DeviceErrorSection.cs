@@ -36,11 +36,11 @@ namespace Dorrivan.DeviceAppEvo.Views.Troubleshooting
             get => _currentSectionIndex == -1;
         }
 
-        public static DeviceErrorSection FromString( string s )
+        public static DeviceErrorSection FromString( string text )
         {
             var section = new DeviceErrorSection();
 
-            section.ParseSection( s );
+            section.ParseSection( text );
 
             return section;
         }

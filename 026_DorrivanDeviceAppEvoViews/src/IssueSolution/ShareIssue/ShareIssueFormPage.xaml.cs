@@ -25,7 +25,7 @@ public partial class ShareIssueFormPage : ContentPageBase
     /// The picker is shown only when the user has serial numbers to choose from; otherwise focus
     /// skips to the typed entry, or to the name field when no entry is visible.
     /// </summary>
-    void SerialNumbersPicker_OnUnfocused(View obj)
+    void SerialNumbersPicker_OnUnfocused(View view)
     {
         if (SerialNumberEntry.IsVisible)
             SerialNumberEntry.Focus();
