@@ -40,9 +40,7 @@ namespace Dorrivan.Libs.App.Backup {
     }
 
     public async Task<FileInfo[]> ListBackupFilesAsync() {
-      // The cast assumes the IRestore also implements IFilesLister, as ZipRestore does; any other
-      // IRestore throws InvalidCastException here.
-      var filesAvailableToRestore = await ((IFilesLister)_restore).ListAvailableBackupFiles();
+      var filesAvailableToRestore = await _restore.ListAvailableBackupFiles();
       return filesAvailableToRestore.ToArray();
     }
 

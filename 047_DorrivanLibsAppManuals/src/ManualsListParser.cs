@@ -27,7 +27,7 @@ namespace Dorrivan.Libs.App.Manuals
                 DeviceTypeName = GetStringAttributeValue(element, "deviceTypeName"),
                 FileName = GetStringAttributeValue(element, "fileName")
             };
-            ((DownloadableObject)manual).FileSize = GetIntAttribute(element, "fileSize");
+            manual.FileSize = GetIntAttribute(element, "fileSize");
 
             return manual;
         }

@@ -66,7 +66,7 @@ namespace Dorrivan.DeviceAppEvo.Views.SealCheck {
 
         private void OnShare() {
             try {
-                _shareSealCheckService.ShareSealCheck(new[] { SealCheck }, this["ShareSealCheckSubject"], (Action)null);
+                _shareSealCheckService.ShareSealCheck(new[] { SealCheck }, this["ShareSealCheckSubject"], null);
             } catch (Exception) {
             }
         }

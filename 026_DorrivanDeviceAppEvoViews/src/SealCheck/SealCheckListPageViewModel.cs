@@ -238,7 +238,7 @@ namespace Dorrivan.DeviceAppEvo.Views.SealCheck
             EndSelectionMode();
 
             // The toast is shown for two seconds after selection mode has ended.
-            UserDialogs.Toast((string) this["SealCheckArchivingCompleted"], TimeSpan.FromSeconds(2));
+            UserDialogs.Toast(this["SealCheckArchivingCompleted"], TimeSpan.FromSeconds(2));
         }
 
         public void OnArchiveSealChecksFailed(SendSealCheckError sendSealCheckError)
@@ -249,7 +249,7 @@ namespace Dorrivan.DeviceAppEvo.Views.SealCheck
             // outside IsBusy.
             UserDialogs.HideLoading();
             // The resource key is "SendSealCheckError_" followed by the enum member name.
-            UserDialogs.Alert((string) this[$"{nameof(SendSealCheckError)}_{sendSealCheckError}"]);
+            UserDialogs.Alert(this[$"{nameof(SendSealCheckError)}_{sendSealCheckError}"]);
         }
 
         public void OnInitialized(IEnumerable<SealCheckSortColumn> sortColumns,
@@ -340,14 +340,14 @@ namespace Dorrivan.DeviceAppEvo.Views.SealCheck
         {
             IsBusy = false;
 
-            UserDialogs.Alert((string)this["RequestPermissionsFromSettings_Camera"]);
+            UserDialogs.Alert(this["RequestPermissionsFromSettings_Camera"]);
         }
 
         public void TakePhotoPermissionDenied()
         {
             IsBusy = false;
 
-            UserDialogs.Toast((string)this["Toast_CameraPermissionNotGranted"], TimeSpan.FromSeconds(2));
+            UserDialogs.Toast(this["Toast_CameraPermissionNotGranted"], TimeSpan.FromSeconds(2));
         }
 
         protected override void InitializeCommands()
@@ -381,7 +381,7 @@ namespace Dorrivan.DeviceAppEvo.Views.SealCheck
             // GetDeleteSealChecksMessage always receives at least one item.
             return selectedSealChecksToDelete.Any()
                 ? UserDialogs.ConfirmAsync(GetDeleteSealChecksMessage(selectedSealChecksToDelete),
-                    okText: (string) this["Yes"], cancelText: (string) this["No"])
+                    okText: this["Yes"], cancelText: this["No"])
                 : Task.FromResult(false);
         }
 
@@ -402,10 +402,10 @@ namespace Dorrivan.DeviceAppEvo.Views.SealCheck
             // short date format instead.
             if (selectedSealChecksCount > 1)
             {
-                return string.Format((string) this["SealChecksDeleteVerify"], selectedSealChecksCount);
+                return string.Format(this["SealChecksDeleteVerify"], selectedSealChecksCount);
             }
 
-            return string.Format((string) this["SealCheckDeleteVerify"],
+            return string.Format(this["SealCheckDeleteVerify"],
                 selectedSealChecksToDelete[0].DateCreated.ToString("d"));
         }
 
@@ -482,19 +482,19 @@ namespace Dorrivan.DeviceAppEvo.Views.SealCheck
         {
             if (sortColumn == SealCheckSortColumn.DateCreated)
             {
-                return (string) this["DateCreatedShort"];
+                return this["DateCreatedShort"];
             }
 
             // The resource key equals the enum member name, except DateCreated, which uses a
             // shorter key.
-            return (string) this[$"{sortColumn}"];
+            return this[$"{sortColumn}"];
         }
 
         private string LocalizeSortDirection(SortDirection sortDirection)
         {
             // The resource key is "SortDirection" followed by the member name, for example
             // "SortDirectionAscending".
-            return (string) this[$"{nameof(SortDirection)}{sortDirection}"];
+            return this[$"{nameof(SortDirection)}{sortDirection}"];
         }
 
         private SealCheckSortColumn MapSortColumnTextToEnumValue(string sortColumn)

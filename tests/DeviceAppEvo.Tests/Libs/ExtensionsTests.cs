@@ -12,7 +12,7 @@ namespace DeviceAppEvo.Tests.Libs
     {
         private SettingsBase _stored = new Settings();
 
-        public SettingsBase LoadSettings() => (SettingsBase)_stored.CopyTo<Settings>();
+        public SettingsBase LoadSettings() => _stored.CopyTo<Settings>();
 
         public void SaveSettings(SettingsBase settings) => _stored = settings;
 

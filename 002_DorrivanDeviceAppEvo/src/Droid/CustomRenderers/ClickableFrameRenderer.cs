@@ -38,7 +38,7 @@ namespace Dorrivan.DeviceAppEvo.Droid.CustomRenderers
             
             SubscribeClickEvent();
 
-            Elevation = (float)((ClickableFrame) e.NewElement).ShadowRadius;
+            Elevation = (float)ClickableFrame.ShadowRadius;
 
         }
 
