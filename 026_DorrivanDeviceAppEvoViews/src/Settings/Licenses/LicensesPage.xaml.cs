@@ -1,6 +1,5 @@
 using Dorrivan.Libs.App.SafeAreaInsets.Contracts;
 using Xamarin.Forms.Xaml;
-using RxDisposable = System.IDisposable;
 
 namespace Dorrivan.DeviceAppEvo.Views.Settings.Licenses
 {

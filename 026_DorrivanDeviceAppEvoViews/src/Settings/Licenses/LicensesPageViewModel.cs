@@ -8,7 +8,6 @@ using Dorrivan.Libs.App.Globalization.Contracts;
 using Dorrivan.Libs.App.Logging.Contracts;
 using Unity;
 using Xamarin.Forms;
-using RxDisposable = System.IDisposable;
 
 namespace Dorrivan.DeviceAppEvo.Views.Settings.Licenses
 {

@@ -15,7 +15,6 @@ using System.Threading.Tasks;
 using Unity;
 using Xamarin.Forms;
 using Dorrivan.Libs.App.Logging.Contracts;
-using RxDisposable = System.IDisposable;
 
 namespace Dorrivan.DeviceAppEvo.Views.Settings.ListContacts
 {
