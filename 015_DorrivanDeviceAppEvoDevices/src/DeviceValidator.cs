@@ -42,7 +42,7 @@ namespace Dorrivan.DeviceAppEvo.Devices
         public void HasPlausibleData(Device device, System.Action onPlausibleData, System.Action<DeviceValidationError> onImplausibleData)
         {
             // Errors are combined as flags, so both invalid flags can be reported together.
-            DeviceValidationError validationError = 0;
+            DeviceValidationError validationError = DeviceValidationError.None;
 
             if (string.IsNullOrWhiteSpace(device.Designation))
             {
@@ -54,7 +54,7 @@ namespace Dorrivan.DeviceAppEvo.Devices
                 validationError |= DeviceValidationError.InvalidIpAddress;
             }
                 
-            if (validationError == 0)
+            if (validationError == DeviceValidationError.None)
             {
                 onPlausibleData();
             }
