@@ -1,6 +1,5 @@
 using Dorrivan.Libs.App.Azure.Contracts;
 using Dorrivan.Libs.App.Extensions;
-using System.Diagnostics;
 using System.Threading.Tasks;
 using DeviceError = Dorrivan.Libs.App.Core.DeviceError;
 
@@ -30,7 +29,6 @@ namespace Dorrivan.DeviceAppEvo.Initializer
         private async Task InitializeAzure()
 
         {
-            var syncStopwatch = Stopwatch.StartNew();
             
             // Sync failures are handled by an empty handler, so a failure only leaves the local
             // data as it was.
@@ -38,7 +36,6 @@ namespace Dorrivan.DeviceAppEvo.Initializer
                 .HandleTask(async () =>
                     {
                         await _deviceErrorDataService.GetData();
-                        syncStopwatch.Stop();
                     },
                     () => { },
                     (e) => { });

@@ -150,7 +150,7 @@ namespace Dorrivan.DeviceAppEvo.Views.Assistant.AssistantRestore
 		private async Task NavigateToGoogleDriveRestore()
 		{
 			var page = await _assistantPageProvider.GetGoogleDriveRestorePage();
-			var result = await NavigationService.NavigateAsync(page, new NavigationParameters { { "RestoreSource", Settings.RestoreBackup.RestoreSource.GoogleDrive } });
+			await NavigationService.NavigateAsync(page, new NavigationParameters { { "RestoreSource", Settings.RestoreBackup.RestoreSource.GoogleDrive } });
 		}
 
 		private bool ExceptionIndicatesNoConnection(Exception e)
