@@ -61,7 +61,7 @@ namespace EvolutionDevice
             _udp.Dispose();
         }
 
-        /// <summary>The list as the gateway sends it: BinaryFormatter, List of 034's Device, "ip:port" addresses.</summary>
+        /// <summary>The list as the gateway sends it: BinaryFormatter, List of the communication contracts' Device, "ip:port" addresses.</summary>
         public byte[] SerializeDevices()
         {
             var list = Devices.ToList().Select(d =>

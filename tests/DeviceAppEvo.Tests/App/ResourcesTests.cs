@@ -72,7 +72,7 @@ namespace DeviceAppEvo.Tests.App
             Regex.Matches(Html(document).GetStringDocument(), @"\{\{L:(\w+)\}\}").Select(match => match.Groups[1].Value);
 
         private static IEnumerable<string> SourceKeys() =>
-            from part in Directory.EnumerateDirectories(Root, "0*")
+            from part in Directory.EnumerateDirectories(Root, "Dorrivan.*")
             from file in Directory.EnumerateFiles(part, "*.*", SearchOption.AllDirectories)
             where !Regex.IsMatch(file, @"[\\/](bin|obj)[\\/]")
             from regex in file.EndsWith(".xaml") ? XamlKeys : file.EndsWith(".cs") ? CodeKeys : Array.Empty<Regex>()

@@ -22,7 +22,7 @@ using Xunit;
 namespace DeviceAppEvo.Tests.Cloud
 {
     /// <summary>
-    /// 031's backup jobs as the app registers them, against the cloud stand-in; this class is the app's clock, its
+    /// The backup jobs of Dorrivan.Libs.App.Backup as the app registers them, against the cloud stand-in; this class is the app's clock, its
     /// backupable files and its backup folder.
     /// </summary>
     [Collection(PhoneState.Name)]

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace DeviceAppEvo.Tests.Views
 {
-    /// <summary>The rules of 026 that the device and assistant pages rest on.</summary>
+    /// <summary>The rules of Dorrivan.DeviceAppEvo.Views that the device and assistant pages rest on.</summary>
     [Collection(PhoneState.Name)]
     public class DevicesTests
     {

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace DeviceAppEvo.Tests.Views
 {
-    /// <summary>Pages of 026 in the app as the phone host starts it.</summary>
+    /// <summary>Pages of Dorrivan.DeviceAppEvo.Views in the app as the phone host starts it.</summary>
     [Collection(PhoneState.Name)]
     public class PagesTests
     {
