@@ -70,10 +70,7 @@ namespace Dorrivan.Libs.App.Communication.UdpCommunication
 
                 if (nonNullCancellationToken.IsCancellationRequested)
                 {
-                    _udpClientReceive.Close();
-                    _udpClientReceive.Dispose();
-                    _udpClientReceive = null;
-                    _ipEndPointReceive = null;
+                    ReleaseEndPointReceive();
                     await Task.FromCanceled<string>(nonNullCancellationToken);
                 }
 
@@ -86,10 +83,7 @@ namespace Dorrivan.Libs.App.Communication.UdpCommunication
             }
             catch (TimeoutException e)
             {
-                _udpClientReceive.Close();
-                _udpClientReceive.Dispose();
-                _udpClientReceive = null;
-                _ipEndPointReceive = null;
+                ReleaseEndPointReceive();
                 throw new TimeoutException($"No answer after broadcast received (Timeout: {timeout} ms)", e);
             }
             finally
@@ -127,6 +121,18 @@ namespace Dorrivan.Libs.App.Communication.UdpCommunication
                 _ipEndPointReceive = new IPEndPoint(IPAddress.Any, _portAnswer);
                 _udpClientReceive = new UdpClient(_ipEndPointReceive);
             }
+        }
+
+        /// <summary>
+        /// A receive left pending on the socket would take the next answer, so the socket is closed and made anew
+        /// by the next call.
+        /// </summary>
+        private void ReleaseEndPointReceive()
+        {
+            _udpClientReceive.Close();
+            _udpClientReceive.Dispose();
+            _udpClientReceive = null;
+            _ipEndPointReceive = null;
         }
 
         private void HandleBroadcastResult(Task resultTask)
