@@ -60,15 +60,23 @@ namespace Dorrivan.Libs.App.Communication.TcpCommunication
                     .ExecuteAsync(() => Connect(remoteIpAddress, policyConfiguration.TimeoutInMs))
                     .ContinueWith(resultTask =>
                     {
-                        HandleConnectionResult(
-                            resultTask,
-                            onConnected,
-                            OnFaulted,
-                            () => { });
-                        CheckCommunicationEnd(
-                            resultTask,
-                            policyConfiguration,
-                            EndCommunication);
+                        try
+                        {
+                            HandleConnectionResult(
+                                resultTask,
+                                onConnected,
+                                OnFaulted,
+                                () => { });
+                            CheckCommunicationEnd(
+                                resultTask,
+                                policyConfiguration,
+                                EndCommunication);
+                        }
+                        catch (Exception e)
+                        {
+                            _loggingHelper.LogStatusLine(e.ToString());
+                            EndCommunication();
+                        }
                     });
 
                 return true;
