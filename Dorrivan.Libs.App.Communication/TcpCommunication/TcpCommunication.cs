@@ -128,12 +128,12 @@ namespace Dorrivan.Libs.App.Communication.TcpCommunication
                             policyConfiguration.TimeoutInMs,
                             closureCancellationToken), nonNullCancellationToken);
 
+                await onConnected.Invoke(nonNullCancellationToken);
+
                 if (!policyConfiguration.AnswerExpected)
                 {
                     EndCommunication();
                 }
-
-                await onConnected.Invoke(nonNullCancellationToken);
             }
             catch (OperationCanceledException)
             {
